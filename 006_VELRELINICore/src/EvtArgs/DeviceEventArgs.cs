@@ -1,0 +1,94 @@
+using VELRELIN.ICore.Interfaces;
+
+namespace VELRELIN.ICore.EvtArgs
+{
+    using System;
+    using System.Collections.Generic;
+
+    /// <summary>
+    /// Event data for a device change; every constructor sets AllocationNo, and the device
+    /// constructors also put the device into ChangedDevices.
+    /// </summary>
+    public class DeviceEventArgs: EventArgs
+    {
+        private List<IDevice_CrossREF> devList = new List<IDevice_CrossREF>();
+        private IDevice_CrossREF dev;
+        private IDevice_CrossREF olddev;
+
+        private string allocNo = string.Empty;
+
+        public IDevice_CrossREF ChangedDevice
+        {
+            get
+            {
+                return  this.dev;
+            }
+
+            private set
+            {
+                this.dev = value;
+            }
+        }
+
+        public IDevice_CrossREF OldDevice
+        {
+            get
+            {
+                return this.olddev;
+            }
+
+            private set
+            {
+                this.olddev = value;
+            }
+        }
+
+        public List<IDevice_CrossREF> ChangedDevices { get { return devList; } }
+
+        public string AllocationNo
+        {
+            get
+            {
+                return allocNo;
+            }
+
+            set
+            {
+                allocNo = value;
+            }
+        }
+
+        /// <summary>
+        /// Carries only an allocation number; ChangedDevice and OldDevice stay null and
+        /// ChangedDevices stays empty.
+        /// </summary>
+        public DeviceEventArgs(string AllocationNumber)
+        {
+            AllocationNo = AllocationNumber;
+        }
+
+        /// <summary>
+        /// Old and new device are the same object here, so comparing them shows no change.
+        /// </summary>
+        public DeviceEventArgs(IDevice_CrossREF dev)
+        {
+            this.OldDevice = dev;
+            this.ChangedDevice = dev;
+            this.AllocationNo = dev.AllocationNo;
+            ChangedDevices.Add(dev);
+        }
+
+        /// <summary>
+        /// dev must not be null, since its AllocationNo is read; oldDev may be null.
+        /// </summary>
+        public DeviceEventArgs(IDevice_CrossREF dev,IDevice_CrossREF oldDev)
+        {
+            this.OldDevice = oldDev;
+            this.ChangedDevice = dev;
+            this.AllocationNo = dev.AllocationNo;
+            ChangedDevices.Add(dev);
+
+        }
+
+    }
+}
