@@ -39,7 +39,10 @@ namespace Common.Defines
     public enum DeviceType
     {
         HG = 1,
-        PLC = 2
+        PLC = 2,
+        POU = PLC,
+        SPECIAL = 3,
+        INPUTOUTPUT = 4
     }
 
     /// <summary>
@@ -58,6 +61,6 @@ namespace Common.Defines
 
     public enum ConfigFileType
     {
-        SIF,TAGRANGE
+        SIF,TAGRANGE,XML_CONFIG
     }
 }

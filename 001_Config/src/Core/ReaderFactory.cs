@@ -1,10 +1,6 @@
-using Utilities;
 using Common.Defines;
 using System.Windows.Forms;
-using Common.Structures;
 using VELRELIN.ICore.Interfaces;
-using VELRELIN.ICore.Managers;
-using Component.Exceptions;
 using Config.Interfaces;
 
 namespace Config.Core
@@ -84,17 +80,17 @@ namespace Config.Core
         }
 
         /// <summary>
-        /// Types other than BitConfig and TagRanges leave the current reader in place. That reader
+        /// Types other than SIF and TAGRANGE leave the current reader in place. That reader
         /// is null until a type has been set.
         /// </summary>
         private void InitializeReader()
         {
             switch (ActiveReaderType)
             {
-                case ConfigFileType.BitConfig:
+                case ConfigFileType.SIF:
                     reader = new SIFReader();
                     break;
-                case ConfigFileType.TagRanges:
+                case ConfigFileType.TAGRANGE:
                     reader = new TagRangeReader();
                     break;                
             }

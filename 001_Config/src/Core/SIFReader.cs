@@ -6,10 +6,7 @@ using VELRELIN.ICore.Interfaces;
 using VELRELIN.ICore.Data;
 using Common.ConfigurationReader;
 using Common.Defines;
-using Utilities;
-using Application;
 using Common;
-using VELRELIN.ICore.Managers;
 using Config.Interfaces;
 
 namespace Config.Core
@@ -591,7 +588,7 @@ namespace Config.Core
                     // If range size is less than max import size, add range to section and moves to next range
                     if (range.Max - range.Min < ConfigManager.Instance.TceDispSettting.INTERVAL)
                     {
-                        Device.Sections.Add(new Section(Device.Sections.Count, (ulong)range.Min, (ulong)range.Max));
+                        Device.Sections.Add(new Common.Section(Device.Sections.Count, (ulong)range.Min, (ulong)range.Max));
                         continue;
                     }
                     #endregion 213319
@@ -614,7 +611,7 @@ namespace Config.Core
                         {
                             EndValue = Temp + ConfigManager.Instance.TceDispSettting.INTERVAL;
                         }
-                        Device.Sections.Add(new Section(Device.Sections.Count, StartValue, EndValue));
+                        Device.Sections.Add(new Common.Section(Device.Sections.Count, StartValue, EndValue));
                         Temp = EndValue;
                         StartValue = EndValue;
                     }

@@ -107,11 +107,9 @@ namespace Config.Core
         }
 
         /// <summary>
-        /// Largest address span a single section may cover. It is unsigned and defaults to 0; with
-        /// 0, a range whose Min and Max differ is split in CreateSections but the loop never moves
-        /// forward.
+        /// Largest address span a single section may cover; it defaults to 50000, as in TCE.ini.
         /// </summary>
-        private ulong interval;
+        private ulong interval = 50000;
         public ulong INTERVAL
         {
             get

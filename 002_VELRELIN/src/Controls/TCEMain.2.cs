@@ -3,7 +3,7 @@ using System;
 using System.Windows.Forms;
 using System.Collections.Generic;
 using Common;
-using Common.DataGridViewAutoFilter;
+using Common.DataViewAutoFilter;
 using CrossReference;
 using System.Xml;
 using System.Data;

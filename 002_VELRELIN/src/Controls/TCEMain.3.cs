@@ -7,7 +7,7 @@ using System.Drawing;
 using System.Text;
 using System.Windows.Forms;
 using Common;
-using Common.DataGridViewAutoFilter;
+using Common.DataViewAutoFilter;
 using Common.DataViewAutoFilter;
 using Common.Multilang;
 using Config;

@@ -16,7 +16,7 @@ using System.Diagnostics;
 using Common;
 using System.Data.OleDb;
 using Common.Commands;
-using Common.DataGridViewAutoFilter;
+using Common.DataViewAutoFilter;
 using VELRELIN.Commands;
 using VELRELIN.ICore.Data;
 

@@ -1,7 +1,7 @@
 using System.Collections.Generic;
 namespace Common.ConfigurationReader
 {
-    public enum ConfigType { INI_PROFILE, XML_PROFILE };
+    public enum ConfigType { INI_PROFILE, XML_PROFILE, Ini, SIF, Local };
 
     /// <summary>
     /// Sections are keyed by section name. The implementation is chosen by ConfigType, either INI
@@ -64,5 +64,20 @@ namespace Common.ConfigurationReader
         void SetValue(string Section, string Key, double Value);
 
 
+    }
+
+    public static class ProfileExtensions
+    {
+        /// <summary>
+        /// Typed read through the string overload: the stored text converted to T, or Default.
+        /// </summary>
+        public static T GetValue<T>(this IProfile profile, string Section, string Key, T Default)
+        {
+            string value = profile.GetValue(Section, Key, string.Empty);
+            if (string.IsNullOrEmpty(value))
+                return Default;
+            try { return (T)System.Convert.ChangeType(value, typeof(T), System.Globalization.CultureInfo.InvariantCulture); }
+            catch (System.FormatException) { return Default; }
+        }
     }
 }

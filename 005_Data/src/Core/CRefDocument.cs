@@ -7,7 +7,6 @@ using System.Windows.Forms;
 using System.Data;
 using System.Diagnostics;
 using Common;
-using Common.Model;
 using Common.Multilang;
 using VELRELIN.ICore.Interfaces;
 using System.Text;

@@ -6,7 +6,6 @@ using System.Text;
 using System.Xml;
 
 using VELRELIN.ICore.Data;
-using VELRELIN.ICore.Helpers;
 using VELRELIN.ICore.Interfaces;
 
 using ConfigManager = Config.ConfigManager;

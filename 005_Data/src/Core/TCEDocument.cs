@@ -7,11 +7,8 @@ using System.Windows.Forms;
 using Common;
 using Common.Multilang;
 using Data.Gradual;
-using VELRELIN.ICore.Config;
 using VELRELIN.ICore.Data;
 using VELRELIN.ICore.Interfaces;
-using VELRELIN.ICore.Util;
-using VELRELIN.ICore.Util.LogicalProposition;
 
 namespace Data.Core
 {

@@ -1,7 +1,6 @@
 using System.Collections.Generic;
 using System.Data;
 
-using Common.Model;
 using Common.Multilang;
 using VELRELIN.ICore.Interfaces;
 

@@ -569,7 +569,7 @@ namespace VELRELIN.ICore.Data
         /// arguments. The given children are marked with the resulting read-only value, but their
         /// ParentTag is not set here. ID starts at -1.
         /// </summary>
-        public UserTagName(UserTagName parentTag, string tagName, string dataType, bool needExpand, System.Collections.Generic.List<UserTagName> childTagNameList, bool isReadOnly = false, bool isSystemTag = false, bool isMicro800 = false)
+        public UserTagName(UserTagName parentTag, string tagName, string dataType, bool needExpand, System.Collections.Generic.List<UserTagName> childTagNameList = null, bool isReadOnly = false, bool isSystemTag = false, bool isMicro800 = false)
         {
             this.parentTag = parentTag;
             id = -1;
@@ -780,6 +780,8 @@ namespace VELRELIN.ICore.Data
     {
         Collapsed = 0,
         Expanded = 1,
+        Plus = Collapsed,
+        Minus = Expanded,
     }
 
     #endregion
