@@ -638,7 +638,7 @@ namespace Config
         /// </summary>
         /// <param name="hostPLCName"></param>
         /// <returns></returns>
-        private string GetConfigFile(string hostPLCName)
+        public string GetConfigFile(string hostPLCName)
         {
             try
             {

@@ -20,7 +20,7 @@ namespace Data
         /// Strings are refreshed for the current language before the text and title are set, so
         /// UpdateStrings does not overwrite the error text passed in.
         /// </summary>
-        internal void ShowDialog(IWin32Window dummyWindow, string error, string title, System.Drawing.Icon icon)
+        public void ShowDialog(IWin32Window dummyWindow, string error, string title, System.Drawing.Icon icon)
         {
             ResourceManager.Instance.UpdateStrings(this);
             // The icon is required; a null icon throws here before the dialog opens.

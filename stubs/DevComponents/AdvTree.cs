@@ -524,7 +524,7 @@ namespace DevComponents.AdvTree
             {
                 CreateParams cp = base.CreateParams;
                 // Cells are laid out under fixed column headers, so the tree must not scroll sideways.
-                if (Owner.Columns.Count > 0) cp.Style |= TVS_NOHSCROLL;
+                if (Owner != null && Owner.Columns.Count > 0) cp.Style |= TVS_NOHSCROLL;
                 return cp;
             }
         }

@@ -605,8 +605,12 @@ namespace DevComponents.DotNetBar
         /// <summary>Hosts the text box; with Stretch it takes the width the other items leave free.</summary>
         private sealed class TextBoxHost : ToolStripControlHost
         {
-            public TextBoxHost() : base(new WatermarkTextBox { BorderStyle = BorderStyle.FixedSingle, Width = 100 })
+            private const int FixedWidth = 100;
+            private const int MinStretchWidth = 40;
+
+            public TextBoxHost() : base(new WatermarkTextBox { BorderStyle = BorderStyle.FixedSingle, Width = FixedWidth })
             {
+                AutoSize = true;
             }
 
             public TextBoxItem Item { get; set; }
@@ -615,18 +619,18 @@ namespace DevComponents.DotNetBar
 
             public override Size GetPreferredSize(Size constrainingSize)
             {
-                Size size = base.GetPreferredSize(constrainingSize);
+                int height = base.GetPreferredSize(constrainingSize).Height;
                 ToolStrip owner = Owner;
                 if (Item == null || !Item.Stretch || owner == null || owner.Orientation != Orientation.Horizontal)
-                    return size;
+                    return new Size(FixedWidth, height);
                 int used = 0;
                 foreach (ToolStripItem other in owner.Items)
                 {
                     if (other == this || !other.Available) continue;
-                    used += other.GetPreferredSize(Size.Empty).Width + other.Margin.Horizontal;
+                    used += (other.AutoSize ? other.GetPreferredSize(Size.Empty).Width : other.Width) + other.Margin.Horizontal;
                 }
                 int free = owner.DisplayRectangle.Width - used - Margin.Horizontal - 2;
-                return new Size(Math.Max(size.Width, free), size.Height);
+                return new Size(Math.Max(MinStretchWidth, free), height);
             }
         }
 

@@ -170,19 +170,19 @@ namespace DevComponents.DotNetBar
         public string TitleText
         {
             get { return titleText; }
-            set { titleText = value ?? string.Empty; frame.Invalidate(); }
+            set { titleText = value ?? string.Empty; frame?.Invalidate(); }
         }
 
         public int TitleHeight
         {
             get { return titleHeight; }
-            set { titleHeight = Math.Max(0, value); frame.Recalculate(); }
+            set { titleHeight = Math.Max(0, value); frame?.Recalculate(); }
         }
 
         protected override void WndProc(ref Message m)
         {
             base.WndProc(ref m);
-            frame.AfterMessage(ref m);
+            frame?.AfterMessage(ref m);
         }
 
         private void PaintTitle(Graphics g, Rectangle window, Rectangle client)
@@ -203,7 +203,7 @@ namespace DevComponents.DotNetBar
         protected override void OnFontChanged(EventArgs e)
         {
             base.OnFontChanged(e);
-            frame.Invalidate();
+            frame?.Invalidate();
         }
     }
 
@@ -274,6 +274,9 @@ namespace DevComponents.DotNetBar
         private const uint SWP_NOSIZE = 0x1, SWP_NOMOVE = 0x2, SWP_NOZORDER = 0x4, SWP_NOACTIVATE = 0x10, SWP_FRAMECHANGED = 0x20;
         private const uint RDW_INVALIDATE = 0x1, RDW_FRAME = 0x400;
 
+        // The frame uses Win32 window messages; elsewhere (e.g. Mono on Linux) the control stays a plain panel.
+        private static readonly bool IsWindows = Environment.OSVersion.Platform == PlatformID.Win32NT;
+
         private readonly Control owner;
         private readonly Func<Padding> insets;
         private readonly Action<Graphics, Rectangle, Rectangle> paint;
@@ -291,6 +294,7 @@ namespace DevComponents.DotNetBar
         /// <summary>Called after the control's default handling of a message.</summary>
         public void AfterMessage(ref Message m)
         {
+            if (!IsWindows) return;
             if (m.Msg == WM_NCCALCSIZE)
             {
                 Padding p = insets();
@@ -315,14 +319,14 @@ namespace DevComponents.DotNetBar
         /// <summary>Makes Windows recompute the client area (after the caption size changed).</summary>
         public void Recalculate()
         {
-            if (owner.IsHandleCreated)
+            if (IsWindows && owner.IsHandleCreated)
                 SetWindowPos(owner.Handle, IntPtr.Zero, 0, 0, 0, 0, SWP_NOSIZE | SWP_NOMOVE | SWP_NOZORDER | SWP_NOACTIVATE | SWP_FRAMECHANGED);
         }
 
         /// <summary>Repaints the caption and border.</summary>
         public void Invalidate()
         {
-            if (owner.IsHandleCreated)
+            if (IsWindows && owner.IsHandleCreated)
                 RedrawWindow(owner.Handle, IntPtr.Zero, IntPtr.Zero, RDW_FRAME | RDW_INVALIDATE);
         }
 
@@ -436,7 +440,7 @@ namespace DevComponents.DotNetBar.Controls
         public bool DrawTitleBox
         {
             get { return drawTitleBox; }
-            set { drawTitleBox = value; frame.Invalidate(); }
+            set { drawTitleBox = value; frame?.Invalidate(); }
         }
 
         [DesignerSerializationVisibility(DesignerSerializationVisibility.Content)]
@@ -454,8 +458,8 @@ namespace DevComponents.DotNetBar.Controls
             {
                 bool hadTitle = !string.IsNullOrEmpty(base.Text);
                 base.Text = value;
-                if (hadTitle != !string.IsNullOrEmpty(value)) frame.Recalculate();
-                else frame.Invalidate();
+                if (hadTitle != !string.IsNullOrEmpty(value)) frame?.Recalculate();
+                else frame?.Invalidate();
             }
         }
 
@@ -466,13 +470,13 @@ namespace DevComponents.DotNetBar.Controls
         protected override void WndProc(ref Message m)
         {
             base.WndProc(ref m);
-            frame.AfterMessage(ref m);
+            frame?.AfterMessage(ref m);
         }
 
         protected override void OnFontChanged(EventArgs e)
         {
             base.OnFontChanged(e);
-            frame.Recalculate();
+            frame?.Recalculate();
         }
 
         private void PaintFrame(Graphics g, Rectangle window, Rectangle client)

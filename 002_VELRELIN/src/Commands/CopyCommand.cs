@@ -3,7 +3,6 @@ using System.Collections.Generic;
 using System.Windows.Forms;
 using Common;
 using Common.Multilang;
-using TCE.Config.Model;
 using VELRELIN.Controls;
 using VELRELIN.ICore.Data;
 

@@ -5,9 +5,9 @@ using Common;
 using Common.Multilang;
 using Data;
 using Data.Core;
-using TCE.Config.Model;
 using VELRELIN.ICore.Data;
 using VELRELIN.ICore.Interfaces;
+using Multilang = Common.Multilang;
 
 namespace VELRELIN.Commands
 {
@@ -70,7 +70,7 @@ namespace VELRELIN.Commands
             {
                 DataTable dt = DocMgr.ActiveDocument.AssociatedDataTables("DeviceTable");
                 string selectStr = string.Empty;
-                IDevice_CrossREF dev = null;
+                IDevice dev = null;
                 DataRow[] returndvc;
                 string devAllocNum = string.Empty;
                 Copy copyInfo;
@@ -98,7 +98,7 @@ namespace VELRELIN.Commands
                         devAllocNum = returndvc[0][2].ToString();
                         if (!docMgr.ActiveDevices.TryGetValue(key, out dev))
                         {
-                            dev = new Device_CrossREF(devAllocNum);
+                            dev = new Device(devAllocNum);
                             dev.Key = key.ToString().Replace(" ", "");
                         }
 

@@ -10,6 +10,7 @@ using Common;
 using Common.Multilang;
 using VELRELIN.Core;
 using VELRELIN.ICore.Interfaces;
+using Multilang = Common.Multilang;
 
 namespace VELRELIN.Commands
 {
@@ -20,7 +21,7 @@ namespace VELRELIN.Commands
     {
         #region Private Variables
 
-        private Dictionary<string, IDevice_CrossREF> devices;
+        private Dictionary<string, IDevice> devices;
 
         /// <summary>
         /// These values must match the order of entries in the localized save filter, since
@@ -93,7 +94,7 @@ namespace VELRELIN.Commands
             }
             set
             {
-                devices = value as Dictionary<string, IDevice_CrossREF>;
+                devices = value as Dictionary<string, IDevice>;
             }
         }
         #endregion
@@ -125,7 +126,7 @@ namespace VELRELIN.Commands
             {
                 using (StreamWriter sw = new StreamWriter(fileName, false, encoding))
                 {
-                    IDevice_CrossREF device;
+                    IDevice device;
                     string commentString = string.Empty;
                     foreach (string key in keys)
                     {

@@ -7,13 +7,13 @@ using System.Text;
 using System.Text.RegularExpressions;
 using System.Windows.Forms;
 using Common;
-using CrossReference;
+using TCE.Window;
 using Data;
 using Data.Core;
-using TCE.Config.Model;
 using VELRELIN.Core;
 using VELRELIN.ICore.Data;
 using VELRELIN.ICore.Interfaces;
+using Multilang = Common.Multilang;
 
 namespace VELRELIN.Commands
 {
@@ -156,7 +156,7 @@ namespace VELRELIN.Commands
             {
                 TCEValidator tVal = new TCEValidator();
                 DataTable dt = DocMgr.ActiveDocument.AssociatedDataTables("DeviceTable");
-                IDevice_CrossREF dev = null;
+                IDevice dev = null;
                 string key = string.Empty;
                 // The key is the allocation number column, falling back to the other column when
                 // it is empty.
@@ -193,7 +193,7 @@ namespace VELRELIN.Commands
                 else
                     returndvc = new DataRow[0];
                 tVal.State = TCEManager.Instance.Devices;
-                dev = new Device_CrossREF(key);
+                dev = new Device(key);
                 dev.Key = key.Replace(" ", "");
                 // A .DEV file has no tag column: its second field is the comment and the existing
                 // tag is kept.
@@ -218,7 +218,7 @@ namespace VELRELIN.Commands
                                 dev.Tag = returndvc[0][3].ToString();
                             else if (returndvc.Length == 0)
                             {
-                                IDevice_CrossREF device_CrossREF = null;
+                                IDevice device_CrossREF = null;
                                 // With no grid row, an existing tag is kept when the file's tag
                                 // field is empty.
                                 if (TCEManager.Instance.Devices.TryGetValue(drData[0].ToString().Replace(" ", ""), out device_CrossREF))
@@ -247,7 +247,7 @@ namespace VELRELIN.Commands
                                 dev.Tag = returndvc[0][3].ToString();
                             else if (returndvc.Length == 0)
                             {
-                                IDevice_CrossREF device_CrossREF = null;
+                                IDevice device_CrossREF = null;
                                 if (TCEManager.Instance.Devices.TryGetValue(drData[1].ToString().Replace(" ", ""), out device_CrossREF))
                                 {
                                     if (!string.IsNullOrEmpty(device_CrossREF.Tag) && string.IsNullOrEmpty(drData[0].ToString()))
@@ -290,7 +290,7 @@ namespace VELRELIN.Commands
                 {
                     dev.TagFileName = docMgr.ActiveDocument.TagFileName;
                     dev.ProgramFileName = docMgr.ActiveDocument.PrgFileName;
-                    VELRELIN.ICore.Interfaces.IDevice_CrossREF existingDevice = null;
+                    VELRELIN.ICore.Interfaces.IDevice existingDevice = null;
                     // Auto import never overwrites a stored device's tag; an existing device keeps
                     // its tag even when the file has one.
                     if (autoImport && TCEManager.Instance.Devices.TryGetValue(dev.Key, out existingDevice))

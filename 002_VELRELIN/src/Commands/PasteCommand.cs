@@ -24,7 +24,7 @@ namespace VELRELIN.Commands
 
         public PasteCommand() 
         {             
-            DocMgr = TCE.TCEManager.Instance.DocMgr;
+            DocMgr = TCEManager.Instance.DocMgr;
         }
 
         #region ICommand
@@ -32,7 +32,7 @@ namespace VELRELIN.Commands
         public bool Execute()
         {
             DataRow[] dr = null;
-            VELRELIN.ICore.Interfaces.IDevice_CrossREF device = null;
+            VELRELIN.ICore.Interfaces.IDevice device = null;
 
             DataTable dt = DocMgr.ActiveDocument.AssociatedDataTables("DeviceTable");
             VELRELIN.Core.TCEValidator validator = new Core.TCEValidator();
@@ -141,7 +141,7 @@ namespace VELRELIN.Commands
                 validCheck = false;
                 // Reads through DefaultView, so rowIndex follows the sorted and filtered order the
                 // user sees, not the raw row order.
-                device = new VELRELIN.ICore.Data.Device_CrossREF(dt.DefaultView[rowIndex][2].ToString().ToString(),
+                device = new VELRELIN.ICore.Data.Device(dt.DefaultView[rowIndex][2].ToString().ToString(),
                     dt.DefaultView[rowIndex][3].ToString().ToString(), dt.DefaultView[rowIndex][4].ToString().ToString());
 
                 device.Key = dt.DefaultView[rowIndex][7].ToString();
@@ -179,7 +179,7 @@ namespace VELRELIN.Commands
                     }
                     catch (System.Exception ex)
                     {
-                        MessageBox.Show(ex.Message, TCE.Common.Multilang.ResourceManager.Instance.GetString("TAG_COMMENT_EDITOR_0"), MessageBoxButtons.OK, MessageBoxIcon.Error, MessageBoxDefaultButton.Button1);
+                        MessageBox.Show(ex.Message, Common.Multilang.ResourceManager.Instance.GetString("TAG_COMMENT_EDITOR_0"), MessageBoxButtons.OK, MessageBoxIcon.Error, MessageBoxDefaultButton.Button1);
                         // Skips UpdateDevice for this row only. The loop continues with the next
                         // row.
                         validCheck = true;

@@ -13,12 +13,11 @@ using VELRELIN.ICore.Data;
 using Common.Defines;
 using Common.Multilang;
 using System.Globalization;
-using VELRELIN.Core.AutoSelectDataType;
 using VELRELIN.Controls;
-using VELRELIN.Core.ReferenceDataType;
 using DevComponents.DotNetBar.Metro.Theming;
 using DevComponents.DotNetBar.Rendering;
 using DevComponents.DotNetBar;
+using Multilang = Common.Multilang;
 
 namespace VELRELIN.Controls
 {

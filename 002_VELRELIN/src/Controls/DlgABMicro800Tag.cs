@@ -12,7 +12,6 @@ using DevComponents.DotNetBar;
 using TALVINIA.TCE.ExceptionManager.ErrorLogHandler;
 using VELRELIN.Core;
 using VELRELIN.ICore.Data;
-using VELRELIN.ICore.SharedResources;
 using WLRNV4CommonDialog.Constants;
 using VELRELIN.ICore.EvtArgs;
 using System.Linq;

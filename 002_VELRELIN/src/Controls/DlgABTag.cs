@@ -7,7 +7,6 @@ using DevComponents.DotNetBar;
 using DevComponents.DotNetBar.Controls;
 using Data.Core;
 using Common.ConfigurationReader;
-using Common.User.DataType;
 using Common.Multilang;
 using System.Text;
 using System.Text.RegularExpressions;

@@ -7,11 +7,10 @@ using Common.Defines;
 using Common.Multilang;
 using DevComponents.DotNetBar;
 using DevComponents.DotNetBar.Controls;
-using CrossReference;
+using TCE.Window;
 using VELRELIN.ICore;
 using VELRELIN.ICore.Interfaces;
 using VELRELIN.ICore.Data;
-using Config.Defines;
 
 namespace VELRELIN.Controls
 {

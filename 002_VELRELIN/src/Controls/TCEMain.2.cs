@@ -4,7 +4,7 @@ using System.Windows.Forms;
 using System.Collections.Generic;
 using Common;
 using Common.DataViewAutoFilter;
-using CrossReference;
+using TCE.Window;
 using System.Xml;
 using System.Data;
 using System.Drawing;

@@ -439,8 +439,8 @@ namespace VELRELIN.Controls
         private bool ReplaceDevice(IDeviceProperty deviceProperty, System.Data.DataTable dtDeviceTable, string newAllocNo, string EditedAllocNo)
         {
             string DeviceAddresOrg = string.Empty;
-            IDevice_CrossREF oldDevice = null;
-            IDevice_CrossREF newDevice = null;
+            IDevice oldDevice = null;
+            IDevice newDevice = null;
 
             string DeviceAddress = string.Empty;
             string OldDeviceAddress = string.Empty;
@@ -471,7 +471,7 @@ namespace VELRELIN.Controls
             // fall back to empty strings.
             if (!this.Devices.TryGetValue(EditedAllocNo.Replace(" ", ""), out oldDevice))
             {
-                oldDevice = new Device_CrossREF(EditedAllocNo, OldDeviceAddress,   DeviceAddressOrg);
+                oldDevice = new Device(EditedAllocNo, OldDeviceAddress,   DeviceAddressOrg);
                 oldDevice.DeviceType = DeviceType;
 
                 // Convert.ToInt32 on the description text throws on a non-numeric string. The
@@ -482,7 +482,7 @@ namespace VELRELIN.Controls
             }
             if (!this.Devices.TryGetValue(newAllocNo.Replace(" ", ""), out newDevice))
             {
-                newDevice = new Device_CrossREF(newAllocNo, string.Empty, string.Empty);
+                newDevice = new Device(newAllocNo, string.Empty, string.Empty);
                 newDevice.DeviceType = (DeviceAddresOrg == string.Empty ? deviceProperty.DisplayText : DeviceAddresOrg); 
                 newDevice.Used = 0;
                 newDevice.Key = newAllocNo.Replace(" ", "");
@@ -590,7 +590,7 @@ namespace VELRELIN.Controls
             DocMgr.UpdateDevice(oldDevice);
             DocMgr.UpdateDevice(newDevice);
 
-            IDevice_CrossREF newDeviceAfterReplace = this.DocMgr.getDevice(newAllocNo);
+            IDevice newDeviceAfterReplace = this.DocMgr.getDevice(newAllocNo);
             // The count shown is the number of cross-references now on the new address, read back
             // after the update. It is not the number that were moved, and no message appears when
             // it is zero.

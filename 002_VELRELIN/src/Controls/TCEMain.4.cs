@@ -8,19 +8,16 @@ using TCE.Window;
 using Common.Multilang;
 
 using System.Text;
-using CrossReference;
 using System.Collections.Generic;
 using VELRELIN.ICore.Interfaces;
 using Data;
 using System.Diagnostics;
 using Common;
 using System.Data.OleDb;
-using Common.Commands;
 using Common.DataViewAutoFilter;
 using VELRELIN.Commands;
 using VELRELIN.ICore.Data;
 
-using TCE.Code_Editor;
 using System.Xml;
 using DevComponents.DotNetBar.Controls;
 using System.Globalization;
@@ -169,12 +166,12 @@ namespace VELRELIN.Controls
                 {
                     this.DockCrossRefWindow(sender, e);
                     //-------Get cross ref details
-                    Device_CrossREF device = this.ExtractDeviceFromRow(e.RowIndex);
+                    Device device = this.ExtractDeviceFromRow(e.RowIndex);
                     // The window is pointed at the first reference only. A device with no
                     // references docks the window but leaves its content unchanged.
                     if (device.CrossRefList.Count > 0)
                     {
-                        CrossReference_CrossREF crossref = device.CrossRefList[0];
+                        CrossReference crossref = device.CrossRefList[0];
                         if (this.delUsedColClicked != null)
                             this.delUsedColClicked(crossref);
                     }
@@ -275,7 +272,7 @@ namespace VELRELIN.Controls
                 newRow[7] = this.TCEGridView[10, RowIndex].Value.ToString().Replace(" ", "") + String.Format("{0}{1:00}", ".", cnt);
                 newRow[5] = "0";
                 newRow[9] = this.TCEGridView[10, RowIndex].Value.ToString() + String.Format("{0}{1:00}", ".", cnt);
-                IDevice_CrossREF device = null;
+                IDevice device = null;
                 if (this.Devices != null && this.Devices.TryGetValue(newRow[9].ToString().Replace(" ", ""), out device))
                 {
                     newRow[5] = device.CrossRefList.Count;
@@ -469,7 +466,7 @@ namespace VELRELIN.Controls
             if (OperandCombo.Text == ResourceManager.Instance.GetString("UNALLOCATED_TAG_NAME") && string.IsNullOrEmpty(TCEGridView[4,
                     TCEGridView.CurrentCell.RowIndex].Value.ToString()))
                 return;
-            Device_CrossREF selectedDevice = this.ExtractDeviceFromRow(TCEGridView.CurrentCell.RowIndex);
+            Device selectedDevice = this.ExtractDeviceFromRow(TCEGridView.CurrentCell.RowIndex);
             // Pseudo-entries from the unallocated and out-of-range lists give the window the full
             // list, with this device's position in it.
             if (TCEGridView[2, TCEGridView.CurrentCell.RowIndex].Value.ToString() == ResourceManager.Instance.GetString("UNALLOCATED_TAG_NAME") || TCEGridView[2, TCEGridView.CurrentCell.RowIndex].Value.ToString()==ResourceManager.Instance.GetString("INVALID_OUT_OF_OPERAND_RANGE"))
@@ -495,7 +492,7 @@ namespace VELRELIN.Controls
                     TCEGridView.CurrentCell.RowIndex].Value.ToString()))
                 return;
 
-            Device_CrossREF selectedDevice = this.ExtractDeviceFromRow(TCEGridView.CurrentCell.RowIndex);
+            Device selectedDevice = this.ExtractDeviceFromRow(TCEGridView.CurrentCell.RowIndex);
             if (TCEGridView[2, TCEGridView.CurrentCell.RowIndex].Value.ToString() == ResourceManager.Instance.GetString("UNALLOCATED_TAG_NAME") || TCEGridView[2, TCEGridView.CurrentCell.RowIndex].Value.ToString() == ResourceManager.Instance.GetString("INVALID_OUT_OF_OPERAND_RANGE"))
             {
                 //-----Populate the list fro the CRW
@@ -533,7 +530,7 @@ namespace VELRELIN.Controls
         {
             if (!string.IsNullOrEmpty(deviceKey))
             {
-                Device_CrossREF selectedDevice = this.ExtractDevice(deviceKey);
+                Device selectedDevice = this.ExtractDevice(deviceKey);
                 IDeviceProperty devProperty = DocMgr.GetDeviceProperty(DocMgr.ActiveDocument,selectedDevice.AllocationNo, false);
                 int index;
                 // An empty allocation number uses the unallocated list. An allocation with no
@@ -591,13 +588,13 @@ namespace VELRELIN.Controls
         /// The index counts only rows found in Devices. It stays 0 when the key is not found, and
         /// null is returned when nothing matches.
         /// </summary>
-        private List<IDevice_CrossREF> getUnAllocatedTagListforCRW(out int index, string key, string deviceType)
+        private List<IDevice> getUnAllocatedTagListforCRW(out int index, string key, string deviceType)
         {
             int i = -1;
             index = 0;
             string str = string.Format("[{0}] LIKE '{1}'", ResourceManager.Instance.GetString("OPERAND_TYPE_0"), deviceType);
             DataRow[] rowd = this.GenericTable.Select(str);
-            List<IDevice_CrossREF> devList = new List<IDevice_CrossREF>();
+            List<IDevice> devList = new List<IDevice>();
 
 
             foreach (DataRow rw in rowd)
@@ -607,7 +604,7 @@ namespace VELRELIN.Controls
                 if (Devices.ContainsKey(rw[7].ToString()))
                 {
                     i++;
-                    IDevice_CrossREF dev = Devices[rw[7].ToString()];
+                    IDevice dev = Devices[rw[7].ToString()];
                     if (key == dev.Key)
                         index = i;
                     devList.Add(dev);
@@ -622,18 +619,18 @@ namespace VELRELIN.Controls
 
         }
 
-        private List<IDevice_CrossREF> getUnAllocatedTagList(out int index, string key)
+        private List<IDevice> getUnAllocatedTagList(out int index, string key)
         {
             int i = -1;
             index = 0;
-            List<IDevice_CrossREF> devList = new List<IDevice_CrossREF>();
+            List<IDevice> devList = new List<IDevice>();
 
             foreach (DataGridViewRow gdRow in this.TCEGridView.Rows)
             {
                 if (Devices.ContainsKey(gdRow.Cells[8].Value.ToString()))
                 {
                     i++;
-                    IDevice_CrossREF dev = Devices[gdRow.Cells[8].Value.ToString()];
+                    IDevice dev = Devices[gdRow.Cells[8].Value.ToString()];
                     if (key == dev.Key)
                         index = i;
                     devList.Add(dev);

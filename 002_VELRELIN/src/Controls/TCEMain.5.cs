@@ -14,7 +14,7 @@ using System.Windows.Forms;
 using VELRELIN.ICore;
 using VELRELIN.ICore.Data;
 using VELRELIN.ICore.Interfaces;
-using TCE.UserControls;
+using Multilang = Common.Multilang;
 
 namespace VELRELIN.Controls
 {
@@ -219,7 +219,7 @@ namespace VELRELIN.Controls
         {
             try
             {
-                IDevice_CrossREF ic = null;
+                IDevice ic = null;
                 Dictionary<string, int> AdditionalMatchedDeviceDictionary = new Dictionary<string, int>();
                 int i = 0;
 
@@ -274,7 +274,7 @@ namespace VELRELIN.Controls
                     for (int j = TCEGridView.FirstDisplayedCell.RowIndex; j < i; j++)
                     {
                         DataGridViewRow dr = TCEGridView.Rows[j];
-                        IDevice_CrossREF idc = null;
+                        IDevice idc = null;
                         try
                         {
                             // If this lookup throws, devProp keeps its previous value, which is

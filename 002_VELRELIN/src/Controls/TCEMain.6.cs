@@ -4,7 +4,6 @@ using System.Windows.Forms;
 using Common;
 using DevComponents.DotNetBar;
 using VELRELIN.Commands;
-using TCE.Config.Model;
 using VELRELIN.Core;
 using VELRELIN.ICore.Data;
 using VELRELIN.ICore.Interfaces;
@@ -23,7 +22,7 @@ namespace VELRELIN.Controls
         /// <summary>
         /// Raised with the cross reference of the row whose used column was clicked.
         /// </summary>
-        public delegate void DelUsedColClicked(CrossReference_CrossREF crossReference);
+        public delegate void DelUsedColClicked(CrossReference crossReference);
         public delegate void FuncOptionalTagValidate(string intputTag);
         private delegate void ReconstructDataGrid();
     }

@@ -5,7 +5,6 @@ namespace VELRELIN.Controls
         /// <summary> 
         /// Required designer variable.
         /// </summary>
-        private System.ComponentModel.IContainer components = null;
 
         #region Component Designer generated code
 
@@ -780,71 +779,8 @@ namespace VELRELIN.Controls
 
         #endregion
 
-        private System.Windows.Forms.DataGridViewImageColumn dataGridViewImageColumn1;
         #region Component Designer generated code
 
-        private DevComponents.DotNetBar.Controls.DataGridViewX TCEGridView;
-        private System.Windows.Forms.ContextMenuStrip ctxtGridMenu;
-        private System.Windows.Forms.ToolStripMenuItem mnuCut;
-        private System.Windows.Forms.ToolStripMenuItem mnuCopy;
-        private System.Windows.Forms.ToolStripMenuItem mnuPaste;
-        private System.Windows.Forms.ToolStripSeparator toolStripSeparator1;
-        private System.Windows.Forms.ToolStripMenuItem mnuDelete;
-        private System.Windows.Forms.ToolStripSeparator toolStripSeparator4;
-        private System.Windows.Forms.ToolStripMenuItem mnuFind;
-        private System.Windows.Forms.ToolStripSeparator toolStripSeparator2;
-        private System.Windows.Forms.ToolStripMenuItem mnuShowHide;
-        private System.Windows.Forms.ToolStripMenuItem mnuCrossReference;
-        private System.Windows.Forms.ToolStripMenuItem mnuImport;
-        private System.Windows.Forms.ToolStripMenuItem mnuExport;
-        private System.Windows.Forms.ToolStripSeparator toolStripSeparator3;
-        private DevComponents.DotNetBar.Bar ToolBar;
-        private DevComponents.DotNetBar.ButtonItem Cut;
-        private DevComponents.DotNetBar.ButtonItem Copy;
-        private DevComponents.DotNetBar.ButtonItem Paste;
-        private DevComponents.DotNetBar.ButtonItem Delete;
-        private DevComponents.DotNetBar.ButtonItem Import;
-        private DevComponents.DotNetBar.ButtonItem Export;
-        private DevComponents.DotNetBar.ButtonItem CrossRef;
-        private System.Windows.Forms.DataGridViewImageColumn ColImage;
-        private System.Windows.Forms.ToolStripMenuItem mnuShowHideTag;
-        private System.Windows.Forms.ToolStripMenuItem mnuShowHideDatatype;
-        private System.Windows.Forms.ToolStripMenuItem mnuShowHideComment;
-        private System.Windows.Forms.ToolStripSeparator mnuSeparatorOnTop;
-        private System.Windows.Forms.ToolStripMenuItem mnuOnTop;
-        private DevComponents.DotNetBar.Bar FindBar;
-        private DevComponents.DotNetBar.ButtonItem FindClose;
-        private DevComponents.DotNetBar.LabelItem FindLabel;
-        private DevComponents.DotNetBar.TextBoxItem FindBox;
-        private DevComponents.DotNetBar.ButtonItem FindFilter;
-        private DevComponents.DotNetBar.ButtonItem FindPrev;
-        private DevComponents.DotNetBar.ButtonItem FindNext;
-        private DevComponents.DotNetBar.ButtonItem buttonItem1;
-        private DevComponents.AdvTree.AdvTree TCETreeView;
-        private DevComponents.AdvTree.NodeConnector nodeConnector1;
-        private DevComponents.DotNetBar.ElementStyle elementStyle1;
-        private DevComponents.AdvTree.ColumnHeader TagName;
-        private DevComponents.AdvTree.ColumnHeader DataType;
-        private DevComponents.AdvTree.ColumnHeader Used;
-        private DevComponents.DotNetBar.ElementStyle elementStyle2;
-        private DevComponents.DotNetBar.ButtonItem btnAddABTag;
-        private DevComponents.DotNetBar.ButtonItem btnEditABTag;
-        private DevComponents.DotNetBar.ElementStyle elementStyle3;
-        private System.Windows.Forms.Panel panel1;
-        private System.Windows.Forms.ToolTip TCEMainTooltip;
-        private System.Windows.Forms.Panel Findpanel;
-        private System.Windows.Forms.TableLayoutPanel tableLayoutPanel1;
-        private System.Windows.Forms.ImageList imgGrid;
-        private System.Windows.Forms.ToolStripMenuItem mnuDeviceAddressformat;
-        private System.Windows.Forms.ToolStripSeparator toolStripSeparator5;
-        private System.Windows.Forms.ToolStripSeparator toolStripSeparator6;
-        private System.Windows.Forms.ToolStripMenuItem mnuAllenBradleyFormat;
-        private System.Windows.Forms.ToolStripMenuItem mnuIDECPLCFormat;
-        private DevComponents.DotNetBar.Bar FindBarCheckBox;
-        private DevComponents.DotNetBar.CheckBoxItem chkAllocation;
-        private DevComponents.DotNetBar.CheckBoxItem chkTag;
-        private DevComponents.DotNetBar.CheckBoxItem chkCommnet;
-        private DevComponents.DotNetBar.CheckBoxItem chkHideTag;
         #endregion
     }
 }

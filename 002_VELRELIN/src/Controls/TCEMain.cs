@@ -13,15 +13,11 @@ using VELRELIN.ICore.Interfaces;
 using VELRELIN.Core;
 using Config;
 using DevComponents.AdvTree;
-using Common.SupportClass;
-using Common.Commands;
 using Common;
 using Common.Multilang;
-using Core.VBConversions;
 using TCE.Properties;
-using VELRELIN.Core.CrossRefWindow;
 using DevComponents.DotNetBar;
-using CrossReference;
+using TCE.Window;
 using CONST = Common.Defines.CONST;
 using DataGridViewWatermarkCell = Common.DataViewAutoFilter.DataGridViewWatermarkCell;
 using DocumentManager = Data.DocumentManager;
@@ -220,7 +216,7 @@ namespace VELRELIN.Controls
             set { dtGeneric = value; }
         }
 
-        private Dictionary<string, IDevice_CrossREF> Devices
+        private Dictionary<string, IDevice> Devices
         {
             get { return DocMgr.ActiveDocument.Devices; }
         }
@@ -272,12 +268,12 @@ namespace VELRELIN.Controls
         /// </summary>
         /// <param name="RowIndex">RowIndex</param>
         /// <returns>TCE device from datagrid</returns>
-        private Device_CrossREF ExtractDeviceFromRow(int RowIndex)
+        private Device ExtractDeviceFromRow(int RowIndex)
         {
             try
             {
-                IDevice_CrossREF device0;
-                Device_CrossREF device = new Device_CrossREF();
+                IDevice device0;
+                Device device = new Device();
                 // Column 8 holds the device key. Dictionary keys are stored without spaces, so the
                 // lookup strips them while the Key assigned later keeps the grid text as shown.
                 string keyStr = TCEGridView[8, RowIndex].Value.ToString();//Device key
@@ -296,7 +292,7 @@ namespace VELRELIN.Controls
                     device.Bit = device0.Bit;
                     device.PortNo = device0.PortNo;
                     device.DeviceType = device0.DeviceType;
-                    foreach (CrossReference_CrossREF CR in device0.CrossRefList)
+                    foreach (CrossReference CR in device0.CrossRefList)
                     {
                         device.CrossRefList.Add(CR.Clone());
                     }
@@ -327,12 +323,12 @@ namespace VELRELIN.Controls
         /// allocation number and key are the raw key text, with an empty tag and comment.
         /// DeviceType is worked out here rather than copied.
         /// </summary>
-        public Device_CrossREF ExtractDevice(string keyStr)
+        public Device ExtractDevice(string keyStr)
         {
             try
             {
-                IDevice_CrossREF device0;
-                Device_CrossREF device = new Device_CrossREF();
+                IDevice device0;
+                Device device = new Device();
 
                 if (Devices.TryGetValue(keyStr.Replace(" ", ""), out device0)) //load device from device dictionary
                 {
@@ -347,7 +343,7 @@ namespace VELRELIN.Controls
                     device.DeviceID = device0.DeviceID;
                     device.Bit = device0.Bit;
                     device.PortNo = device0.PortNo;
-                    foreach (CrossReference_CrossREF CR in device0.CrossRefList)
+                    foreach (CrossReference CR in device0.CrossRefList)
                     {
                         device.CrossRefList.Add(CR.Clone());
                     }
@@ -627,7 +623,7 @@ namespace VELRELIN.Controls
 
                 // ExtractDeviceFromRow returns null on failure, and the next line dereferences the
                 // result.
-                Device_CrossREF dev = ExtractDeviceFromRow(hitTest.RowIndex);
+                Device dev = ExtractDeviceFromRow(hitTest.RowIndex);
                 // The drag payload is the device serialized as XML text, carrying the tag file
                 // name of the active program, and it is offered only as a copy.
                 dev.ProgramFileName = DocMgr.ActiveDocument.PrgFile.TagFileName;

@@ -4,9 +4,9 @@ using System.Collections.Generic;
 using System.Linq;
 using System.Text.RegularExpressions;
 using System.Xml;
-using TCE.Common.Utility;
+using Common.Utility;
 using VELRELIN.ICore.Data;
-using TCE.Data.Core;
+using Data.Core;
 
 namespace VELRELIN.Core
 {

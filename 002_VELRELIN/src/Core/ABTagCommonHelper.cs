@@ -1,8 +1,7 @@
 using Common;
 using Common.Utility;
-using Core.Data;
-using Core.Data.Core;
-using TALVINIA.TCE.Main;
+using Data;
+using Data.Core;
 using System;
 using System.Collections.Generic;
 using System.Drawing;

@@ -8,7 +8,6 @@ using System.Text.RegularExpressions;
 using System.Windows.Forms;
 using System.Xml;
 using VELRELIN.Core;
-using VELRELIN.Core.Defines;
 using VELRELIN.ICore.Interfaces;
 using VELRELIN.Controls;
 using Config;
@@ -288,7 +287,7 @@ namespace VELRELIN.Handlers
             if (!string.IsNullOrEmpty(deviceConfigFile))
             {
                 //get the path of the file and assign it to the reader
-                ReaderFactory.Instance.ActiveReader.ConfigFile = $@"{ConfigManager.Instance.ConfigPath}\{deviceConfigFile}";
+                ReaderFactory.Instance.ActiveReader.ConfigFile = $@"{ConfigManager.Instance.Path}\{deviceConfigFile}";
                 //indicate in the ICfgFileReader interface that we only want the PLC device properties
                 ReaderFactory.Instance.ActiveReader.ReadableDeviceProps.Add("PLCDEVICE");
                 plcDevice = new Dictionary<string, IDeviceProperty>();

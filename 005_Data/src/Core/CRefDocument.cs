@@ -398,7 +398,7 @@ namespace Data.Core
 
             this.LDRCRefTable.Columns.Add(ResourceManager.Instance.GetString("COMMENTED_0"), typeof(string));
 
-            this.LDRCRefTable.Columns.Add(Defines.LDRCROSSSECTION.POINT, typeof(string));
+            this.LDRCRefTable.Columns.Add(Common.Defines.LDRCROSSSECTION.POINT, typeof(string));
 
             this.LDRCRefTable.Columns.Add(ResourceManager.Instance.GetString("FBD_PROGRAM_NAME"), typeof(string));
 

@@ -23,6 +23,8 @@ namespace Data.Core
       #region "Public Veriable"
       public ImportABTag ABTagInstance;
       public bool isDeviceReplaced;
+      public ABTagInformation ABTagInformation { get; set; }
+      public ABBInformation ABBInfo { get; set; }
       #endregion "Public Veriable"
 
       #region "Public Data Fields"

@@ -120,7 +120,7 @@ namespace Data.Core
                         // not added twice. Adding a duplicate to MemberType would throw.
                         Configuration.Default.Profiles[configFile].Sections.Clear();
                         Configuration.Default.Profiles[configFile].Read();
-                        foreach (KeyValuePair<string, Section> section in Configuration.Default.Profiles[configFile].Sections)
+                        foreach (KeyValuePair<string, Common.ConfigurationReader.Section> section in Configuration.Default.Profiles[configFile].Sections)
                         {
                             Dictionary<string, string> subMemberTypeDataCollection = new Dictionary<string, string>();
                             foreach (KeyValuePair<string, string> keyPair in section.Value.KeyValueItem)

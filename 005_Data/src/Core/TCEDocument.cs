@@ -55,7 +55,7 @@ namespace Data.Core
             }
         }
 
-        Grad CurrentGrad
+        public Grad CurrentGrad
         {
             get
             {

@@ -21,7 +21,7 @@ namespace Data.Gradual
             uint Limit = 8;
 
             for (uint i = 0; i < Limit; i++)
-                m_NibbleValidation[i] = 0;
+                m_NibbleValidation[(int)i] = 0;
 
             m_NibbleValidation[0] = 0x3FF;
             m_NibbleValidation[1] = 0x3FF;

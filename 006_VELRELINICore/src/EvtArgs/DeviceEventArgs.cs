@@ -11,13 +11,13 @@ namespace VELRELIN.ICore.EvtArgs
     /// </summary>
     public class DeviceEventArgs: EventArgs
     {
-        private List<IDevice_CrossREF> devList = new List<IDevice_CrossREF>();
-        private IDevice_CrossREF dev;
-        private IDevice_CrossREF olddev;
+        private List<IDevice> devList = new List<IDevice>();
+        private IDevice dev;
+        private IDevice olddev;
 
         private string allocNo = string.Empty;
 
-        public IDevice_CrossREF ChangedDevice
+        public IDevice ChangedDevice
         {
             get
             {
@@ -30,7 +30,7 @@ namespace VELRELIN.ICore.EvtArgs
             }
         }
 
-        public IDevice_CrossREF OldDevice
+        public IDevice OldDevice
         {
             get
             {
@@ -43,7 +43,7 @@ namespace VELRELIN.ICore.EvtArgs
             }
         }
 
-        public List<IDevice_CrossREF> ChangedDevices { get { return devList; } }
+        public List<IDevice> ChangedDevices { get { return devList; } }
 
         public string AllocationNo
         {
@@ -70,7 +70,7 @@ namespace VELRELIN.ICore.EvtArgs
         /// <summary>
         /// Old and new device are the same object here, so comparing them shows no change.
         /// </summary>
-        public DeviceEventArgs(IDevice_CrossREF dev)
+        public DeviceEventArgs(IDevice dev)
         {
             this.OldDevice = dev;
             this.ChangedDevice = dev;
@@ -81,7 +81,7 @@ namespace VELRELIN.ICore.EvtArgs
         /// <summary>
         /// dev must not be null, since its AllocationNo is read; oldDev may be null.
         /// </summary>
-        public DeviceEventArgs(IDevice_CrossREF dev,IDevice_CrossREF oldDev)
+        public DeviceEventArgs(IDevice dev,IDevice oldDev)
         {
             this.OldDevice = oldDev;
             this.ChangedDevice = dev;

@@ -1,0 +1,6 @@
+namespace VELRELIN.Controls
+{
+    public partial class TCEEditorForABBDialog : System.Windows.Forms.UserControl
+    {
+    }
+}

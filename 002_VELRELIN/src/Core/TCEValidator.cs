@@ -1,0 +1,6 @@
+namespace VELRELIN.Core
+{
+    public class TCEValidator
+    {
+    }
+}
