@@ -89,6 +89,8 @@ namespace Common
                     Configuration.Default.Profiles[file].Name = string.Format("{0}\\TCE.Config\\Cfg\\{1}", Application.StartupPath, file);
                     if (File.Exists(Configuration.Default.Profiles[file].Name))
                     {
+                        // Cleared first: the profile may already hold the file's sections.
+                        Configuration.Default.Profiles[file].Sections.Clear();
                         Configuration.Default.Profiles[file].Read();
                         // Once the file is read, an absent key yields an empty string, which
                         // replaces the defaults. The defaults hold only when the file is not found

@@ -19,7 +19,7 @@ namespace Data
         /// Sets the type of document that the DocumentManager will create.
         /// Must be a type derived from Document.
         /// </summary>
-        Type docType = typeof(Data.Core.Document);
+        Type docType = typeof(Data.Core.TCEDocument);
         public Type DocumentType
         {
             get
@@ -231,8 +231,9 @@ namespace Data
         /// </summary>
         /// <param name="doc"></param>
         /// <param name="device"></param>
+        /// <param name="reserved">passed as false by the editor's callers; it changes nothing</param>
         /// <returns></returns>
-        public IDeviceProperty GetDeviceProperty(Core.Document doc,string device)
+        public IDeviceProperty GetDeviceProperty(Core.Document doc,string device, bool reserved = false)
         {
             return doc.GetDeviceProperty(device);
         }

@@ -80,8 +80,8 @@ namespace Config.Core
         }
 
         /// <summary>
-        /// Types other than SIF and TAGRANGE leave the current reader in place. That reader
-        /// is null until a type has been set.
+        /// Types other than SIF, TAGRANGE and XML_CONFIG leave the current reader in place. That
+        /// reader is null until a type has been set.
         /// </summary>
         private void InitializeReader()
         {
@@ -93,6 +93,9 @@ namespace Config.Core
                 case ConfigFileType.TAGRANGE:
                     reader = new TagRangeReader();
                     break;                
+                case ConfigFileType.XML_CONFIG:
+                    reader = new XMLConfigReader();
+                    break;
             }
         }
     }

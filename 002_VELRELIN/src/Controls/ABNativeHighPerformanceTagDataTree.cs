@@ -19,6 +19,8 @@ using DevComponents.DotNetBar.Rendering;
 using DevComponents.DotNetBar;
 using Multilang = Common.Multilang;
 
+using Properties = TCE.Properties;
+
 namespace VELRELIN.Controls
 {
     public class ABNativeHighPerformanceTagDataTree : DataGridViewX

@@ -4,6 +4,8 @@ using System.Windows.Forms;
 
 using VELRELIN.ICore.Data;
 
+using Properties = TCE.Properties;
+
 namespace VELRELIN.Controls
 {
     // Inherit from DataGridViewColumn and define its constructors

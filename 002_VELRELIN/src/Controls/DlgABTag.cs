@@ -594,7 +594,7 @@ namespace VELRELIN.Controls
                             {
                                 int[] elementVal = null;
                                 if (memberNode.Attributes[0].Value.Contains("["))
-                                    TCEManager.Instance.DocMgr.ActiveDocument.ABTagInstance.ValidateDimension(memberNode.Attributes[0].Value.Split(',').Length, memberNode.Attributes[0].Value, true, ref elementVal);
+                                    TCEManager.Instance.DocMgr.ActiveDocument.ABTagInstance.ValidateDimension(memberNode.Attributes[0].Value.Split(',').Length, memberNode.Attributes[0].Value, true, out elementVal);
 
                                 if (elementVal == null)
                                     xmlScopeNode.LastChild.AppendChild(memberNode);

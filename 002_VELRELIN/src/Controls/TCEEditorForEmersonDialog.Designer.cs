@@ -1,6 +1,6 @@
 namespace VELRELIN.Controls
 {
-    public class TCEEditorForEmersonDialog : System.Windows.Forms.UserControl
+    partial class TCEEditorForEmersonDialog
     {
         /// <summary> 
         /// 必要なデザイナー変数です。
@@ -25,11 +25,6 @@ namespace VELRELIN.Controls
         public DevComponents.Editors.IntegerInput editableTLP_BitNum;
         public DevComponents.DotNetBar.LabelX editableTLP_DataTypeLbl;
         public DevComponents.DotNetBar.LabelX tLPLbl;
-
-        public TCEEditorForEmersonDialog()
-        {
-            InitializeComponent();
-        }
 
         /// <summary> 
         /// 使用中のリソースをすべてクリーンアップします。

@@ -223,8 +223,9 @@ namespace VELRELIN.Handlers
                             #endregion
 
                             // The upper limit for the bit depends on the data type, and it is
-                            // applied for every filter.
-                            abbTCEDlg.intBit.MaxValue = Core.ABBTotalFlowHelper.GetMaxBitValue(abbFormaValue.DataType);
+                            // applied for every filter. Types without bits give -1, which would
+                            // pull the minimum below 0 as well, so the limit stops at 0.
+                            abbTCEDlg.intBit.MaxValue = Math.Max(0, Core.ABBTotalFlowHelper.GetMaxBitValue(abbFormaValue.DataType));
                         }
 
                     }
@@ -564,7 +565,8 @@ namespace VELRELIN.Handlers
             {
                 // The bit limit follows the newly selected type before the filter-specific rules
                 // are applied.
-                abbTCEDlg.intBit.MaxValue = Core.ABBTotalFlowHelper.GetMaxBitValue(abbTCEDlg.comboBoxType.SelectedItem.ToString());
+                // Double and String give -1; the limit stops at 0 so the minimum stays 0.
+                abbTCEDlg.intBit.MaxValue = Math.Max(0, Core.ABBTotalFlowHelper.GetMaxBitValue(abbTCEDlg.comboBoxType.SelectedItem.ToString()));
 
                 if (deviceFilter == "ALL")
                 {

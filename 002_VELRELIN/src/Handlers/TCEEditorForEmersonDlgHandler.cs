@@ -186,6 +186,13 @@ namespace VELRELIN.Handlers
                     DeInitializeTLPValues();
                 }
             }
+            // Mono's TreeView raises AfterSelect at once, so the selection made in
+            // InitDefaultValue, before SubscribeEvents, and a reselection of that same node above
+            // leave the parameter list empty; it is filled here for the selected point type.
+            if (emersonTCEDlg.parameterListBox.Nodes.Count == 0 && emersonTCEDlg.pointTypeListBox.SelectedNode != null)
+            {
+                pointTypeListBox_AfterSelect(emersonTCEDlg.pointTypeListBox, EventArgs.Empty);
+            }
         }
         /// <summary>
         /// 设置關閉再打開emersonTCEDlg後的数据

@@ -100,7 +100,8 @@ namespace Common.Multilang
             }
             catch (Exception ex)
             {
-                ResMgrError(ex);
+                if (ResMgrError != null)
+                    ResMgrError(ex);
             }
             return null;
         }
@@ -160,7 +161,8 @@ namespace Common.Multilang
             }
             catch (Exception ex)
             {
-                ResMgrError(ex);
+                if (ResMgrError != null)
+                    ResMgrError(ex);
             }
             return strRes;
         }
@@ -217,7 +219,8 @@ namespace Common.Multilang
             }
             catch (Exception ex)
             {
-                ResMgrError(ex);
+                if (ResMgrError != null)
+                    ResMgrError(ex);
             }
         }
 
@@ -238,7 +241,8 @@ namespace Common.Multilang
             }
             catch (Exception ex)
             {
-                ResMgrError(ex);
+                if (ResMgrError != null)
+                    ResMgrError(ex);
             }
             return Key;
         }
@@ -256,7 +260,8 @@ namespace Common.Multilang
             }
             catch (Exception ex)
             {
-                ResMgrError(ex);
+                if (ResMgrError != null)
+                    ResMgrError(ex);
             }
             return Key;
         }
@@ -281,7 +286,8 @@ namespace Common.Multilang
             }
             catch (Exception ex)
             {
-                ResMgrError(ex);
+                if (ResMgrError != null)
+                    ResMgrError(ex);
             }
             return null;
         }
@@ -305,7 +311,8 @@ namespace Common.Multilang
             }
             catch (Exception ex)
             {
-                ResMgrError(ex);
+                if (ResMgrError != null)
+                    ResMgrError(ex);
             }
             return null;
         }
@@ -325,7 +332,8 @@ namespace Common.Multilang
             }
             catch (Exception ex)
             {
-                ResMgrError(ex);
+                if (ResMgrError != null)
+                    ResMgrError(ex);
             }
         }
 
@@ -347,7 +355,8 @@ namespace Common.Multilang
             }
             catch (Exception ex)
             {
-                ResMgrError(ex);
+                if (ResMgrError != null)
+                    ResMgrError(ex);
             }
         }
 
@@ -365,7 +374,8 @@ namespace Common.Multilang
             }
             catch (Exception ex)
             {
-                ResMgrError(ex);
+                if (ResMgrError != null)
+                    ResMgrError(ex);
             }
         }
 
@@ -407,7 +417,8 @@ namespace Common.Multilang
             }
             catch (Exception ex)
             {
-                ResMgrError(ex);
+                if (ResMgrError != null)
+                    ResMgrError(ex);
             }
         }
 
@@ -489,7 +500,8 @@ namespace Common.Multilang
             }
             catch (Exception ex)
             {
-                ResMgrError(ex);
+                if (ResMgrError != null)
+                    ResMgrError(ex);
             }
             return false;
         }
@@ -516,7 +528,8 @@ namespace Common.Multilang
             }
             catch (Exception ex)
             {
-                ResMgrError(ex);
+                if (ResMgrError != null)
+                    ResMgrError(ex);
             }
         }
 
@@ -544,7 +557,8 @@ namespace Common.Multilang
             }
             catch (Exception ex)
             {
-                ResMgrError(ex);
+                if (ResMgrError != null)
+                    ResMgrError(ex);
             }
         }
 
@@ -559,7 +573,8 @@ namespace Common.Multilang
             }
             catch (Exception ex)
             {
-                ResMgrError(ex);
+                if (ResMgrError != null)
+                    ResMgrError(ex);
             }
         }
 
@@ -574,7 +589,8 @@ namespace Common.Multilang
             }
             catch (Exception ex)
             {
-                ResMgrError(ex);
+                if (ResMgrError != null)
+                    ResMgrError(ex);
             }
         }
     }

@@ -98,10 +98,10 @@ namespace Data.Gradual
                 case "10":
                     return new C10Gradual(devProp);
 
-                case "TalviNiaOctet":
+                case "IDecOctet":
                     return new OctetGradual(devProp);
 
-                case "TalviNiaDecimal":
+                case "IDecDecimal":
                     return new DecimalGradual(devProp);
 
                 case "aS":
