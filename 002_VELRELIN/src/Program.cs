@@ -55,6 +55,7 @@ namespace VELRELIN
             manager.PrgFiles = docMgr.PrgFiles;
             TCEHeader header = new TCEHeader();
             header.Dock = DockStyle.Top;
+            header.Height = ConfigManager.Instance.TceDispSettting.HeaderHeight;
             manager.TCEHdr = header;
             TCEMain main = new TCEMain();
             main.Dock = DockStyle.Fill;
@@ -75,6 +76,7 @@ namespace VELRELIN
             form.Controls.Add(header);
             form.Load += delegate (object sender, EventArgs e)
             {
+                header.ChangeProgramFileLabelCaption(ResourceManager.Instance.GetString("PROGRAM_FILE_0"));
                 header.ProgramFiles = names;
                 header.ProgramFileCombo.SelectedIndex = 0;
                 header.AssocDevProps = docMgr.ActiveDocument.DeviceProperties;

@@ -54,7 +54,8 @@ namespace VELRELIN.Core
             string key = allocNo == null ? string.Empty : allocNo.Replace(" ", "");
             foreach (KeyValuePair<string, IDevice> device in devices)
             {
-                if (device.Key != key && string.Equals(device.Value.Tag, tag, StringComparison.OrdinalIgnoreCase))
+                bool sameDevice = device.Key.Replace(" ", "") == key || (device.Value.AllocationNo ?? string.Empty).Replace(" ", "") == key;
+                if (!sameDevice && string.Equals(device.Value.Tag, tag, StringComparison.OrdinalIgnoreCase))
                     return ResourceManager.Instance.GetString("TAG_NAME_ALREADY_EXISTS_0");
             }
             return string.Empty;

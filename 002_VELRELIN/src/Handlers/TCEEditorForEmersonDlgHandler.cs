@@ -186,10 +186,12 @@ namespace VELRELIN.Handlers
                     DeInitializeTLPValues();
                 }
             }
-            // Mono's TreeView raises AfterSelect at once, so the selection made in
-            // InitDefaultValue, before SubscribeEvents, and a reselection of that same node above
-            // leave the parameter list empty; it is filled here for the selected point type.
-            if (emersonTCEDlg.parameterListBox.Nodes.Count == 0 && emersonTCEDlg.pointTypeListBox.SelectedNode != null)
+            // Before the tree has a handle, its selection is applied, and AfterSelect raised, when
+            // the handle is created, so after SubscribeEvents. Once the dialog has been shown,
+            // AfterSelect is raised at once: the selection made in InitDefaultValue, before
+            // SubscribeEvents, and a reselection of that same node above leave the parameter list
+            // empty, so it is filled here for the selected point type.
+            if (emersonTCEDlg.pointTypeListBox.IsHandleCreated && emersonTCEDlg.parameterListBox.Nodes.Count == 0 && emersonTCEDlg.pointTypeListBox.SelectedNode != null)
             {
                 pointTypeListBox_AfterSelect(emersonTCEDlg.pointTypeListBox, EventArgs.Empty);
             }
