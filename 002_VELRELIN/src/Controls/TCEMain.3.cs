@@ -8,7 +8,6 @@ using System.Text;
 using System.Windows.Forms;
 using Common;
 using Common.DataViewAutoFilter;
-using Common.DataViewAutoFilter;
 using Common.Multilang;
 using Config;
 using Data;

@@ -19,7 +19,7 @@ namespace VELRELIN
     /// controls the host created, and the settings of the current address pick. The host fills it
     /// before it creates TCEMain.
     /// </summary>
-    public class TCEManager
+    public partial class TCEManager
     {
         private static readonly TCEManager instance = new TCEManager();
 
@@ -126,66 +126,6 @@ namespace VELRELIN
         public List<UserTagName> GetDisplayTagNameCache { get; set; }
         #endregion
 
-        #region Tag tree of the AB tag file
-        /// <summary>
-        /// Fills the tag tree with the devices of the scope chosen in the header.
-        /// </summary>
-        public void UpdateTreeView()
-        {
-            TCEMain.TCETreeView.Nodes.Clear();
-            XmlDocument tagInfoXML = DocMgr.ActiveDocument.ActiveABTagDocument;
-            if (tagInfoXML == null || TCEHdr.ScopeCombo.SelectedItem == null)
-                return;
-            XmlNode scope = tagInfoXML.SelectSingleNode(string.Format("/TagInfo/Scopes/Scope[@id='{0}']", TCEHdr.ScopeCombo.SelectedItem));
-            if (scope == null)
-                return;
-            foreach (XmlNode parentNode in scope.ChildNodes)
-                AddParentNode(parentNode);
-        }
-
-        /// <summary>
-        /// Adds a top-level tree node for a Device element (Tag, DataType, Used); its members are
-        /// added when the node is expanded.
-        /// </summary>
-        public void AddParentNode(XmlNode parentNode)
-        {
-            if (parentNode.Name != "Device")
-                return;
-            TCEMain.TCETreeView.Nodes.Add(CreateTreeNode(parentNode));
-        }
-
-        /// <summary>
-        /// A tree node for a Device element; a node with members gets one empty child so that it
-        /// shows as expandable until its members are loaded.
-        /// </summary>
-        public DevComponents.AdvTree.Node CreateTreeNode(XmlNode deviceNode)
-        {
-            DevComponents.AdvTree.Node node = new DevComponents.AdvTree.Node();
-            node.Text = deviceNode.Attributes[0].Value;
-            node.Cells.Add(new DevComponents.AdvTree.Cell(deviceNode.Attributes[1].Value));
-            node.Cells.Add(new DevComponents.AdvTree.Cell(deviceNode.Attributes[3].Value));
-            node.Tag = deviceNode;
-            if (deviceNode.SelectSingleNode("Device") != null)
-                node.Nodes.Add(new DevComponents.AdvTree.Node());
-            return node;
-        }
-
-        /// <summary>
-        /// Sets isUsed when the node or any Device below it is used in the project.
-        /// </summary>
-        public void GetChildNodeUsedStatusInProject(XmlNode node, ref bool isUsed)
-        {
-            if (node == null || isUsed)
-                return;
-            if (node.Name == "Device" && node.Attributes.Count > 3 && Convert.ToInt32(node.Attributes[3].Value) > 0)
-            {
-                isUsed = true;
-                return;
-            }
-            foreach (XmlNode child in node.ChildNodes)
-                GetChildNodeUsedStatusInProject(child, ref isUsed);
-        }
-        #endregion
 
         /// <summary>
         /// The address of a device number as the numbering engine of the device writes it.
@@ -206,84 +146,5 @@ namespace VELRELIN
             return !string.IsNullOrEmpty(hostNumber) && Regex.IsMatch(hostNumber, "^[A-Za-z0-9_]+$");
         }
 
-        #region AB native tags
-        /// <summary>
-        /// A helper rewrote the AB tag file of a document: its uses are read again.
-        /// </summary>
-        public void Instance_ABTagFileUpdated(object sender, EventArgs e)
-        {
-            Document doc = sender as Document;
-            if (doc != null)
-                UpdateCRWDataForABNativeTag(doc, true);
-        }
-
-        /// <summary>
-        /// Reads the uses of every document's devices into CurrentCRWDataDict.
-        /// </summary>
-        public void CRW_GetLastestCRWData(object sender, EventArgs e)
-        {
-            Dictionary<string, Dictionary<string, List<DeviceInfo>>> dict = new Dictionary<string, Dictionary<string, List<DeviceInfo>>>();
-            foreach (KeyValuePair<string, Document> doc in DocMgr.Documents)
-                dict[doc.Key] = GetCRWData(doc.Value);
-            CurrentCRWDataDict = dict;
-        }
-
-        /// <summary>
-        /// Refreshes the uses of one document in CurrentCRWDataDict; with reloadTagFile the document's
-        /// own tag file is read again first.
-        /// </summary>
-        public void UpdateCRWDataForABNativeTag(Document doc, bool reloadTagFile)
-        {
-            if (doc == null)
-                return;
-            if (reloadTagFile)
-                DocMgr.UpdateFile(doc.PrgFile.TagFileName);
-            if (CurrentCRWDataDict == null)
-                CurrentCRWDataDict = new Dictionary<string, Dictionary<string, List<DeviceInfo>>>();
-            CurrentCRWDataDict[doc.PrgFileName] = GetCRWData(doc);
-        }
-
-        private static Dictionary<string, List<DeviceInfo>> GetCRWData(Document doc)
-        {
-            Dictionary<string, List<DeviceInfo>> devices = new Dictionary<string, List<DeviceInfo>>();
-            foreach (KeyValuePair<string, IDevice> device in doc.Devices)
-            {
-                if (device.Value.CrossRefList.Count == 0)
-                    continue;
-                DeviceInfo info = new DeviceInfo();
-                info.symbolName = device.Value.AllocationNo;
-                info.usedCount = device.Value.CrossRefList.Count;
-                devices[device.Key] = new List<DeviceInfo> { info };
-            }
-            return devices;
-        }
-
-        /// <summary>
-        /// An AB tag was renamed or its type changed: the uses of the removed devices are dropped and
-        /// those of renamed devices move to the new name.
-        /// </summary>
-        public void ABDialog_ValidateAndRemoveDevice(object sender, ValidateAndRemoveDeviceEventArgs e)
-        {
-            if (CurrentCRWDataDict == null)
-                return;
-            foreach (Dictionary<string, List<DeviceInfo>> devices in CurrentCRWDataDict.Values)
-            {
-                if (e.ValidateDeviceList != null)
-                    foreach (string device in e.ValidateDeviceList)
-                        devices.Remove(device);
-                if (e.ReplaceDeviceDict == null)
-                    continue;
-                foreach (KeyValuePair<string, string> replace in e.ReplaceDeviceDict)
-                {
-                    List<DeviceInfo> uses;
-                    if (devices.TryGetValue(replace.Key, out uses))
-                    {
-                        devices.Remove(replace.Key);
-                        devices[replace.Value] = uses;
-                    }
-                }
-            }
-        }
-        #endregion
     }
 }
