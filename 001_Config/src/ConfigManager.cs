@@ -545,14 +545,14 @@ namespace Config
             if (PrgFilesEditor == null)
                 return;
 
-            ProgramFile prgFile = PrgFilesEditor.First;
+            ProgramFile prgFile = PrgFilesEditor.FirstEditor;
             if (prgFile == null)
                 return;
 
             do
             {
                 Add(prgFile);
-                prgFile = PrgFilesEditor.Next;
+                prgFile = PrgFilesEditor.NextEditor;
             } while (prgFile != null);
         }
 

@@ -354,7 +354,7 @@ namespace Config.Core
                 lineDevice = lineDevice.Replace("\t ", "\t");
                 //Replace "\t," .
                 lineDevice = lineDevice.Replace("\t,", "\t");
-                splidDevice = lineDevice.Split(delemiter, StringSplitOptions.RemoveEmptyEntries);
+                splidDevice = lineDevice.TrimEnd(delemiter).Split(delemiter);
 
 
                 IDeviceProperty property = new DeviceProperty();

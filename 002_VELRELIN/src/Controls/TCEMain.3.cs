@@ -293,7 +293,8 @@ namespace VELRELIN.Controls
                             }
                             else
                             {
-                                funcOptionalTagValidate(d.Tag);
+                                if (funcOptionalTagValidate != null)
+                                    funcOptionalTagValidate(d.Tag);
                                 this.TCEGridView.Rows[e.RowIndex].Cells[e.ColumnIndex].Value = d.Tag;
                             }
 

@@ -164,6 +164,7 @@ namespace VELRELIN.Controls
             TCEGridView.Refresh();
             TCEGridView.BindingContextChanged += new EventHandler(TCEGridView_BindingContextChanged);
             SubscribeEvents();
+            crefWnd.RefreshCRWMessage += delegate (object sender, EventArgs e) { if (RefreshCRWMessage != null) RefreshCRWMessage(sender, e); };
 
             // The embedded cursor resource is loaded here; if it cannot be set on the grid, the
             // default cursor is used instead.

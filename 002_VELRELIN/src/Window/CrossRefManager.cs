@@ -1,4 +1,3 @@
-using System.Collections.Generic;
 using System.Xml;
 using Data.Core;
 using VELRELIN;
@@ -10,12 +9,22 @@ using DocumentManager = Data.DocumentManager;
 namespace TCE.Window
 {
     /// <summary>
-    /// Points the document manager's cross-reference document at a device or AB tag and has the
-    /// cross-reference window of TCEManager's TCEMain show it.
+    /// Points a cross-reference document at a device or AB tag and has the cross-reference window
+    /// of TCEManager's TCEMain show it. Only a CRefDocument sets an active device, steps addresses
+    /// and has the cross-reference tables, and a document manager creates one type of document, so
+    /// the cross references have document managers of their own, which read the program files of
+    /// TCEManager's document manager from the same working folder.
     /// </summary>
     public class CrossRefManager
     {
         private static readonly CrossRefManager instance = new CrossRefManager();
+
+        /// <summary>
+        /// CRefDocuments of the host's program files, and of its editor program files; created
+        /// when first needed.
+        /// </summary>
+        private DocumentManager crefDocMgr;
+        private DocumentManager crefEditorDocMgr;
 
         private CrossRefManager()
         {
@@ -39,18 +48,17 @@ namespace TCE.Window
         public void RefreshDeviceForPrgFile(Device device, string programFileName)
         {
             TCEMain tceMain = TCEManager.Instance.TCEMain;
-            this.RefreshDevice(device, programFileName, tceMain == null ? null : tceMain.CRefWnd);
+            this.RefreshDevice(this.GetCRefDocMgr(false), device, programFileName, tceMain == null ? null : tceMain.CRefWnd);
         }
 
         /// <summary>
         /// Shows the uses of a device of the given editor program file in the editor's
-        /// cross-reference window. The document manager looks in its editor documents while an
-        /// editor document is active.
+        /// cross-reference window.
         /// </summary>
         public void RefreshDeviceForEditorPrgFile(Device device, string programFileName)
         {
             TCEMain tceMain = TCEManager.Instance.TCEMain;
-            this.RefreshDevice(device, programFileName, tceMain == null ? null : tceMain.CRefEditorWnd);
+            this.RefreshDevice(this.GetCRefDocMgr(true), device, programFileName, tceMain == null ? null : tceMain.CRefEditorWnd);
         }
 
         /// <summary>
@@ -59,32 +67,27 @@ namespace TCE.Window
         /// </summary>
         public void ShowCrefInfoForABTag(XmlNode node, string programFileName)
         {
-            DocumentManager docMgr = TCEManager.Instance.DocMgr;
+            DocumentManager docMgr = this.GetCRefDocMgr(false);
             TCEMain tceMain = TCEManager.Instance.TCEMain;
             if (docMgr == null || node == null)
                 return;
 
-            if (IsCRefDocument(docMgr.Documents, programFileName))
-                docMgr.ShowCrossReference(node, programFileName);
+            docMgr.ShowCrossReference(node, programFileName);
 
             if (tceMain != null)
             {
                 XmlAttribute tag = node.Attributes == null ? null : node.Attributes["Tag"];
-                tceMain.CRefWnd.ShowABTag(tag == null ? node.Name : tag.Value);
+                tceMain.CRefWnd.ShowABTag(docMgr, tag == null ? node.Name : tag.Value);
             }
         }
 
-        private void RefreshDevice(Device device, string programFileName, CrossRefWnd window)
+        private void RefreshDevice(DocumentManager docMgr, Device device, string programFileName, CrossRefWnd window)
         {
-            DocumentManager docMgr = TCEManager.Instance.DocMgr;
-            if (docMgr == null || device == null || docMgr.ActiveDocument == null)
+            if (docMgr == null || device == null)
                 return;
 
             Device shown = device;
-            // The document manager searches the same set: the editor documents while one of them
-            // is active.
-            Dictionary<string, Document> documents = docMgr.activeEditorDocument == null ? docMgr.Documents : docMgr.EditorDocuments;
-            if (IsCRefDocument(documents, programFileName))
+            if (programFileName != null && docMgr.Documents.ContainsKey(programFileName))
             {
                 // Activates the program file's document, which parses the address and fills its
                 // tables with the device's uses.
@@ -94,18 +97,39 @@ namespace TCE.Window
             }
 
             if (window != null)
-                window.ShowDevice(shown);
+                window.ShowDevice(docMgr, shown);
         }
 
         /// <summary>
-        /// Only a CRefDocument sets an active device and has the cross-reference tables; the
-        /// document manager clears the active document's tables before it asks, so another kind
-        /// of document is not handed the request.
+        /// The document manager of CRefDocuments for the host's program files (or its editor
+        /// program files), with a document for each program file the host has added so far.
         /// </summary>
-        private static bool IsCRefDocument(Dictionary<string, Document> documents, string programFileName)
+        private DocumentManager GetCRefDocMgr(bool editor)
         {
-            Document doc;
-            return programFileName != null && documents.TryGetValue(programFileName, out doc) && doc is CRefDocument;
+            DocumentManager docMgr = TCEManager.Instance.DocMgr;
+            if (docMgr == null)
+                return null;
+
+            DocumentManager crefMgr = editor ? this.crefEditorDocMgr : this.crefDocMgr;
+            if (crefMgr == null)
+            {
+                crefMgr = new DocumentManager();
+                crefMgr.DocumentType = typeof(CRefDocument);
+                crefMgr.WorkingPath = docMgr.WorkingPath;
+                crefMgr.Initialize();
+                if (editor)
+                    this.crefEditorDocMgr = crefMgr;
+                else
+                    this.crefDocMgr = crefMgr;
+            }
+
+            // Adding a program file creates its document, which reads the tag and xref files.
+            foreach (Document doc in (editor ? docMgr.EditorDocuments : docMgr.Documents).Values)
+            {
+                if (!crefMgr.Documents.ContainsKey(doc.PrgFileName))
+                    crefMgr.PrgFiles.Add(doc.PrgFile);
+            }
+            return crefMgr;
         }
     }
 }

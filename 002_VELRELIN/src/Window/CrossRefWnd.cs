@@ -6,7 +6,6 @@ using System.Windows.Forms;
 using Common.Multilang;
 using Config.Core;
 using Data.Core;
-using VELRELIN;
 using VELRELIN.ICore.Data;
 using VELRELIN.ICore.Interfaces;
 using Document = Data.Core.Document;
@@ -17,8 +16,8 @@ namespace TCE.Window
     /// <summary>
     /// Cross-reference window: shows where one device is used, ladder programs in the upper grid
     /// and screens in the lower one. The rows are the LDR_CROSSREFERENCE and WNV_CROSSREFERENCE
-    /// tables of the active document (a CRefDocument), which CrossRefManager has pointed at the
-    /// device. TCEMain keeps one instance, so closing only hides it.
+    /// tables of the active document (a CRefDocument) of CrossRefManager's document manager, which
+    /// it has pointed at the device. TCEMain keeps one instance, so closing only hides it.
     /// </summary>
     public class CrossRefWnd : Form
     {
@@ -30,10 +29,15 @@ namespace TCE.Window
         private const string WNV_TABLE = "WNV_CROSSREFERENCE";
 
         /// <summary>
-        /// Raised when the refresh button is pressed, so the host can read the cross references
-        /// again before the window shows the current device anew.
+        /// Raised when the refresh button is pressed, so the host can write the cross references
+        /// anew before the window reads them again for the current device.
         /// </summary>
         public event EventHandler<EventArgs> RefreshCRWMessage;
+
+        /// <summary>
+        /// CrossRefManager's document manager of CRefDocuments, given with each display.
+        /// </summary>
+        private DocumentManager docMgr;
 
         /// <summary>
         /// List given by SetUnAloocatedTagList, taken over by the next display. It stays null when
@@ -150,8 +154,9 @@ namespace TCE.Window
         /// Shows a device with the uses in the active document's tables, after CrossRefManager
         /// has made the document fill them for it.
         /// </summary>
-        internal void ShowDevice(Device device)
+        internal void ShowDevice(DocumentManager crefDocMgr, Device device)
         {
+            this.docMgr = crefDocMgr;
             // A list set for this display is taken over; without one, stepping goes back to the
             // document's addresses.
             this.unAllocatedTagList = this.pendingTagList;
@@ -173,8 +178,9 @@ namespace TCE.Window
         /// Shows the uses of an AB tag, which the active document has read from the tag's XML
         /// node.
         /// </summary>
-        internal void ShowABTag(string tagName)
+        internal void ShowABTag(DocumentManager crefDocMgr, string tagName)
         {
+            this.docMgr = crefDocMgr;
             this.pendingTagList = null;
             this.unAllocatedTagList = null;
             this.showingABTag = true;
@@ -186,14 +192,9 @@ namespace TCE.Window
         #endregion
 
         #region Private Accessor properties
-        private static DocumentManager DocMgr
+        private Document ActiveDocument
         {
-            get { return TCEManager.Instance.DocMgr; }
-        }
-
-        private static Document ActiveDocument
-        {
-            get { return DocMgr == null ? null : DocMgr.ActiveDocument; }
+            get { return this.docMgr == null ? null : this.docMgr.ActiveDocument; }
         }
         #endregion
 
@@ -339,11 +340,12 @@ namespace TCE.Window
             if (this.RefreshCRWMessage != null)
                 this.RefreshCRWMessage(this, e);
 
-            // The handler may have read the cross references again; the uses of the device shown
-            // are then taken from the document anew. An AB tag is left as the host shows it.
+            // The handler may have written the xref file anew; the document reads its files again
+            // and shows the uses of the device shown. An AB tag is left as the host shows it.
             Document doc = ActiveDocument;
             if (doc == null || this.showingABTag || doc.ActiveDevice == null)
                 return;
+            doc.Open(true);
             doc.DisplayCRWInformation(doc.ActiveDevice);
         }
         #endregion
