@@ -1,3 +1,4 @@
+using System;
 using System.IO;
 using System.Windows.Forms;
 using VELRELIN;
@@ -21,7 +22,14 @@ namespace Tests
             MainForm = Program.CreateMainForm(WorkingPath);
             MainForm.Show();
             Application.DoEvents();
+            DataGridView grid = Manager.TCEMain.TCEGridView;
+            FirstView = Manager.TCEHdr.ProgramFileCombo.Text + "|" + Manager.TCEHdr.OperandTypeCombo.Text + "|" + grid.Rows.Count + "|" + grid[3, 0].Value + "|" + grid[3, 8].Value;
         }
+
+        /// <summary>
+        /// Program file, operand type, row count and two addresses the window showed first.
+        /// </summary>
+        public string FirstView { get; private set; }
 
         public string WorkingPath { get; private set; }
 
@@ -30,6 +38,57 @@ namespace Tests
         public TCEManager Manager
         {
             get { return TCEManager.Instance; }
+        }
+
+        /// <summary>
+        /// Types text into a grid cell as a user would and returns how many message boxes the
+        /// edit showed (each one is closed).
+        /// </summary>
+        public int EditCell(int row, int column, string text)
+        {
+            DataGridView grid = Manager.TCEMain.TCEGridView;
+            grid.CurrentCell = grid[column, row];
+            return CloseMessages(delegate
+            {
+                grid.BeginEdit(true);
+                Application.DoEvents();
+                grid.EditingControl.Text = text;
+                grid.EndEdit();
+            });
+        }
+
+        /// <summary>
+        /// Runs an action and closes every modal message box it shows; returns their number.
+        /// </summary>
+        public int CloseMessages(Action action)
+        {
+            int closed = 0;
+            Timer timer = new Timer();
+            timer.Interval = 100;
+            timer.Tick += delegate
+            {
+                foreach (Form form in Application.OpenForms)
+                {
+                    if (form != MainForm && form.Modal)
+                    {
+                        closed++;
+                        form.Close();
+                        break;
+                    }
+                }
+            };
+            timer.Start();
+            try
+            {
+                action();
+                Application.DoEvents();
+            }
+            finally
+            {
+                timer.Stop();
+                timer.Dispose();
+            }
+            return closed;
         }
     }
 

@@ -672,8 +672,8 @@ namespace Config
                 programFile.ConfigFile = GetConfigFile(programFile.HostPLCName);
 
                 // The SIF test is done on the lower-cased name, but the TAGRANGE test is case
-                // sensitive. When neither matches, the reader type stays whatever the previous
-                // call set.
+                // sensitive. Any other .xml file is an XML device file (XML_CONFIG); for other
+                // names the reader type stays whatever the previous call set.
                 if (programFile.ConfigFile.ToLower().Contains(CONST.SIF))
                 {
                     ReaderFactory.Instance.ActiveReaderType = ConfigFileType.SIF;
@@ -681,6 +681,10 @@ namespace Config
                 else if (programFile.ConfigFile.Contains(CONST.TAGRANGEXML))
                 {
                     ReaderFactory.Instance.ActiveReaderType = ConfigFileType.TAGRANGE;
+                }
+                else if (programFile.ConfigFile.ToLower().EndsWith(".xml"))
+                {
+                    ReaderFactory.Instance.ActiveReaderType = ConfigFileType.XML_CONFIG;
                 }
 
                 // With an unknown model this becomes Path followed by a backslash and no file
@@ -730,6 +734,10 @@ namespace Config
                 else if (programFile.ConfigFile.Contains(CONST.TAGRANGEXML))
                 {
                     ReaderFactory.Instance.ActiveReaderType = ConfigFileType.TAGRANGE;
+                }
+                else if (programFile.ConfigFile.ToLower().EndsWith(".xml"))
+                {
+                    ReaderFactory.Instance.ActiveReaderType = ConfigFileType.XML_CONFIG;
                 }
 
                 ReaderFactory.Instance.ActiveReader.ConfigFile = string.Format("{0}\\{1}", Path, GetConfigFile(programFile.HostPLCName));

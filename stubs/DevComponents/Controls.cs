@@ -383,6 +383,13 @@ namespace DevComponents.DotNetBar.Controls
     {
         public bool PaintEnhancedSelection { get; set; } = true;
         public bool SelectAllSignVisible { get; set; } = true;
+
+        /// <summary>Mono's DataGridView leaves FirstDisplayedCell null until it is set, so the cell is taken from the first displayed scrolling row and column, as Windows Forms gives it.</summary>
+        public new DataGridViewCell FirstDisplayedCell
+        {
+            get { return FirstDisplayedScrollingRowIndex < 0 || FirstDisplayedScrollingColumnIndex < 0 ? base.FirstDisplayedCell : this[FirstDisplayedScrollingColumnIndex, FirstDisplayedScrollingRowIndex]; }
+            set { base.FirstDisplayedCell = value; }
+        }
     }
 
     public class TextBoxX : TextBox
@@ -574,6 +581,14 @@ namespace DevComponents.Editors
         {
             get { return showUpDown; }
             set { showUpDown = value; PerformLayout(); Invalidate(); }
+        }
+
+        /// <summary>The text shows the new value before ValueChanged handlers read it.</summary>
+        protected override void OnValueChanged(EventArgs e)
+        {
+            if (!IsEmpty)
+                UpdateEditText();
+            base.OnValueChanged(e);
         }
 
         protected override void ValidateEditText()

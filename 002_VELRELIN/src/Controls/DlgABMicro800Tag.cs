@@ -488,7 +488,7 @@ namespace VELRELIN.Controls
                             {
                                 // DialogResult is set only on success. The caller reads Yes to
                                 // know the tag tree changed.
-                                this.btnOk.DialogResult = System.Windows.Forms.DialogResult.Yes;
+                                this.DialogResult = System.Windows.Forms.DialogResult.Yes;
                                 this.Close();
                             }
                             else
@@ -500,7 +500,7 @@ namespace VELRELIN.Controls
                         {
                             if (AddTagInformation())
                             {
-                                this.btnOk.DialogResult = System.Windows.Forms.DialogResult.Yes;
+                                this.DialogResult = System.Windows.Forms.DialogResult.Yes;
                                 this.Close();
                             }
                             else
@@ -965,7 +965,9 @@ namespace VELRELIN.Controls
             // "STRING(80)[0..4]" gives 80.
             string size = dataType.Substring(dataType.IndexOf("(") + 1, dataType.IndexOf(")") - dataType.IndexOf("(") - 1);
             this.datatypeCombo.SelectedItem = "STRING";
-            this.originalDataType = this.datatypeCombo.SelectedItem.ToString();
+            // Kept with its size, as the edit builds the new type, so that only a size change
+            // counts as a type change.
+            this.originalDataType = "STRING(" + size + ")";
             this.numericUpDownDim1From.Value = 0;
             this.numericUpDownDim1To.Value = Convert.ToInt32(size);
             if (dataType.Contains("["))
@@ -1100,6 +1102,7 @@ namespace VELRELIN.Controls
             }
             catch (Exception ex)
             {
+                isSuccess = false;
                 ErrorLogHandler.Instance.AddErrorLog(new ErrorLog(ex.Message, ex.StackTrace), null);
             }
             abTagCommonHelper.Dispose();

@@ -84,7 +84,6 @@ namespace VELRELIN.Controls
             // 
             this.btnOk.AccessibleRole = System.Windows.Forms.AccessibleRole.PushButton;
             this.btnOk.ColorTable = (DevComponents.DotNetBar.eButtonColor)3;
-            this.btnOk.DialogResult = System.Windows.Forms.DialogResult.OK;
             this.btnOk.Enabled = false;
             this.btnOk.Location = new System.Drawing.Point(125, 164);
             this.btnOk.Name = "btnOk";

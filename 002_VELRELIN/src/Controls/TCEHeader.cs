@@ -2,6 +2,7 @@ using System;
 using System.Collections.Generic;
 using System.ComponentModel;
 using System.Windows.Forms;
+using System.Xml;
 using Common;
 using Common.Defines;
 using Common.Multilang;
@@ -83,6 +84,23 @@ namespace VELRELIN.Controls
             {
                 this.ScopeChanged(sender, e);
             }
+        }
+
+        /// <summary>
+        /// Shows the scopes of an AB tag file in the scope combo, keeping the chosen scope when the
+        /// file still has it, else choosing the first. A null file hides the scope row.
+        /// </summary>
+        public void FillScopeCombo(XmlDocument tagFile)
+        {
+            object selected = this.ScopeCombo.SelectedItem;
+            this.ScopeCombo.Items.Clear();
+            if (tagFile != null)
+                foreach (XmlNode scope in tagFile.SelectNodes("/TagInfo/Scopes/Scope"))
+                    this.ScopeCombo.Items.Add(scope.Attributes["id"].Value);
+            this.ScopeCombo.SelectedItem = selected;
+            if (this.ScopeCombo.SelectedIndex < 0 && this.ScopeCombo.Items.Count > 0)
+                this.ScopeCombo.SelectedIndex = 0;
+            this.ScopeLabel.Visible = this.ScopeCombo.Visible = tagFile != null;
         }
 
         private void cmbRange_SelectedIndexChanged(object sender, EventArgs e)
@@ -527,6 +545,9 @@ namespace VELRELIN.Controls
                         string strRangeMax = TCEManager.Instance.TCEMain.WindoINV2ToPLCFrom(TCEManager.Instance.FormatDeviceAddress((uint)devProp.Sections[i].Max, (DeviceProperty)devProp), (DeviceProperty)devProp);
                         cmbRange.Items[i] = strRangeMin + " - " + strRangeMax;
                     }
+                    // Where relabelling raised no SelectedIndexChanged (Mono), nothing is left
+                    // to swallow.
+                    ComboTextChanged = false;
                 }
                 cmbRange.Refresh();
             }
@@ -548,6 +569,7 @@ namespace VELRELIN.Controls
                         // method above, no Refresh follows.
                         cmbRange.Items[i] = devProp.Sections[i].Min.ToString() + " - " + devProp.Sections[i].Max.ToString();
                     }
+                    ComboTextChanged = false;
                 }                
             }
             catch (Exception)

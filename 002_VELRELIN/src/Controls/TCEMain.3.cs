@@ -178,10 +178,17 @@ namespace VELRELIN.Controls
                     this.TCEGridView.Visible = false;
                     this.TCETreeView.Visible = true;
                     this.ConstructABTagContextMenu();
+                    this.InitializeTCETreeView();
                     this.SetABTreeSettings();
+                    // Only a Logix tag file has an import instance and data types to add tags with.
+                    this.btnAddABTag.Visible = this.btnEditABTag.Visible = docMgr.ActiveDocument.ABTagInstance != null;
+                    TCEManager.Instance.TCEHdr.FillScopeCombo(docMgr.ActiveDocument.ActiveABTagDocument);
+                    TCEManager.Instance.UpdateTreeView();
                 }
                 else
                 {
+                    this.btnAddABTag.Visible = this.btnEditABTag.Visible = false;
+                    TCEManager.Instance.TCEHdr.FillScopeCombo(null);
                     docMgr.ActiveDocument.LastGeneratedSectionsID = -1;
                     docMgr.ActiveDocument.LastGeneratedDevice = string.Empty;
                     // because of checking by logix policy in Aug 2006, current section must be -1 for logix selections.
@@ -438,7 +445,6 @@ namespace VELRELIN.Controls
         /// <returns></returns>
         private bool ReplaceDevice(IDeviceProperty deviceProperty, System.Data.DataTable dtDeviceTable, string newAllocNo, string EditedAllocNo)
         {
-            string DeviceAddresOrg = string.Empty;
             IDevice oldDevice = null;
             IDevice newDevice = null;
 
@@ -483,7 +489,7 @@ namespace VELRELIN.Controls
             if (!this.Devices.TryGetValue(newAllocNo.Replace(" ", ""), out newDevice))
             {
                 newDevice = new Device(newAllocNo, string.Empty, string.Empty);
-                newDevice.DeviceType = (DeviceAddresOrg == string.Empty ? deviceProperty.DisplayText : DeviceAddresOrg); 
+                newDevice.DeviceType = (DeviceAddressOrg == string.Empty ? deviceProperty.DisplayText : DeviceAddressOrg); 
                 newDevice.Used = 0;
                 newDevice.Key = newAllocNo.Replace(" ", "");
             }

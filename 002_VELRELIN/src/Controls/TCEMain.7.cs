@@ -88,13 +88,11 @@ namespace VELRELIN.Controls
             Document doc = DocMgr.ActiveDocument;
             if (TCETreeView.Visible && doc.ABTagInstance != null)
             {
-                using (OpenFileDialog dialog = new OpenFileDialog())
-                {
-                    dialog.Filter = ResourceManager.Instance.GetString("IMPORT_ABFILTER_0");
-                    if (dialog.ShowDialog() != DialogResult.OK)
-                        return;
-                    doc.ABTagInstance.Read(dialog.FileName);
-                }
+                // With no file name the import asks for the .L5K or CSV export (IMPORT_ABFILTER_0)
+                // and shows its warnings afresh; new scopes join the scope combo.
+                if (!doc.ABTagInstance.Read(string.Empty))
+                    return;
+                TCEManager.Instance.TCEHdr.FillScopeCombo(doc.ActiveABTagDocument);
                 TCEManager.Instance.UpdateTreeView();
                 return;
             }

@@ -11,13 +11,14 @@ namespace VELRELIN.Controls
     public partial class TCEMain : UserControl
     {
         #region AB tag tree
+        /// <summary>
+        /// The dialog stays open until a valid tag is written; it then saves the tag file and
+        /// refreshes the tree itself.
+        /// </summary>
         private void btnAddABTag_Click(object sender, EventArgs e)
         {
             using (DlgABTag dialog = new DlgABTag(false))
-            {
-                if (dialog.ShowDialog(this) == DialogResult.OK)
-                    TCEManager.Instance.UpdateTreeView();
-            }
+                dialog.ShowDialog(this);
         }
 
         private void btnEditABTag_Click(object sender, EventArgs e)
@@ -25,10 +26,7 @@ namespace VELRELIN.Controls
             if (TCETreeView.SelectedNode == null)
                 return;
             using (DlgABTag dialog = new DlgABTag(true))
-            {
-                if (dialog.ShowDialog(this) == DialogResult.OK)
-                    TCEManager.Instance.UpdateTreeView();
-            }
+                dialog.ShowDialog(this);
         }
 
         /// <summary>

@@ -545,9 +545,8 @@ namespace VELRELIN.Core
                 }
                 else if (contents.Contains("OF") && contents.Contains("("))
                 {
-                    // The split is on the characters 'O' and 'F', not the word, so names or types
-                    // that contain those letters break into more pieces.
-                    parameter = contents.Split("OF".ToCharArray(), StringSplitOptions.RemoveEmptyEntries);
+                    // An alias parameter, "Name OF Target (...)": the target is kept as its type.
+                    parameter = contents.Split(new string[] { " OF " }, StringSplitOptions.RemoveEmptyEntries);
                     if(parameter.Length > 1)
                     {
                         string[] elements = parameter[1].Split(' ').Where(s => !string.IsNullOrEmpty(s)).ToArray();
@@ -695,14 +694,14 @@ namespace VELRELIN.Core
         }
 
         /// <summary>
-        /// Appends lines until one ends with the condition text. Lines are joined with no
-        /// separator, so a break inside a token merges the parts.
+        /// Appends lines until one ends with the condition text or the file ends. Lines are joined
+        /// with no separator, so a break inside a token merges the parts.
         /// </summary>
         private string GetMultilineText(string line, TextReader reader, string condition)
         {
             StringBuilder txtBuffer = new StringBuilder();
             txtBuffer.Append(line);
-            while (!line.EndsWith(condition))
+            while (line != null && !line.EndsWith(condition))
             {
                 line = reader.ReadLine();
                 txtBuffer.Append(line);

@@ -231,6 +231,8 @@ namespace VELRELIN.Core
                 if (rootNode != null)
                 {
                     controllerInfo = LoadControllerFromTagFile(rootNode);
+                    // A tag file that holds only the controller record gives it with no scopes.
+                    abTagInfo = new ABTagInformation(new Dictionary<string, List<UserDataType>>(), new Dictionary<string, UserProgram>(), null, string.Empty, controllerInfo, true);
                 }
 
                 rootNode = doc.DocumentElement.SelectSingleNode("/TagInfo/Scopes");
@@ -885,13 +887,14 @@ namespace VELRELIN.Core
         {
             ABMicro800Controller controllerInfo = new ABMicro800Controller();
             // Controller attributes are read by position, not by name. The order must match what
-            // SaveControllerToTagFile writes: ID, Name, DO, DI, AO, AI.
+            // SaveControllerToTagFile writes: ID, Name, DO, DI, AO, AI; Series is read by name.
             controllerInfo.ID = Convert.ToInt32(rootNode.Attributes[0].InnerText);
             controllerInfo.Name = rootNode.Attributes[1].InnerText;
             controllerInfo.DigitalOutputs = Convert.ToInt32(rootNode.Attributes[2].InnerText);
             controllerInfo.DigitalInputs = Convert.ToInt32(rootNode.Attributes[3].InnerText);
             controllerInfo.AnalogOutputs = Convert.ToInt32(rootNode.Attributes[4].InnerText);
             controllerInfo.AnalogInputs = Convert.ToInt32(rootNode.Attributes[5].InnerText);
+            controllerInfo.Series = rootNode.Attributes["Series"] != null ? rootNode.Attributes["Series"].InnerText : string.Empty;
 
             XmlNodeList pluginNodes = rootNode.SelectNodes("PluginModule");
             // The slot counts are taken from the number of saved module nodes.
@@ -924,9 +927,11 @@ namespace VELRELIN.Core
                 module.DigitalInputs = Convert.ToInt32(expansionNodes[i].Attributes[3].InnerText);
                 module.AnalogOutputs = Convert.ToInt32(expansionNodes[i].Attributes[4].InnerText);
                 module.AnalogInputs = Convert.ToInt32(expansionNodes[i].Attributes[5].InnerText);
-                // Expansion modules carry two extra attributes at positions 6 and 7: ST, then CO.
+                // Expansion modules carry two extra attributes at positions 6 and 7: ST, then CO;
+                // Type, which decides their control and status tags, is read by name.
                 module.Status = Convert.ToInt32(expansionNodes[i].Attributes[6].InnerText);
                 module.Control = Convert.ToInt32(expansionNodes[i].Attributes[7].InnerText);
+                module.Type = expansionNodes[i].Attributes["Type"] != null ? expansionNodes[i].Attributes["Type"].InnerText : string.Empty;
 
                 controllerInfo.ExpansionModules.Add(module);
             }
@@ -1496,6 +1501,7 @@ namespace VELRELIN.Core
             rootNode.Attributes.Append(MakeXmlAttribute(doc, "DI", controllerInfo.DigitalInputs.ToString()));
             rootNode.Attributes.Append(MakeXmlAttribute(doc, "AO", controllerInfo.AnalogOutputs.ToString()));
             rootNode.Attributes.Append(MakeXmlAttribute(doc, "AI", controllerInfo.AnalogInputs.ToString()));
+            rootNode.Attributes.Append(MakeXmlAttribute(doc, "Series", controllerInfo.Series));
 
             for (int i = 0; i < controllerInfo.PluginModules.Count; i++)
             {
@@ -1527,6 +1533,7 @@ namespace VELRELIN.Core
                 expansionNode.Attributes.Append(MakeXmlAttribute(doc, "AI", module.AnalogInputs.ToString()));
                 expansionNode.Attributes.Append(MakeXmlAttribute(doc, "ST", module.Status.ToString()));
                 expansionNode.Attributes.Append(MakeXmlAttribute(doc, "CO", module.Control.ToString()));
+                expansionNode.Attributes.Append(MakeXmlAttribute(doc, "Type", module.Type));
 
                 rootNode.AppendChild(expansionNode);
             }

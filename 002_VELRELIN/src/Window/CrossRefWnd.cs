@@ -238,13 +238,12 @@ namespace TCE.Window
                 {
                     int width;
                     bool visible;
-                    // Columns the settings do not cover keep the grid's default width and stay
-                    // visible.
-                    if (GetColumnSetting(tableName, gridColumn.Index, out width, out visible))
-                    {
+                    // Columns the settings do not cover (program ID, point, object number,
+                    // setting name) are the host's and stay hidden.
+                    bool covered = GetColumnSetting(tableName, gridColumn.Index, out width, out visible);
+                    if (covered)
                         gridColumn.Width = Math.Max(width, gridColumn.MinimumWidth);
-                        gridColumn.Visible = visible;
-                    }
+                    gridColumn.Visible = covered && visible;
                 }
             }
             finally

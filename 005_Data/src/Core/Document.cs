@@ -163,7 +163,7 @@ namespace Data.Core
                doc.DocumentElement.AppendChild(hostNode1);
 
 
-               doc.Save(this.DocMgr.WorkingPath + this.TagFileName);
+               doc.Save(Path.Combine(this.DocMgr.WorkingPath, this.TagFileName));
 
 
             }
@@ -242,10 +242,10 @@ namespace Data.Core
 
       /// <summary>
       /// Loads the document by host type. For ROC the tag file is loaded as XML. For Logix native
-      /// tags the import runs only when no tag file is open yet. Otherwise devices are read from
-      /// the tag file, the cross-reference file when it exists, and the associated files, and are
-      /// then validated. Returns false only when no device properties are configured; errors are
-      /// printed and still return true.
+      /// tags it is loaded too, and the export named in L5KFileName is imported into it unless
+      /// IsOpenABTag is set. Otherwise devices are read from the tag file, the cross-reference
+      /// file when it exists, and the associated files, and are then validated. Returns false
+      /// only when no device properties are configured; errors are printed and still return true.
       /// </summary>
       public bool Open(bool update)
       {
@@ -260,10 +260,14 @@ namespace Data.Core
             }
             else if (this.PrgFile.HostPLCName == "Ethernet/IP(Logix Native Tag)" && this.PrgFile.Section == "PLCDEVICE" && this is TCEDocument)
             {
+               XmlDocument doc = new XmlDocument();
+
+               doc.Load(Path.Combine(this.DocMgr.WorkingPath, this.TagFileName));
+               this.ActiveABTagDocument = doc;
                ImportABTag lImportABTag = new ImportABTag(this, DocMgr, this.PrgFile.TagFileName);
 
-               if (!this.DocMgr.ActiveDocument.IsOpenABTag)
-                  lImportABTag.Read(DocMgr.ActiveDocument.L5KFileName);
+               if (!this.IsOpenABTag && !String.IsNullOrEmpty(this.L5KFileName))
+                  lImportABTag.Read(this.L5KFileName);
 
             }
             else

@@ -12,7 +12,6 @@ using System.Xml;
 using DevComponents.DotNetBar;
 using Data;
 using System.Drawing;
-using System.Runtime.InteropServices;
 
 #endregion
 
@@ -22,7 +21,8 @@ namespace Data.Core
     /// <summary>
     /// Imports tag definitions from an exported controller project (.L5K) or a CSV tag list into
     /// the document's tag XML file. Arrays, structures and user-defined types are written as nested
-    /// Device elements, one per member.
+    /// Device elements, one per member. Both files are read in the system's ANSI code page
+    /// (Encoding.Default), not UTF-8.
     /// </summary>
     public class ImportABTag
     {
@@ -69,12 +69,6 @@ namespace Data.Core
         /// dialogs are suppressed for this instance.
         /// </summary>
         CustomMessageBox customMsgBox = new CustomMessageBox();
-        /// <summary>
-        /// Returns the system ANSI code page. Both .L5K and CSV files are read with this encoding
-        /// rather than UTF-8.
-        /// </summary>
-        [DllImport("kernel32.dll")]
-        public static extern int GetACP();
         #endregion
 
         #region ImportABTag Constructor
@@ -189,13 +183,13 @@ namespace Data.Core
             ABTagXMLDocument.XmlResolver = null;
             // The existing tag file is loaded first, so imported tags are merged into the scopes
             // already present.
-            ABTagXMLDocument.Load(ActiveDocumentManager.WorkingPath + TagFileName);
+            ABTagXMLDocument.Load(Path.Combine(ActiveDocumentManager.WorkingPath, TagFileName));
             try
             {
                 // First pass: only DATATYPE blocks are collected. Tags in the second pass may use
                 // a structure that is declared later in the file, so all structures must be known
                 // first.
-                using (StreamReader inputStreamReader = new StreamReader(FileName, Encoding.GetEncoding(GetACP())))
+                using (StreamReader inputStreamReader = new StreamReader(FileName, Encoding.Default))
                 {
                     string dataStr;
                     string datatypeName = string.Empty;
@@ -295,7 +289,7 @@ namespace Data.Core
                 }
                 // Second pass: the file is reopened and read from the start to write CONTROLLER
                 // and PROGRAM scopes and their tags.
-                using (StreamReader reader = new StreamReader(FileName, Encoding.GetEncoding(GetACP())))
+                using (StreamReader reader = new StreamReader(FileName, Encoding.Default))
                 {
                     string line;
                     XmlNode ScopesNode = ABTagXMLDocument.CreateElement("Scopes");
@@ -452,7 +446,7 @@ namespace Data.Core
                 }
                 // The file is saved even if warnings were shown. Skipped tags are simply absent.
                 ActiveDocument.ABTagImportedFile = Path.GetFileName(FileName);
-                ActiveDocument.SaveABTagFile(ABTagXMLDocument, ActiveDocumentManager.WorkingPath + TagFileName, false);
+                ActiveDocument.SaveABTagFile(ABTagXMLDocument, Path.Combine(ActiveDocumentManager.WorkingPath, TagFileName), false);
             }
             catch (InvalidTagNameLengthException)
             {
@@ -462,12 +456,12 @@ namespace Data.Core
                 {
                     ABTagXMLDocument.SelectSingleNode(string.Format("/TagInfo/Scopes/Scope[@id='{0}']", activeScope)).RemoveChild(ABTagXMLDocument.SelectSingleNode(string.Format("/TagInfo/Scopes/Scope[@id='{0}']", activeScope)).LastChild);
                 }
-                ActiveDocument.SaveABTagFile(ABTagXMLDocument, ActiveDocumentManager.WorkingPath + TagFileName, false);
+                ActiveDocument.SaveABTagFile(ABTagXMLDocument, Path.Combine(ActiveDocumentManager.WorkingPath, TagFileName), false);
             }
             catch (Exception)
             {
                 // For Bug Fix 1192
-                ActiveDocument.SaveABTagFile(ABTagXMLDocument, ActiveDocumentManager.WorkingPath + TagFileName, false);
+                ActiveDocument.SaveABTagFile(ABTagXMLDocument, Path.Combine(ActiveDocumentManager.WorkingPath, TagFileName), false);
                 MessageBoxEx.Show(Common.Multilang.ResourceManager.Instance.GetString("INVALID_FILE_0"), Common.Multilang.ResourceManager.Instance.GetString("TAG_COMMENT_EDITOR_0"), MessageBoxButtons.OK, MessageBoxIcon.Error, MessageBoxDefaultButton.Button1);
             }
         }
@@ -508,10 +502,10 @@ namespace Data.Core
             XmlDocument ABTagXMLDocument = new XmlDocument();
             ABTagXMLDocument.XmlResolver = null;
             // Same merge behaviour as the .L5K path: tags are added into the existing tag file.
-            ABTagXMLDocument.Load(ActiveDocumentManager.WorkingPath + TagFileName);
+            ABTagXMLDocument.Load(Path.Combine(ActiveDocumentManager.WorkingPath, TagFileName));
             try
             {
-                using (StreamReader reader = new StreamReader(FileName, Encoding.GetEncoding(GetACP())))
+                using (StreamReader reader = new StreamReader(FileName, Encoding.Default))
                 {
                     XmlNode ScopesNode = ABTagXMLDocument.CreateElement("Scopes");
                     if (ABTagXMLDocument.DocumentElement.SelectSingleNode("/TagInfo/Scopes") == null)
@@ -530,19 +524,19 @@ namespace Data.Core
                         WriteCSVFile(dataStr, reader, ABTagXMLDocument, ScopesNode);
                     }
                 }
-                ActiveDocument.SaveABTagFile(ABTagXMLDocument, ActiveDocumentManager.WorkingPath + TagFileName, false);
+                ActiveDocument.SaveABTagFile(ABTagXMLDocument, Path.Combine(ActiveDocumentManager.WorkingPath, TagFileName), false);
             }
             catch (Exception ex)
             {
                 // Failures are not reported. Whatever was written before the exception is saved.
-                ActiveDocument.SaveABTagFile(ABTagXMLDocument, ActiveDocumentManager.WorkingPath + TagFileName, false);
+                ActiveDocument.SaveABTagFile(ABTagXMLDocument, Path.Combine(ActiveDocumentManager.WorkingPath, TagFileName), false);
             }
         }
 
         /// <summary>
-        /// Handles one SCOPE header row and the tag rows that follow it. Columns used: [1] row
-        /// kind, [2] tag name, [4] data type. It recurses when the next row is another SCOPE
-        /// header.
+        /// Handles one SCOPE header row and the tag rows that follow it. Columns used: [1] scope
+        /// (blank for the controller), [2] tag name, [4] data type. It recurses when the next row
+        /// is another SCOPE header.
         /// </summary>
         private void WriteCSVFile(string line, TextReader reader, XmlDocument w, XmlNode rootNode)
         {
@@ -558,29 +552,29 @@ namespace Data.Core
             {
                 if (args[1] == "SCOPE")
                 {
-                    // The row after the header gives the scope name in column 1. A blank value
-                    // means controller scope.
                     line = reader.ReadLine();
                     statement = line.Split(",".ToCharArray());
-                    activeScope = statement[1].Replace("\"", "").Trim() == string.Empty ? "CONTROLLER" : statement[1].Replace("\"", "").Trim();
-                    abtagnodeName = "/TagInfo/Scopes/Scope[@id='{0}']";
-                    abtagnodeName = string.Format(abtagnodeName, activeScope);
-                    if (w.SelectSingleNode(abtagnodeName) == null)
-                    {
-                        scopeNode = w.CreateElement("Scope");
-                        XmlAttribute att = w.CreateAttribute("id");
-                        att.Value = activeScope;
-                        scopeNode.Attributes.Append(att);
-                        rootNode.AppendChild(scopeNode);
-                    }
-                    else
-                    {
-                        scopeNode = w.SelectSingleNode(abtagnodeName);
-                    }
                     // Consumes rows until the next SCOPE header or a row with two or fewer
                     // columns.
                     while (statement.Length > 2 && statement[1] != "SCOPE")
                     {
+                        // Each row gives its scope name in column 1. A blank value means
+                        // controller scope.
+                        activeScope = statement[1].Replace("\"", "").Trim() == string.Empty ? "CONTROLLER" : statement[1].Replace("\"", "").Trim();
+                        abtagnodeName = "/TagInfo/Scopes/Scope[@id='{0}']";
+                        abtagnodeName = string.Format(abtagnodeName, activeScope);
+                        if (w.SelectSingleNode(abtagnodeName) == null)
+                        {
+                            scopeNode = w.CreateElement("Scope");
+                            XmlAttribute att = w.CreateAttribute("id");
+                            att.Value = activeScope;
+                            scopeNode.Attributes.Append(att);
+                            rootNode.AppendChild(scopeNode);
+                        }
+                        else
+                        {
+                            scopeNode = w.SelectSingleNode(abtagnodeName);
+                        }
                         nextStaement = false;
 
                         if (MemberType.TryGetValue((statement[4].Contains("[") ? statement[4].Substring(0, statement[4].IndexOf("[")) : statement[4]).Replace("\"", "").Trim(), out Level1MemberType))
