@@ -1,5 +1,8 @@
 using System;
+using System.Collections.Generic;
 using System.IO;
+using System.Linq;
+using System.Reflection;
 using System.Windows.Forms;
 using VELRELIN;
 using Xunit;
@@ -13,7 +16,7 @@ namespace Tests
     {
         public StartFixture()
         {
-            WorkingPath = Path.Combine(Path.GetTempPath(), "TCE_StartTests");
+            WorkingPath = Path.Combine(Path.GetTempPath(), "TCE_StartTests_" + System.Diagnostics.Process.GetCurrentProcess().Id);
             if (Directory.Exists(WorkingPath))
                 Directory.Delete(WorkingPath, true);
             Directory.CreateDirectory(WorkingPath);
@@ -58,6 +61,54 @@ namespace Tests
         }
 
         /// <summary>
+        /// Runs an action that opens a file dialog and answers it with a file name and filter.
+        /// </summary>
+        public void AnswerFileDialog(string fileName, int filterIndex, Action action)
+        {
+            Timer timer = new Timer();
+            timer.Interval = 100;
+            timer.Tick += delegate
+            {
+                foreach (Form form in Application.OpenForms)
+                {
+                    List<ComboBox> combos = All(form).OfType<ComboBox>().Where(c => c.GetType() == typeof(ComboBox)).ToList();
+                    if (form == MainForm || combos.Count < 2)
+                        continue;
+                    timer.Stop();
+                    combos.First(c => c.DropDownStyle == ComboBoxStyle.DropDownList).SelectedIndex = filterIndex - 1;
+                    combos.First(c => c.DropDownStyle == ComboBoxStyle.DropDown).Text = fileName;
+                    All(form).OfType<Button>().First(b => b.Text == "Save" || b.Text == "Open").PerformClick();
+                    break;
+                }
+            };
+            timer.Start();
+            try
+            {
+                LastMessages.Clear();
+                CloseMessages(action);
+            }
+            finally
+            {
+                timer.Dispose();
+            }
+        }
+
+        private static IEnumerable<Control> All(Control control)
+        {
+            foreach (Control child in control.Controls)
+            {
+                yield return child;
+                foreach (Control grandChild in All(child))
+                    yield return grandChild;
+            }
+        }
+
+        /// <summary>
+        /// Texts of the message boxes that CloseMessages closed last.
+        /// </summary>
+        public List<string> LastMessages = new List<string>();
+
+        /// <summary>
         /// Runs an action and closes every modal message box it shows; returns their number.
         /// </summary>
         public int CloseMessages(Action action)
@@ -69,9 +120,10 @@ namespace Tests
             {
                 foreach (Form form in Application.OpenForms)
                 {
-                    if (form != MainForm && form.Modal)
+                    if (form != MainForm && form.Modal && form.GetType().Name == "MessageBoxForm")
                     {
                         closed++;
+                        LastMessages.Add(Convert.ToString(form.GetType().GetField("msgbox_text", BindingFlags.Instance | BindingFlags.NonPublic).GetValue(form)));
                         form.Close();
                         break;
                     }

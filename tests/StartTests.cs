@@ -33,7 +33,7 @@ namespace Tests
             Assert.True(validator.ValidateTag("HoldButton", device.AllocationNo));
             Assert.Throws<ArgumentException>(() => validator.ValidateTag("1Motor", "X001"));
             Assert.Throws<ArgumentException>(() => validator.ValidateTag("HoldButton", "X001"));
-            Assert.Contains("{0}", validator.ValidateTagForImport("Bad Tag", "X001"));
+            Assert.Contains("{0}", validator.ValidateTagForImport("Bad;Tag", "X001"));
             device.Tag = string.Empty;
             start.Manager.DocMgr.UpdateDevice(device);
         }

@@ -46,8 +46,10 @@ namespace VELRELIN.Commands
         /// Returns the system ANSI code page, used as the encoding for every format except the
         /// Unicode tab one.
         /// </summary>
-        [DllImport("kernel32.dll")]
-        public static extern int GetACP();
+        public static int GetACP()
+        {
+            return ImportCommand.GetACP();
+        }
 
         #endregion
 

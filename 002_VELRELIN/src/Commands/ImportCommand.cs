@@ -25,8 +25,17 @@ namespace VELRELIN.Commands
     {
         #region Static Import
 
-        [DllImport("kernel32.dll")]
-        public static extern int GetACP();
+        [DllImport("kernel32.dll", EntryPoint = "GetACP")]
+        private static extern int GetWindowsACP();
+
+        /// <summary>
+        /// The system ANSI code page; where kernel32 is missing (Mono), the default encoding's.
+        /// </summary>
+        public static int GetACP()
+        {
+            try { return GetWindowsACP(); }
+            catch (TypeLoadException) { return Encoding.Default.CodePage; }
+        }
 
         #endregion
 

@@ -479,8 +479,11 @@ namespace VELRELIN.Controls
         public void TCEHdrEditor_Load(object sender, EventArgs e)
         {
             ResourceManager.Instance.UpdateStrings(this);        
-            // Set after UpdateStrings so this caption is the one left showing.
+            // Set after UpdateStrings so this caption is the one left showing. The editor header
+            // shows the program file row and the address row, which start hidden.
             ProgramFileLabel.Text = ResourceManager.Instance.GetString("TARGET_0");
+            ProgramFileLabel.Visible = ProgramFileCombo.Visible = true;
+            lblAddress.Visible = bitPanel.Visible = true;
         }
 
         //invoke the refresh button click event and sent it to the TCEMain

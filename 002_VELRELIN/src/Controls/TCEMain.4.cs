@@ -473,7 +473,7 @@ namespace VELRELIN.Controls
             {
                 //-----Populate the list fro the CRW
                 int index;
-                this.CRefWnd.SetUnAloocatedTagList(this.getUnAllocatedTagListforCRW(out index,selectedDevice.Key, ResourceManager.Instance.GetString("UNALLOCATED_TAG_NAME")), index);
+                this.CRefWnd.SetUnAloocatedTagList(this.getUnAllocatedTagListforCRW(out index,selectedDevice.Key, TCEGridView[2, TCEGridView.CurrentCell.RowIndex].Value.ToString()), index);
             }
             CrossRefManager.Instance.RefreshDeviceForPrgFile(selectedDevice, this.DocMgr.ActiveDocument.PrgFileName);
             this.CRefWnd.Select();
@@ -497,7 +497,7 @@ namespace VELRELIN.Controls
             {
                 //-----Populate the list fro the CRW
                 int index;
-                this.CRefEditorWnd.SetUnAloocatedTagList(this.getUnAllocatedTagListforCRW(out index,selectedDevice.Key, ResourceManager.Instance.GetString("UNALLOCATED_TAG_NAME")), index);
+                this.CRefEditorWnd.SetUnAloocatedTagList(this.getUnAllocatedTagListforCRW(out index,selectedDevice.Key, TCEGridView[2, TCEGridView.CurrentCell.RowIndex].Value.ToString()), index);
             }
             
             CrossRefManager.Instance.RefreshDeviceForEditorPrgFile(selectedDevice, this.DocMgr.ActiveDocument.PrgFileName);

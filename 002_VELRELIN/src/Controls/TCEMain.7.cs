@@ -150,7 +150,7 @@ namespace VELRELIN.Controls
 
         private void mnuPaste_Click(object sender, EventArgs e)
         {
-            if (DocMgr.ActiveDocument.IsSimulationOn || TCEGridView.CurrentCell == null)
+            if (DocMgr.ActiveDocument.IsSimulationOn || TCEGridView.CurrentCell == null || TCEGridView.CurrentCell.ReadOnly)
                 return;
             PasteCommand command = new PasteCommand();
             command.State = TCEGridView.CurrentCell.RowIndex + "-" + TCEGridView.CurrentCell.ColumnIndex;

@@ -7,15 +7,16 @@ using VELRELIN.ICore.Interfaces;
 namespace VELRELIN.Core
 {
     /// <summary>
-    /// Checks a tag (symbolic name) typed or imported for a device: a letter or underscore first,
-    /// then letters, digits and underscores, at most MaxTagLength characters, and not the tag of
-    /// another device. An empty tag clears the device's tag and is always accepted.
+    /// Checks a tag (symbolic name) typed or imported for a device: at most MaxTagLength
+    /// characters, no digit or space first, none of the delimiters of the import and export files
+    /// (comma, semicolon, tab, double quote), and not the tag of another device. An empty tag
+    /// clears the device's tag and is always accepted.
     /// </summary>
     public class TCEValidator
     {
         public const int MaxTagLength = 40;
 
-        private static readonly Regex TagPattern = new Regex("^[A-Za-z_][A-Za-z0-9_]*$");
+        private static readonly Regex TagPattern = new Regex("^[^0-9\\s,;\"][^,;\"\\t]*$");
 
         /// <summary>
         /// The devices searched for duplicates; the active document's devices when not set.

@@ -860,15 +860,17 @@ namespace VELRELIN.Handlers
         {
             bool valid = false;
             // Document keys are matched by substring, either ":name" or " name:". A name that is a
-            // prefix of another name can match that other document.
+            // prefix of another name can match that other document. In editor mode the names are
+            // those of the editor program files.
             string vaildStr1 = ":" + externalName;
             string vaildStr2 = " " + externalName + ":";
             string tlpStr = string.Empty;
-            foreach (string tmp in TCEManager.Instance.DocMgr.Documents.Keys)
+            Dictionary<string, Data.Core.Document> documents = TCEManager.Instance.DocMgr.activeEditorDocument == null ? TCEManager.Instance.DocMgr.Documents : TCEManager.Instance.DocMgr.EditorDocuments;
+            foreach (string tmp in documents.Keys)
             {
                 if (tmp.Contains(vaildStr1) || tmp.Contains(vaildStr2))
                 {
-                    if (TCEManager.Instance.DocMgr.Documents[tmp].PrgFile.HostPLCName.Equals("ROC Protocol"))
+                    if (documents[tmp].PrgFile.HostPLCName.Equals("ROC Protocol"))
                     {
                         valid = true;
                         break;

@@ -49,8 +49,17 @@ namespace Common.DataViewAutoFilter
             set
             {
                 IBindingListView list = DataGridView == null ? null : DataGridView.DataSource as IBindingListView;
-                if (list != null)
-                    list.Filter = value;
+                if (list == null)
+                    return;
+                // Values written into a row still in edit are committed first, so the filter
+                // sees them.
+                foreach (object item in list)
+                {
+                    System.Data.DataRowView row = item as System.Data.DataRowView;
+                    if (row != null && row.Row.HasVersion(System.Data.DataRowVersion.Proposed))
+                        row.Row.EndEdit();
+                }
+                list.Filter = value;
             }
         }
 

@@ -1,0 +1,129 @@
+using System;
+using System.IO;
+using System.Linq;
+using System.Reflection;
+using System.Windows.Forms;
+using DevComponents.DotNetBar;
+using Xunit;
+
+namespace Tests
+{
+    [Collection("Start")]
+    public class CommandTests
+    {
+        private readonly StartFixture start;
+
+        public CommandTests(StartFixture start)
+        {
+            this.start = start;
+            var header = start.Manager.TCEHdr;
+            header.OperandTypeCombo.SelectedItem = "X (Input)";
+            header.OperandTypeCombo_SelectionChangeCommitted(header.OperandTypeCombo, EventArgs.Empty);
+            Application.DoEvents();
+        }
+
+        private DataGridView Grid
+        {
+            get { return start.Manager.TCEMain.TCEGridView; }
+        }
+
+        private BaseItem FindItem(string name)
+        {
+            return start.Manager.TCEMain.FindBar.Items.First(i => i.Name == name);
+        }
+
+        private static void Press(Control control, Keys key)
+        {
+            typeof(Control).GetMethod("OnKeyDown", BindingFlags.Instance | BindingFlags.NonPublic).Invoke(control, new object[] { new KeyEventArgs(key) });
+        }
+
+        [Fact]
+        public void FindSelectsMatchesAndMarksNoHit()
+        {
+            var main = start.Manager.TCEMain;
+            main.FindEvent();
+            Assert.True(main.FindBar.Visible);
+            TextBox box = ((TextBoxItem)FindItem("FindBox")).TextBox;
+            Grid.CurrentCell = Grid[3, 0];
+            box.Text = "button";
+            Press(box, Keys.Return);
+            Assert.Equal(new[] { 4, 0 }, new[] { Grid.CurrentCell.ColumnIndex, Grid.CurrentCell.RowIndex });
+            Press(Grid, Keys.F3);
+            Assert.Equal(5, Grid.CurrentCell.ColumnIndex);
+            Press(Grid, Keys.F3);
+            Assert.Equal(System.Drawing.Color.Salmon, box.BackColor);
+            box.Text = "x 01";
+            FindItem("FindNext").StripItem.PerformClick();
+            Assert.Equal("X 010", Grid.CurrentCell.Value);
+            FindItem("FindPrev").StripItem.PerformClick();
+            Assert.Equal(System.Drawing.Color.Salmon, box.BackColor);
+            FindItem("FindClose").StripItem.PerformClick();
+            Assert.False(main.FindBar.Visible);
+        }
+
+        [Fact]
+        public void FilterAsYouTypeShowsOnlyMatchingRows()
+        {
+            start.Manager.TCEMain.FindEvent();
+            ButtonItem filter = (ButtonItem)FindItem("FindFilter");
+            filter.StripItem.PerformClick();
+            ((TextBoxItem)FindItem("FindBox")).TextBox.Text = "Start";
+            Application.DoEvents();
+            Assert.Equal(1, Grid.Rows.Count);
+            Assert.Equal("StartButton", Grid[4, 0].Value);
+            filter.StripItem.PerformClick();
+            FindItem("FindClose").StripItem.PerformClick();
+            Assert.Equal(256, Grid.Rows.Count);
+        }
+
+        [Fact]
+        public void CopyPasteCutAndDeleteTagsAndComments()
+        {
+            var main = start.Manager.TCEMain;
+            start.EditCell(20, 4, "Level1");
+            start.EditCell(20, 5, "Level sensor");
+            Grid.CurrentCell = Grid[5, 20];
+            main.mnuCopy.PerformClick();
+            Assert.Contains("Level sensor", Clipboard.GetText());
+            Grid.CurrentCell = Grid[5, 21];
+            main.mnuPaste.PerformClick();
+            Assert.Equal("Level sensor", start.Manager.DocMgr.getDevice("X025").Comment);
+            Grid.CurrentCell = Grid[4, 20];
+            main.mnuCopy.PerformClick();
+            Grid.CurrentCell = Grid[4, 21];
+            Assert.Equal(1, start.CloseMessages(() => main.mnuPaste.PerformClick()));
+            Grid[5, 22].ReadOnly = true;
+            Grid.CurrentCell = Grid[5, 22];
+            main.mnuPaste.PerformClick();
+            Assert.Equal(string.Empty, Convert.ToString(Grid[5, 22].Value));
+            Grid.CurrentCell = Grid[5, 21];
+            main.mnuDelete.PerformClick();
+            Assert.Equal(string.Empty, Convert.ToString(Grid[5, 21].Value));
+            Grid.CurrentCell = Grid[4, 20];
+            main.mnuCut.PerformClick();
+            Assert.Contains("Level1", Clipboard.GetText());
+            Assert.Equal(string.Empty, Convert.ToString(Grid[4, 20].Value));
+        }
+
+        [Fact]
+        public void ImportStoresRowsAndRefusesABadTagWithItsLine()
+        {
+            string file = Path.Combine(start.WorkingPath, "import.txt");
+            File.WriteAllText(file, "Conveyor\tX 030\tBelt motor\r\n1bad\tX 031\tSensor\r\n");
+            start.AnswerFileDialog(file, 4, () => start.Manager.TCEMain.ImportEvent());
+            Assert.Equal("Conveyor", start.Manager.DocMgr.getDevice("X030").Tag);
+            Assert.Equal("Sensor", start.Manager.DocMgr.getDevice("X031").Comment);
+            Assert.Contains("Line 2", string.Join("|", start.LastMessages));
+        }
+
+        [Fact]
+        public void ExportWritesTheDevicesInNaturalOrder()
+        {
+            string file = Path.Combine(start.WorkingPath, "export.csv");
+            start.AnswerFileDialog(file, 1, () => start.Manager.TCEMain.mnuExport.PerformClick());
+            string text = File.ReadAllText(file);
+            Assert.Contains("StartButton", text);
+            Assert.True(text.IndexOf("D 0100") < text.IndexOf("X 000") && text.IndexOf("X 000") < text.IndexOf("X400"));
+        }
+    }
+}
