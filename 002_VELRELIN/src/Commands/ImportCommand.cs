@@ -195,7 +195,7 @@ namespace VELRELIN.Commands
                 // The grid row is updated only when the current grid shows this device symbol or
                 // the last generated device was out of range; otherwise only the device store is
                 // updated.
-                if (docMgr.ActiveDocument.LastGeneratedDevice == Multilang.ResourceManager.Instance.GetString("INVALID_OUT_OF_OPERAND_RANGE") || ((TCEDocument)docMgr.ActiveDocument).CurrentGrad.DevProp.Symbol == deviceProperty.Symbol)
+                if (docMgr.ActiveDocument.LastGeneratedDevice == Multilang.ResourceManager.Instance.GetString("INVALID_OUT_OF_OPERAND_RANGE") || (((TCEDocument)docMgr.ActiveDocument).CurrentGrad != null && ((TCEDocument)docMgr.ActiveDocument).CurrentGrad.DevProp.Symbol == deviceProperty.Symbol))
                 {
                     returndvc = dt.Select(string.Format("[{1}] LIKE '{0}'", key.Replace(" ", "").Replace("'", "''"), Multilang.ResourceManager.Instance.GetString("ALLOCATION_NO_FOR_REPLACE")));
                 }
