@@ -27,10 +27,6 @@ namespace Tests
         private readonly string filter = TCEManager.Instance.EditorFilter;
         private TCEEditorDialog dialog;
 
-        public EditorTests(StartFixture start)
-        {
-        }
-
         public void Dispose()
         {
             if (dialog != null)

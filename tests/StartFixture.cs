@@ -12,7 +12,7 @@ namespace Tests
     /// <summary>
     /// The program started once, as Program.Main does, on a copy of the sample working folder.
     /// </summary>
-    public class StartFixture
+    public class StartFixture : IDisposable
     {
         public StartFixture()
         {
@@ -35,6 +35,12 @@ namespace Tests
         public string FirstView { get; private set; }
 
         public string WorkingPath { get; private set; }
+
+        public void Dispose()
+        {
+            MainForm.Dispose();
+            Application.DoEvents();
+        }
 
         public Form MainForm { get; private set; }
 

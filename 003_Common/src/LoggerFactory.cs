@@ -98,13 +98,13 @@ namespace Common
         {
             if ((fileName == null) || (fileName == ""))
             {
-                // A relative file name is always joined to StartupPath; an empty or null name uses
-                // TxtFileLogger.txt.
-                path = System.Windows.Forms.Application.StartupPath + "\\TxtFileLogger.txt";
+                // A relative file name is joined to StartupPath (the program folder); an empty or
+                // null name uses TxtFileLogger.txt.
+                path = Path.Combine(System.Windows.Forms.Application.StartupPath, "TxtFileLogger.txt");
             }
             else
             {
-                path = System.Windows.Forms.Application.StartupPath + @"\" + fileName;
+                path = Path.Combine(System.Windows.Forms.Application.StartupPath, fileName);
 
             }
             logEnabled = enabled;
@@ -217,7 +217,7 @@ namespace Common
             // Only the stack trace is logged, not the exception message; a null StackTrace (an
             // exception never thrown) gives an empty entry.
             string msg = timetext + " [EXCEPTION:] "
-                + string.Format(ex.StackTrace);
+                + ex.StackTrace;
             Log(msg);
 
         }
@@ -262,7 +262,7 @@ namespace Common
             try
             {
                 string msg = timetext + GetLevelText(level) + " ] " +
-                string.Format(Msg);
+                Msg;
                 Log(msg);
             }
             catch (IOException ex)

@@ -166,9 +166,8 @@ namespace VELRELIN.Controls
                 header.AssocDevProps = null;
                 if (abbHandler != null)
                     abbHandler.ReleaseEvnets();
-                // The first handler publishes the document's application names to TCEManager,
-                // which the dialog's handler reads.
-                new TCEEditorForABBDlgHandler(doc);
+                // The handler reads the application names from TCEManager.
+                TCEManager.Instance.ABBInformation = doc.ABBInfo;
                 abbHandler = new TCEEditorForABBDlgHandler(doc, abbDlg);
             }
             else if (isROC)

@@ -334,6 +334,12 @@ namespace VELRELIN.Controls
             this.FindBar.Visible = false;
             this.Findpanel.Visible = false;
             ResourceManager.Instance.RefreshUI += new Common.Defines.RefreshUIDelegate(Instance_RefreshUI);
+            // The strings file was loaded before this control existed, so its captions and
+            // tooltips are applied once here; TCE.ini's display type and on-top choice start the
+            // menu checks.
+            Instance_RefreshUI();
+            SetAddressFormat(Config.ConfigManager.Instance.DeviceDisplayType == "ALLENBRADLEY");
+            mnuOnTop.Checked = TCEManager.Instance.IsTCEForWNV && Config.ConfigManager.Instance.TceDispSettting.TCEOnTop;
             // The 2-pixel pen matches the 2-pixel inflation of the selection rectangle during
             // painting.
             this.selectionPen = new Pen(Color.Black, 2);

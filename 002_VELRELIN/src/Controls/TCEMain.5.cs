@@ -35,7 +35,7 @@ namespace VELRELIN.Controls
                 if (string.IsNullOrEmpty(deviceAddress))
                     return string.Empty;
 
-                string result = string.Empty;
+                string result = deviceAddress;
                 string[] parts;
                 DeviceDisplayProperty deviceDisplayPrtoperty = null;
                 if (DocMgr.ActiveDocument.DeviceDisplayProperty.TryGetValue(deviceProperty.DeviceFormatType, out deviceDisplayPrtoperty))
@@ -198,7 +198,7 @@ namespace VELRELIN.Controls
                     result = result + " " + address;
                 }
 
-                // Empty when no display property exists for the device's format type.
+                // Unchanged when no display property exists for the device's format type.
                 return result;
 
             }

@@ -349,9 +349,7 @@ namespace VELRELIN.Controls
             // 
             // mnuOnTop
             // 
-            this.mnuOnTop.Checked = true;
             this.mnuOnTop.CheckOnClick = true;
-            this.mnuOnTop.CheckState = System.Windows.Forms.CheckState.Checked;
             this.mnuOnTop.Name = "mnuOnTop";
             this.mnuOnTop.Size = new System.Drawing.Size(267, 22);
             this.mnuOnTop.Text = "Always On Top";

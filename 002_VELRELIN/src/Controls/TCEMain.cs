@@ -697,6 +697,9 @@ namespace VELRELIN.Controls
 
                 TCEGridView.Columns[5].Visible = ConfigManager.Instance.TceDispSettting.ShowCommentCoulmn;
                 TCEGridView.Columns[4].Visible = ConfigManager.Instance.TceDispSettting.ShowTagCoulmn;
+                // The show/hide menu checks follow the same settings.
+                mnuShowHideComment.Checked = ConfigManager.Instance.TceDispSettting.ShowCommentCoulmn;
+                mnuShowHideTag.Checked = ConfigManager.Instance.TceDispSettting.ShowTagCoulmn;
                 TCEGridView.Columns[3].ReadOnly = TCEManager.Instance.IsDeviceAddreesEditable;
                 if (DocMgr.activeEditorDocument != null)
                     TCEGridView.Columns[3].DefaultCellStyle.BackColor = Color.LightGray;

@@ -34,8 +34,8 @@ namespace Common.Multilang
         }
 
         /// <summary>
-        /// Raised by every catch block without a null check, so if no handler is attached the catch
-        /// blocks throw NullReferenceException.
+        /// Raised by every catch block when a handler is attached; without one the error is
+        /// dropped, so a missing strings file leaves the keys as the texts.
         /// </summary>
         public event Defines.ErrorHandlerDelegate ResMgrError;
 

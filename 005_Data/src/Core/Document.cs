@@ -218,10 +218,13 @@ namespace Data.Core
 
       /// <summary>
       /// Writes the program's own tag file first, then each associated tag file, to the same
-      /// folder.
+      /// folder. A Logix or ROC tag file (ActiveABTagDocument) is written where it is changed and
+      /// is left alone here.
       /// </summary>
       public virtual bool Save(string path)
       {
+         if (this.ActiveABTagDocument != null)
+            return true;
          TagFile tagFile = new TagFile();
          tagFile.Name = this.prgFile.TagFileName;
          tagFile.Type = this.prgFile.Type;
