@@ -109,6 +109,7 @@ namespace Tests
             Main.CrossRef.Tooltip = string.Empty;
             ResourceManager.Instance.LoadResources();
             Assert.Equal("Cross reference", Main.CrossRef.Tooltip);
+            Assert.Equal("Find", Main.FindBar.Items[1].Text);
         }
 
         [Fact]

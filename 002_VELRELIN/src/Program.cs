@@ -81,6 +81,7 @@ namespace VELRELIN
                 header.ProgramFileCombo.SelectedIndex = 0;
                 header.AssocDevProps = docMgr.ActiveDocument.DeviceProperties;
                 header.EnableControls(true);
+                main.EnableControls(true);
             };
             form.FormClosing += delegate (object sender, FormClosingEventArgs e)
             {

@@ -544,8 +544,9 @@ namespace Common.Multilang
                     string statusBarText = GetString(GetTextPart(mnuButton.Tag.ToString(), TextPart.STATUSBAR_TEXT));
 
                     // Appends "·" and the status text to the Tag each time this runs, so repeated
-                    // updates keep making the Tag longer.
-                    if (statusBarText != "UNKNOWN_0")
+                    // updates keep making the Tag longer. A Tag without SBT= is left as it is, or
+                    // its TXT= key would take the "·" and miss the strings file next time.
+                    if (statusBarText != "UNKNOWN_0" && statusBarText != string.Empty)
                         mnuButton.Tag = mnuButton.Tag.ToString().Insert(mnuButton.Tag.ToString().Length, "·" + statusBarText);
                 }
 
