@@ -46,6 +46,8 @@ namespace Tests
             Assert.NotNull(tags.SelectSingleNode("//Scope[@id='CONTROLLER']/Device[@Tag='Levels' and @Dim='[10]']"));
             Assert.NotNull(tags.SelectSingleNode("//Scope[@id='CONTROLLER']/Device[@Tag='FillTimer']/Device[@Tag='FillTimer.DN' and @DataType='BOOL']"));
             Assert.NotNull(tags.SelectSingleNode("//Scope[@id='Filling']/Device[@Tag='Step']"));
+            start.Manager.DocMgr.Close();
+            Assert.Contains("Recipe", new TCEDocument(Plant.PrgFile, start.Manager.DocMgr).UserDataTypes.Keys);
             OnPlant(delegate
             {
                 SelectScope("Filling");
@@ -80,7 +82,7 @@ namespace Tests
             OnPlant(delegate
             {
                 bool stayedOpen = false;
-                List<string> shown = Dialogs(() => Main.btnAddABTag.StripItem.PerformClick(), delegate (DlgABTag dialog)
+                List<string> shown = Dialogs(() => Press(Main.btnAddABTag), delegate (DlgABTag dialog)
                 {
                     Confirm(dialog, "2ndPump", null, 0);
                     stayedOpen = dialog.Visible;
@@ -100,10 +102,10 @@ namespace Tests
             {
                 SelectScope("CONTROLLER");
                 Main.TCETreeView.SelectedNode = TreeNode("Speed");
-                Dialogs(() => Main.btnEditABTag.StripItem.PerformClick(), dialog => Confirm(dialog, "MotorSpeed", null, 0));
+                Dialogs(() => Press(Main.btnEditABTag), dialog => Confirm(dialog, "MotorSpeed", null, 0));
                 Main.TCETreeView.SelectedNode = TreeNode("StartButton");
                 bool stayedOpen = false;
-                List<string> shown = Dialogs(() => Main.btnEditABTag.StripItem.PerformClick(), delegate (DlgABTag dialog)
+                List<string> shown = Dialogs(() => Press(Main.btnEditABTag), delegate (DlgABTag dialog)
                 {
                     Confirm(dialog, "StartButton", "DINT", 0);
                     stayedOpen = dialog.Visible;
@@ -189,6 +191,15 @@ namespace Tests
         private Node TreeNode(string tag)
         {
             return Main.TCETreeView.Nodes.Cast<Node>().Single(n => n.Text == tag);
+        }
+
+        /// <summary>
+        /// Presses a toolbar button as a user can: only while it is enabled.
+        /// </summary>
+        private static void Press(ButtonItem button)
+        {
+            Assert.True(button.Enabled, button.Name + " is disabled");
+            button.StripItem.PerformClick();
         }
 
         /// <summary>

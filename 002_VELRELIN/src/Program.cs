@@ -41,7 +41,9 @@ namespace VELRELIN
             ConfigManager.Instance.PrgFiles = docMgr.PrgFiles;
             docMgr.Initialize();
             List<string> names = new List<string>();
-            foreach (string file in Directory.GetFiles(docMgr.WorkingPath, "*.prg"))
+            string[] files = Directory.GetFiles(docMgr.WorkingPath, "*.prg");
+            Array.Sort(files, StringComparer.Ordinal);
+            foreach (string file in files)
             {
                 ProgramFile programFile = new ProgramFile();
                 programFile.DeSerialize(File.ReadAllText(file));
@@ -87,6 +89,7 @@ namespace VELRELIN
             {
                 main.GetGridSettings();
                 ConfigManager.Instance.WriteINIConfig();
+                docMgr.Close();
                 docMgr.Save();
             };
             return form;

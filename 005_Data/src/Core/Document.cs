@@ -245,10 +245,11 @@ namespace Data.Core
 
       /// <summary>
       /// Loads the document by host type. For ROC the tag file is loaded as XML. For Logix native
-      /// tags it is loaded too, and the export named in L5KFileName is imported into it unless
-      /// IsOpenABTag is set. Otherwise devices are read from the tag file, the cross-reference
-      /// file when it exists, and the associated files, and are then validated. Returns false
-      /// only when no device properties are configured; errors are printed and still return true.
+      /// tags it is loaded too, with the structures of its Host node, and the export named in
+      /// L5KFileName is imported into it unless IsOpenABTag is set. Otherwise devices are read
+      /// from the tag file, the cross-reference file when it exists, and the associated files,
+      /// and are then validated. Returns false only when no device properties are configured;
+      /// errors are printed and still return true.
       /// </summary>
       public bool Open(bool update)
       {
@@ -268,6 +269,22 @@ namespace Data.Core
                doc.Load(Path.Combine(this.DocMgr.WorkingPath, this.TagFileName));
                this.ActiveABTagDocument = doc;
                ImportABTag lImportABTag = new ImportABTag(this, DocMgr, this.PrgFile.TagFileName);
+
+               // The structures that closing saved in the Host node are known again, to the
+               // import too.
+               foreach (XmlNode dataType in doc.SelectNodes("/TagInfo/Host/DataType"))
+               {
+                  List<MemberUserDataTypes> members = new List<MemberUserDataTypes>();
+                  foreach (XmlNode member in dataType.SelectNodes("MemberDataType"))
+                  {
+                     MemberUserDataTypes userDataType = new MemberUserDataTypes();
+                     userDataType.TagName = member.Attributes["TagName"].Value;
+                     userDataType.DataType = member.Attributes["DataType"].Value;
+                     members.Add(userDataType);
+                  }
+                  this.UserDataTypes[dataType.Attributes["Type"].Value] = members;
+               }
+               lImportABTag.UserDataTypesList = this.UserDataTypes;
 
                if (!this.IsOpenABTag && !String.IsNullOrEmpty(this.L5KFileName))
                   lImportABTag.Read(this.L5KFileName);
