@@ -78,6 +78,7 @@ namespace VELRELIN
             form.Controls.Add(header);
             form.Load += delegate (object sender, EventArgs e)
             {
+                ResourceManager.Instance.UpdateStrings(header);
                 header.ChangeProgramFileLabelCaption(ResourceManager.Instance.GetString("PROGRAM_FILE_0"));
                 header.ProgramFiles = names;
                 header.ProgramFileCombo.SelectedIndex = 0;
