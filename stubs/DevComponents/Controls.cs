@@ -86,29 +86,15 @@ namespace DevComponents.DotNetBar
         }
     }
 
-    /// <summary>MessageBox.Show with the same overloads; everything is forwarded.</summary>
+    /// <summary>MessageBox.Show with the overloads the code calls; everything is forwarded.</summary>
     public static class MessageBoxEx
     {
         public static DialogResult Show(string text)
             => MessageBox.Show(text);
-        public static DialogResult Show(string text, string caption)
-            => MessageBox.Show(text, caption);
-        public static DialogResult Show(string text, string caption, MessageBoxButtons buttons)
-            => MessageBox.Show(text, caption, buttons);
         public static DialogResult Show(string text, string caption, MessageBoxButtons buttons, MessageBoxIcon icon)
             => MessageBox.Show(text, caption, buttons, icon);
         public static DialogResult Show(string text, string caption, MessageBoxButtons buttons, MessageBoxIcon icon, MessageBoxDefaultButton defaultButton)
             => MessageBox.Show(text, caption, buttons, icon, defaultButton);
-        public static DialogResult Show(IWin32Window owner, string text)
-            => MessageBox.Show(owner, text);
-        public static DialogResult Show(IWin32Window owner, string text, string caption)
-            => MessageBox.Show(owner, text, caption);
-        public static DialogResult Show(IWin32Window owner, string text, string caption, MessageBoxButtons buttons)
-            => MessageBox.Show(owner, text, caption, buttons);
-        public static DialogResult Show(IWin32Window owner, string text, string caption, MessageBoxButtons buttons, MessageBoxIcon icon)
-            => MessageBox.Show(owner, text, caption, buttons, icon);
-        public static DialogResult Show(IWin32Window owner, string text, string caption, MessageBoxButtons buttons, MessageBoxIcon icon, MessageBoxDefaultButton defaultButton)
-            => MessageBox.Show(owner, text, caption, buttons, icon, defaultButton);
     }
 
     /// <summary>Panel that draws an optional single-line border and its Text.</summary>
