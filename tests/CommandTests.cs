@@ -16,10 +16,7 @@ namespace Tests
         public CommandTests(StartFixture start)
         {
             this.start = start;
-            var header = start.Manager.TCEHdr;
-            header.OperandTypeCombo.SelectedItem = "X (Input)";
-            header.OperandTypeCombo_SelectionChangeCommitted(header.OperandTypeCombo, EventArgs.Empty);
-            Application.DoEvents();
+            start.SelectOperand("X (Input)");
         }
 
         private DataGridView Grid

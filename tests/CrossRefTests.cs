@@ -38,21 +38,16 @@ namespace Tests
         /// </summary>
         private void WithOperand(string operand, Action check)
         {
-            TCEHeader hdr = start.Manager.TCEHdr;
-            string old = hdr.OperandTypeCombo.Text;
+            string old = start.Manager.TCEHdr.OperandTypeCombo.Text;
             try
             {
-                hdr.OperandTypeCombo.SelectedItem = operand;
-                hdr.OperandTypeCombo_SelectionChangeCommitted(hdr.OperandTypeCombo, EventArgs.Empty);
-                Application.DoEvents();
+                start.SelectOperand(operand);
                 check();
             }
             finally
             {
                 Main.CRefWnd.Hide();
-                hdr.OperandTypeCombo.SelectedItem = old;
-                hdr.OperandTypeCombo_SelectionChangeCommitted(hdr.OperandTypeCombo, EventArgs.Empty);
-                Application.DoEvents();
+                start.SelectOperand(old);
             }
         }
 

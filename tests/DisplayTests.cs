@@ -41,9 +41,7 @@ namespace Tests
         public void FormatMenuShowsAllenBradleyAddresses()
         {
             var header = start.Manager.TCEHdr;
-            header.OperandTypeCombo.SelectedItem = "D (DataRegister)";
-            header.OperandTypeCombo_SelectionChangeCommitted(header.OperandTypeCombo, EventArgs.Empty);
-            Application.DoEvents();
+            start.SelectOperand("D (DataRegister)");
             try
             {
                 Click("mnuAllenBradleyFormat");

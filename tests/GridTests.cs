@@ -22,14 +22,6 @@ namespace Tests
             get { return start.Manager.TCEMain.TCEGridView; }
         }
 
-        private void Select(string operandType)
-        {
-            var header = start.Manager.TCEHdr;
-            header.OperandTypeCombo.SelectedItem = operandType;
-            header.OperandTypeCombo_SelectionChangeCommitted(header.OperandTypeCombo, EventArgs.Empty);
-            Application.DoEvents();
-        }
-
         private int Row(string address)
         {
             for (int i = 0; i < Grid.Rows.Count; i++)
@@ -49,11 +41,11 @@ namespace Tests
         [Fact]
         public void GridShowsTheRangeWithTagsCommentsAndUses()
         {
-            Select("D (DataRegister)");
+            start.SelectOperand("D (DataRegister)");
             Assert.Equal(1001, Grid.Rows.Count);
             Assert.Equal("D 0000", Grid[3, 0].Value);
             Assert.Equal("D 1000", Grid[3, 1000].Value);
-            Select("X (Input)");
+            start.SelectOperand("X (Input)");
             Assert.Equal("StartButton", Grid[4, 0].Value);
             Assert.Equal("Start push button", Grid[5, 0].Value);
         }
@@ -61,7 +53,7 @@ namespace Tests
         [Fact]
         public void ShowUsedOnlyAndUnusedOnlyFilterTheRows()
         {
-            Select("M (InternalRelay)");
+            start.SelectOperand("M (InternalRelay)");
             int all = Grid.Rows.Count;
             ShowOperands(1);
             Assert.InRange(Grid.Rows.Count, 1, all - 1);
@@ -77,7 +69,7 @@ namespace Tests
         [Fact]
         public void TagEditIsValidatedStoredAndSaved()
         {
-            Select("Y (Output)");
+            start.SelectOperand("Y (Output)");
             int row = Row("Y 001");
             start.EditCell(row, 4, "Pump1");
             Assert.Equal("Pump1", start.Manager.DocMgr.getDevice("Y001").Tag);
@@ -91,7 +83,7 @@ namespace Tests
         [Fact]
         public void CommentIsCutToTheMaximumUtf8Size()
         {
-            Select("Y (Output)");
+            start.SelectOperand("Y (Output)");
             start.EditCell(Row("Y 002"), 5, new string('\u00e9', 200));
             string comment = start.Manager.DocMgr.getDevice("Y002").Comment;
             Assert.Equal(Common.Defines.CONST.MAX_SIZE_OF_COMMENTBOX, Encoding.UTF8.GetByteCount(comment) + 1);
@@ -100,7 +92,7 @@ namespace Tests
         [Fact]
         public void UnallocatedTagIsAddedAndGivenAnAddress()
         {
-            Select("Unallocated Tags");
+            start.SelectOperand("Unallocated Tags");
             int rows = Grid.Rows.Count;
             Assert.Equal("Spare1", Grid[4, 0].Value);
             start.EditCell(rows - 1, 4, "Valve2");
@@ -113,14 +105,14 @@ namespace Tests
         [Fact]
         public void OutOfRangeDevicesAreListed()
         {
-            Select("Out of Range Devices");
+            start.SelectOperand("Out of Range Devices");
             Assert.Equal("OldInput", Grid[4, 0].Value);
         }
 
         [Fact]
         public void WordBitsExpandAndCollapse()
         {
-            Select("D (DataRegister)");
+            start.SelectOperand("D (DataRegister)");
             int rows = Grid.Rows.Count;
             MethodInfo click = typeof(DataGridView).GetMethod("OnCellMouseClick", BindingFlags.Instance | BindingFlags.NonPublic);
             var args = new DataGridViewCellMouseEventArgs(0, 0, 1, 1, new MouseEventArgs(MouseButtons.Left, 1, 1, 1, 0));

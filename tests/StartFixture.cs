@@ -5,6 +5,7 @@ using System.Linq;
 using System.Reflection;
 using System.Windows.Forms;
 using VELRELIN;
+using VELRELIN.Controls;
 using Xunit;
 
 namespace Tests
@@ -47,6 +48,17 @@ namespace Tests
         public TCEManager Manager
         {
             get { return TCEManager.Instance; }
+        }
+
+        /// <summary>
+        /// Chooses an operand type in the header as a user would.
+        /// </summary>
+        public void SelectOperand(string operandType)
+        {
+            TCEHeader header = Manager.TCEHdr;
+            header.OperandTypeCombo.SelectedItem = operandType;
+            header.OperandTypeCombo_SelectionChangeCommitted(header.OperandTypeCombo, EventArgs.Empty);
+            Application.DoEvents();
         }
 
         /// <summary>
