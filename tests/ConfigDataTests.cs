@@ -88,6 +88,9 @@ namespace Tests
             DocumentManager docMgr = OpenTagRange("CD_TagRange");
             Assert.Equal(new[] { "I0000", "I0001", "I0002", "I0003", "I0004", "I0005", "I0006", "I0007", "I0010", "I0100", "I0101" }, Addresses(docMgr, "I (Input)"));
             Assert.Equal(new[] { "D0000", "D0001", "D0002", "D0003" }, Addresses(docMgr, "D (Data Register)"));
+            // A word device has bits to expand, a bit device none.
+            Assert.True(docMgr.ActiveDocument.DeviceProperties["D (Data Register)"].IsBit);
+            Assert.False(docMgr.ActiveDocument.DeviceProperties["I (Input)"].IsBit);
         }
 
         [Fact]

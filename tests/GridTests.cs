@@ -116,11 +116,29 @@ namespace Tests
             int rows = Grid.Rows.Count;
             MethodInfo click = typeof(DataGridView).GetMethod("OnCellMouseClick", BindingFlags.Instance | BindingFlags.NonPublic);
             var args = new DataGridViewCellMouseEventArgs(0, 0, 1, 1, new MouseEventArgs(MouseButtons.Left, 1, 1, 1, 0));
-            click.Invoke(Grid, new object[] { args });
-            Assert.Equal(rows + 16, Grid.Rows.Count);
-            Assert.Equal("D 0000.15", Grid[3, 16].Value);
-            click.Invoke(Grid, new object[] { args });
-            Assert.Equal(rows, Grid.Rows.Count);
+            for (int twice = 0; twice < 2; twice++)
+            {
+                click.Invoke(Grid, new object[] { args });
+                Assert.Equal(rows + 16, Grid.Rows.Count);
+                Assert.Equal("D 0000.15", Grid[3, 16].Value);
+                click.Invoke(Grid, new object[] { args });
+                Assert.Equal(rows, ((BindingSource)Grid.DataSource).Count);
+                Assert.Equal("D 0001", Grid[3, 1].Value);
+            }
+        }
+
+        [Fact]
+        public void EnterCommitsTheTagEditAndMovesToTheNextRow()
+        {
+            start.SelectOperand("X (Input)");
+            int row = Row("X 001");
+            Grid.CurrentCell = Grid[4, row];
+            Grid.BeginEdit(true);
+            Grid.EditingControl.Text = "Pump_Run";
+            typeof(DataGridView).GetMethod("ProcessDialogKey", BindingFlags.Instance | BindingFlags.NonPublic).Invoke(Grid, new object[] { Keys.Enter });
+            Application.DoEvents();
+            Assert.Equal("Pump_Run", start.Manager.DocMgr.getDevice("X001").Tag);
+            Assert.Equal(row + 1, Grid.CurrentCell.RowIndex);
         }
     }
 }

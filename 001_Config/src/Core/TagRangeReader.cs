@@ -60,7 +60,7 @@ namespace Config.Core
                             case 0:
                                 device.Name = ds.Tables[j].TableName;
                                 device.ID = ds.Tables[j].Rows[i][ID].ToString();
-                                device.IsBit = Boolean.Parse(ds.Tables[j].Rows[i][BITDEV].ToString());
+                                device.IsBit = !Boolean.Parse(ds.Tables[j].Rows[i][BITDEV].ToString());
                                 // The octet flag only selects a numbering label here; no address
                                 // values are converted from octal in this method.
                                 device.Gradual = GetGradual(ds.Tables[j].Rows[i][OCTET].ToString());

@@ -327,9 +327,10 @@ namespace VELRELIN.Controls
                         {
                             return;
                         }
-                        // Pending table changes are accepted before the device is saved, so that
-                        // the grid edit is not left as a dirty row.
-                        currentTable.AcceptChanges();
+                        // Pending table changes are accepted once the grid has finished the edit
+                        // (Enter still moves the current row after this handler), so that the grid
+                        // edit is not left as a dirty row.
+                        this.BeginInvoke((MethodInvoker)currentTable.AcceptChanges);
                         d.TagFileName = docMgr.ActiveDocument.TagFileName;
                         DocMgr.UpdateDevice(d);
 

@@ -318,7 +318,7 @@ namespace VELRELIN.Controls
                     uses = uses + Convert.ToInt32(this.TCEGridView[6, RowIndex + 1].Value);
                     cumulativevalue = Convert.ToUInt32(this.TCEGridView[9, RowIndex + 1].Value);
                 }
-                this.TCEGridView.Rows.RemoveAt(RowIndex + 1);
+                this.DeviceBind.RemoveAt(RowIndex + 1);
 			}
             DataGridViewRow gridViewRows = TCEGridView.Rows[RowIndex];
             //adding the unused count of the rows(cond. sort).
