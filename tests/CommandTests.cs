@@ -103,10 +103,24 @@ namespace Tests
         }
 
         [Fact]
+        public void TwoCopiedRowsPasteIntoTwoRows()
+        {
+            start.EditCell(40, 5, "Tank low");
+            start.EditCell(41, 5, "Tank\nhigh");
+            Grid.CurrentCell = Grid[5, 40];
+            Grid[5, 41].Selected = true;
+            start.Manager.TCEMain.mnuCopy.PerformClick();
+            Grid.CurrentCell = Grid[5, 43];
+            start.Manager.TCEMain.mnuPaste.PerformClick();
+            Assert.Equal("Tank low", start.Manager.DocMgr.getDevice("X053").Comment);
+            Assert.Equal(start.Manager.DocMgr.getDevice("X051").Comment, start.Manager.DocMgr.getDevice("X054").Comment);
+        }
+
+        [Fact]
         public void ImportStoresRowsAndRefusesABadTagWithItsLine()
         {
             string file = Path.Combine(start.WorkingPath, "import.txt");
-            File.WriteAllText(file, "Conveyor\tX 030\tBelt motor\r\n1bad\tX 031\tSensor\r\n");
+            File.WriteAllText(file, "Conveyor\tX 030\tBelt motor\n1bad\tX 031\tSensor");
             start.AnswerFileDialog(file, 4, () => start.Manager.TCEMain.ImportEvent());
             Assert.Equal("Conveyor", start.Manager.DocMgr.getDevice("X030").Tag);
             Assert.Equal("Sensor", start.Manager.DocMgr.getDevice("X031").Comment);
@@ -114,13 +128,22 @@ namespace Tests
         }
 
         [Fact]
-        public void ExportWritesTheDevicesInNaturalOrder()
+        public void ExportWritesTheDevicesInNaturalOrderAndImportsBack()
         {
+            start.EditCell(48, 4, "Mixer");
+            start.EditCell(48, 5, "Mixer\nmotor");
             string file = Path.Combine(start.WorkingPath, "export.csv");
             start.AnswerFileDialog(file, 1, () => start.Manager.TCEMain.mnuExport.PerformClick());
             string text = File.ReadAllText(file);
             Assert.Contains("StartButton", text);
             Assert.True(text.IndexOf("D 0100") < text.IndexOf("X 000") && text.IndexOf("X 000") < text.IndexOf("X400"));
+            start.EditCell(48, 4, string.Empty);
+            start.EditCell(48, 5, string.Empty);
+            // A manual import stops at the unallocated tag, which has no address.
+            File.WriteAllText(file, string.Join("\r\n", text.Split(new[] { "\r\n" }, StringSplitOptions.None).Where(line => !line.StartsWith(","))));
+            start.AnswerFileDialog(file, 1, () => start.Manager.TCEMain.ImportEvent());
+            Assert.Equal("Mixer", start.Manager.DocMgr.getDevice("X060").Tag);
+            Assert.Equal("Mixer\nmotor", start.Manager.DocMgr.getDevice("X060").Comment);
         }
     }
 }

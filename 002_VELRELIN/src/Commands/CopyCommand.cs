@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using System.Linq;
 using System.Windows.Forms;
 using Common;
 using Common.Multilang;
@@ -34,6 +35,10 @@ namespace VELRELIN.Commands
                 if (((DataGridView)TCEManager.Instance.TCEMain.TCEGridView).GetClipboardContent() != null)
                 {
                     string strClipBoardData = ((DataGridView)TCEManager.Instance.TCEMain.TCEGridView).GetClipboardContent().GetText();
+                    // Mono joins the rows with a bare LF, as a cell's own line break; there the
+                    // rows are taken from the selected cells and joined with CRLF, as on Windows.
+                    if (Environment.NewLine != "\r\n")
+                        strClipBoardData = SelectedRowsText((DataGridView)TCEManager.Instance.TCEMain.TCEGridView);
                     // A single row has no CRLF separator and is formatted as a whole; otherwise
                     // each row is formatted on its own so quoting never spans a row break.
                     if (!strClipBoardData.Contains("\r\n"))
@@ -99,6 +104,18 @@ namespace VELRELIN.Commands
                 ClipBoardData = ClipBoardData.Insert(ClipBoardData.Length, "\"");
             }
             return ClipBoardData;
+        }
+
+        /// <summary>
+        /// The rows and visible columns that hold a selected cell, as text: cells joined by TAB
+        /// (a cell that is not selected is empty) and rows by CRLF.
+        /// </summary>
+        private static string SelectedRowsText(DataGridView grid)
+        {
+            IEnumerable<DataGridViewCell> cells = grid.SelectedCells.Cast<DataGridViewCell>().Where(c => c.Visible);
+            IEnumerable<DataGridViewColumn> columns = cells.Select(c => c.OwningColumn).Distinct().OrderBy(c => c.DisplayIndex);
+            return string.Join("\r\n", cells.Select(c => c.RowIndex).Distinct().OrderBy(r => r).Select(row => string.Join("\t",
+                columns.Select(c => grid[c.Index, row].Selected ? Convert.ToString(grid[c.Index, row].FormattedValue) : string.Empty))));
         }
 
         /// <summary>

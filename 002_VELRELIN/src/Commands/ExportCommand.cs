@@ -128,6 +128,9 @@ namespace VELRELIN.Commands
             {
                 using (StreamWriter sw = new StreamWriter(fileName, false, encoding))
                 {
+                    // Rows end at CRLF on every system, so that import keeps a comment's own LF
+                    // inside its field.
+                    sw.NewLine = "\r\n";
                     IDevice device;
                     string commentString = string.Empty;
                     foreach (string key in keys)

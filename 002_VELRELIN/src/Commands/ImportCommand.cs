@@ -367,10 +367,14 @@ namespace VELRELIN.Commands
             Regex VTagRegex = new Regex(VTagPattern, RegexOptions.Compiled);
             try
             {
-                // The last element after splitting on CRLF is skipped, so a file with no final
-                // CRLF loses its last line; a bare LF stays inside a field.
-                string[] strLines = new StreamReader(new FileStream(fileName, FileMode.Open,
-                    FileAccess.Read, FileShare.ReadWrite), encoding).ReadToEnd().Split(new string[] { "\r\n" }, StringSplitOptions.None);
+                // Lines end at CRLF, so a bare LF stays inside a field; a file without CRLF (as
+                // written on Mono) has its lines end at LF. The line ends at the end of the file
+                // count as one, so a last line without one is kept and the empty element after it
+                // is skipped.
+                string text = new StreamReader(new FileStream(fileName, FileMode.Open,
+                    FileAccess.Read, FileShare.ReadWrite), encoding).ReadToEnd();
+                string lineEnd = text.Contains("\r\n") ? "\r\n" : "\n";
+                string[] strLines = (text.TrimEnd('\r', '\n') + lineEnd).Split(new string[] { lineEnd }, StringSplitOptions.None);
                 dataSet.Tables.Add("TCE");
                 dataSet.Tables["TCE"].Columns.Add("F1");
                 dataSet.Tables["TCE"].Columns.Add("F2");
