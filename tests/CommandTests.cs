@@ -16,7 +16,7 @@ namespace Tests
         public CommandTests(StartFixture start)
         {
             this.start = start;
-            start.SelectOperand("X (Input)");
+            start.SelectOperand("I (Input)");
         }
 
         private DataGridView Grid
@@ -49,9 +49,9 @@ namespace Tests
             Assert.Equal(5, Grid.CurrentCell.ColumnIndex);
             Press(Grid, Keys.F3);
             Assert.Equal(System.Drawing.Color.Salmon, box.BackColor);
-            box.Text = "x 01";
+            box.Text = "i 01";
             FindItem("FindNext").StripItem.PerformClick();
-            Assert.Equal("X 010", Grid.CurrentCell.Value);
+            Assert.Equal("I 010", Grid.CurrentCell.Value);
             FindItem("FindPrev").StripItem.PerformClick();
             Assert.Equal(System.Drawing.Color.Salmon, box.BackColor);
             FindItem("FindClose").StripItem.PerformClick();
@@ -84,7 +84,7 @@ namespace Tests
             Assert.Contains("Level sensor", Clipboard.GetText());
             Grid.CurrentCell = Grid[5, 21];
             main.mnuPaste.PerformClick();
-            Assert.Equal("Level sensor", start.Manager.DocMgr.getDevice("X025").Comment);
+            Assert.Equal("Level sensor", start.Manager.DocMgr.getDevice("I025").Comment);
             Grid.CurrentCell = Grid[4, 20];
             main.mnuCopy.PerformClick();
             Grid.CurrentCell = Grid[4, 21];
@@ -112,18 +112,18 @@ namespace Tests
             start.Manager.TCEMain.mnuCopy.PerformClick();
             Grid.CurrentCell = Grid[5, 43];
             start.Manager.TCEMain.mnuPaste.PerformClick();
-            Assert.Equal("Tank low", start.Manager.DocMgr.getDevice("X053").Comment);
-            Assert.Equal(start.Manager.DocMgr.getDevice("X051").Comment, start.Manager.DocMgr.getDevice("X054").Comment);
+            Assert.Equal("Tank low", start.Manager.DocMgr.getDevice("I053").Comment);
+            Assert.Equal(start.Manager.DocMgr.getDevice("I051").Comment, start.Manager.DocMgr.getDevice("I054").Comment);
         }
 
         [Fact]
         public void ImportStoresRowsAndRefusesABadTagWithItsLine()
         {
             string file = Path.Combine(start.WorkingPath, "import.txt");
-            File.WriteAllText(file, "Conveyor\tX 030\tBelt motor\n1bad\tX 031\tSensor");
+            File.WriteAllText(file, "Conveyor\tI 030\tBelt motor\n1bad\tI 031\tSensor");
             start.AnswerFileDialog(file, 4, () => start.Manager.TCEMain.ImportEvent());
-            Assert.Equal("Conveyor", start.Manager.DocMgr.getDevice("X030").Tag);
-            Assert.Equal("Sensor", start.Manager.DocMgr.getDevice("X031").Comment);
+            Assert.Equal("Conveyor", start.Manager.DocMgr.getDevice("I030").Tag);
+            Assert.Equal("Sensor", start.Manager.DocMgr.getDevice("I031").Comment);
             Assert.Contains("Line 2", string.Join("|", start.LastMessages));
         }
 
@@ -136,14 +136,14 @@ namespace Tests
             start.AnswerFileDialog(file, 1, () => start.Manager.TCEMain.mnuExport.PerformClick());
             string text = File.ReadAllText(file);
             Assert.Contains("StartButton", text);
-            Assert.True(text.IndexOf("D 0100") < text.IndexOf("X 000") && text.IndexOf("X 000") < text.IndexOf("X400"));
+            Assert.True(text.IndexOf("D 0100") < text.IndexOf("I 000") && text.IndexOf("I 000") < text.IndexOf("I400"));
             start.EditCell(48, 4, string.Empty);
             start.EditCell(48, 5, string.Empty);
             // A manual import stops at the unallocated tag, which has no address.
             File.WriteAllText(file, string.Join("\r\n", text.Split(new[] { "\r\n" }, StringSplitOptions.None).Where(line => !line.StartsWith(","))));
             start.AnswerFileDialog(file, 1, () => start.Manager.TCEMain.ImportEvent());
-            Assert.Equal("Mixer", start.Manager.DocMgr.getDevice("X060").Tag);
-            Assert.Equal("Mixer\nmotor", start.Manager.DocMgr.getDevice("X060").Comment);
+            Assert.Equal("Mixer", start.Manager.DocMgr.getDevice("I060").Tag);
+            Assert.Equal("Mixer\nmotor", start.Manager.DocMgr.getDevice("I060").Comment);
         }
     }
 }

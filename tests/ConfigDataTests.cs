@@ -20,7 +20,7 @@ namespace Tests
     /// </summary>
     public class ConfigDataTests : IDisposable
     {
-        private const string X = "1\tA\tInput\tX\t1\tBit\tR\t3\t0\t17\t0\t0\t0\t0\t0\t0\t8\t1\tSTD";
+        private const string Input = "1\tA\tInput\tI\t1\tBit\tR\t3\t0\t17\t0\t0\t0\t0\t0\t0\t8\t1\tSTD";
         private readonly string savedPath;
         private readonly string dir = Path.Combine(Path.GetTempPath(), "ConfigDataTests_" + Guid.NewGuid().ToString("N"));
 
@@ -74,10 +74,10 @@ namespace Tests
         [Fact]
         public void SifDevicesAreListedInOctalDecimalAndHex()
         {
-            DocumentManager docMgr = OpenSif("CD_Sif", X,
+            DocumentManager docMgr = OpenSif("CD_Sif", Input,
                 "2\tA\tInternalRelay\tM\t3\tBit\tRW\t4\t0\t11\t0\t0\t0\t0\t0\t0\t10\t1\tSTD",
                 "3\tA\tLinkRelay\tL\t5\tBit\tRW\t3\t0\t1FH\t0\t0\t0\t0\t0\t0\t16\t1\tSTD");
-            Assert.Equal(Enumerable.Range(0, 16).Select(i => "X 0" + i / 8 + i % 8), Addresses(docMgr, "X (Input)"));
+            Assert.Equal(Enumerable.Range(0, 16).Select(i => "I 0" + i / 8 + i % 8), Addresses(docMgr, "I (Input)"));
             Assert.Equal(Enumerable.Range(0, 12).Select(i => "M " + i.ToString("D4")), Addresses(docMgr, "M (InternalRelay)"));
             Assert.Equal(Enumerable.Range(0, 32).Select(i => "L " + i.ToString("X3")), Addresses(docMgr, "L (LinkRelay)"));
         }
@@ -96,7 +96,7 @@ namespace Tests
         [Fact]
         public void IncAndDecStepAcrossTwoRanges()
         {
-            IDeviceProperty x = OpenSif("CD_Step", X.Replace("17\t0\t0", "17\t100\t117")).ActiveDocument.DeviceProperties["X (Input)"];
+            IDeviceProperty x = OpenSif("CD_Step", Input.Replace("17\t0\t0", "17\t100\t117")).ActiveDocument.DeviceProperties["I (Input)"];
             IDeviceProperty i = OpenTagRange("CD_StepRange").ActiveDocument.DeviceProperties["I (Input)"];
             foreach (var step in new[] { Tuple.Create(x, 7u, 10u), Tuple.Create(x, 17u, 100u), Tuple.Create(i, 7u, 10u), Tuple.Create(i, 10u, 100u) })
             {
@@ -112,24 +112,24 @@ namespace Tests
         [Fact]
         public void AddressIsValidatedAndNormalisedOrRejected()
         {
-            DocumentManager docMgr = OpenSif("CD_Address", X,
+            DocumentManager docMgr = OpenSif("CD_Address", Input,
                 "3\tA\tLinkRelay\tL\t5\tBit\tRW\t3\t0\t7FF\t0\t0\t0\t0\t0\t0\t16\t1\tSTD",
                 "5\tA\tDataRegister\tD\t7\tWord\tRW\t4\t0\t1999\t0\t0\t0\t0\t0\t0\t10\t1\tSTD");
             Document doc = docMgr.ActiveDocument;
-            Assert.Equal("X 010", docMgr.GetCorrectDeviceAddress("x10", docMgr.GetDeviceProperty(doc, "X10")));
+            Assert.Equal("I 010", docMgr.GetCorrectDeviceAddress("i10", docMgr.GetDeviceProperty(doc, "I10")));
             Assert.Equal("L 01F", docMgr.GetCorrectDeviceAddress("L1F", docMgr.GetDeviceProperty(doc, "L1F")));
             Assert.Equal("D 0012.03", docMgr.GetCorrectDeviceAddress("D12.3", docMgr.GetDeviceProperty(doc, "D12.3")));
-            foreach (string wrong in new[] { "X18", "X20", "D2000", "D12.16" })
+            foreach (string wrong in new[] { "I18", "I20", "D2000", "D12.16" })
                 Assert.Null(docMgr.GetDeviceProperty(doc, wrong));
         }
 
         [Fact]
         public void TagAndCommentAreSavedAndReadBack()
         {
-            DocumentManager docMgr = OpenSif("CD_Save", X);
-            docMgr.UpdateDevice(new Device("X 010", "Start", "start button") { Key = "X010", TagFileName = "CD_Save.tag" });
+            DocumentManager docMgr = OpenSif("CD_Save", Input);
+            docMgr.UpdateDevice(new Device("I 010", "Start", "start button") { Key = "I010", TagFileName = "CD_Save.tag" });
             docMgr.Save();
-            IDevice device = Open("CD_Save").getDevice("X 010");
+            IDevice device = Open("CD_Save").getDevice("I 010");
             Assert.Equal("Start", device.Tag);
             Assert.Equal("start button", device.Comment);
         }
@@ -137,21 +137,21 @@ namespace Tests
         [Fact]
         public void EditorProgramFilesGetTheirDevices()
         {
-            File.WriteAllText(Path.Combine(dir, "Generic.sif"), "[PLCDEVICE]\r\n" + X + "\r\n");
+            File.WriteAllText(Path.Combine(dir, "Generic.sif"), "[PLCDEVICE]\r\n" + Input + "\r\n");
             DocumentManager docMgr = new DocumentManager { WorkingPath = dir };
             docMgr.PrgEditorFiles.AddEditor(new ProgramFile { Name = "CD_Editor", HostPLCName = "Generic PLC", Section = "PLCDEVICE", TagFileName = "CD_Editor.tag" });
             ConfigManager.Instance.PrgFilesEditor = docMgr.PrgEditorFiles;
             docMgr.InitializeEditor();
             docMgr.OpenEditorDocument("CD_Editor");
-            Assert.Equal(16, Addresses(docMgr, "X (Input)").Length);
+            Assert.Equal(16, Addresses(docMgr, "I (Input)").Length);
         }
 
         [Fact]
         public void SifLineWithAnEmptyFieldKeepsItsColumnsAndABadLineIsSkipped()
         {
-            DocumentManager docMgr = OpenSif("CD_Empty", "2\tA\tOutput\tY\t2\tBit\t\t3\t0\t7\t0\t0\t0\t0\t0\t0\t8\t1\tSTD\t", "9\tA\tBad", X);
-            Assert.Equal(Enumerable.Range(0, 8).Select(i => "Y 00" + i), Addresses(docMgr, "Y (Output)"));
-            Assert.Equal(16, Addresses(docMgr, "X (Input)").Length);
+            DocumentManager docMgr = OpenSif("CD_Empty", "2\tA\tOutput\tQ\t2\tBit\t\t3\t0\t7\t0\t0\t0\t0\t0\t0\t8\t1\tSTD\t", "9\tA\tBad", Input);
+            Assert.Equal(Enumerable.Range(0, 8).Select(i => "Q 00" + i), Addresses(docMgr, "Q (Output)"));
+            Assert.Equal(16, Addresses(docMgr, "I (Input)").Length);
         }
     }
 }

@@ -14,8 +14,9 @@ using Xunit;
 namespace Tests
 {
     /// <summary>
-    /// The cross references of the sample Main.xref (M0010 in rungs 1 and 3, M0011 in rung 2,
-    /// D0100 in three rungs), in the grid's Used column and in the cross-reference window.
+    /// The cross references of the sample Main.xref (I000 in rung 1, Q000 in rung 3, M0010 in
+    /// rungs 1 and 3, M0011 in rung 2, D0100 in three rungs), in the grid's Used column and in the
+    /// cross-reference window.
     /// </summary>
     [Collection("Start")]
     public class CrossRefTests
@@ -109,6 +110,12 @@ namespace Tests
                 Assert.Equal(1, Main.TCEGridView[6, Row("M0011")].Value);
                 Assert.Equal(0, Main.TCEGridView[6, Row("M0012")].Value);
             });
+            WithOperand("I (Input)", () =>
+            {
+                Assert.Equal(1, Main.TCEGridView[6, Row("I000")].Value);
+                ShowCRW("I000");
+                Assert.Equal(new[] { "1" }, Rungs());
+            });
         }
 
         [Fact]
@@ -144,20 +151,20 @@ namespace Tests
                 Item("<").PerformClick();
                 Assert.Equal(new[] { "1", "3" }, Rungs());
             });
-            WithOperand("X (Input)", () =>
+            WithOperand("I (Input)", () =>
             {
-                // X is octal: after X 007 comes X 010.
-                ShowCRW("X007");
+                // I is octal: after I 007 comes I 010.
+                ShowCRW("I007");
                 Item(">").PerformClick();
-                Assert.EndsWith("X 010", Caption());
+                Assert.EndsWith("I 010", Caption());
                 Item("<").PerformClick();
-                Assert.EndsWith("X 007", Caption());
+                Assert.EndsWith("I 007", Caption());
                 Assert.Empty(Rungs());
 
-                // Before the first address there is none: the window stays on X 000.
-                ShowCRW("X000");
+                // Before the first address there is none: the window stays on I 000.
+                ShowCRW("I000");
                 Item("<").PerformClick();
-                Assert.Contains("X 000", Caption());
+                Assert.Contains("I 000", Caption());
             });
         }
 

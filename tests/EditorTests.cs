@@ -63,7 +63,7 @@ namespace Tests
         {
             Open("Ladder", "BIT_RW", string.Empty);
             TCEHeader header = TCEManager.Instance.TCEHdrEditor;
-            Assert.DoesNotContain("X (Input)", header.OperandTypeCombo.Items.Cast<string>());
+            Assert.DoesNotContain("I (Input)", header.OperandTypeCombo.Items.Cast<string>());
             header.OperandTypeCombo.SelectedItem = "D (DataRegister)";
             header.OperandTypeCombo_SelectionChangeCommitted(header.OperandTypeCombo, EventArgs.Empty);
             ClickCell(0, 12);

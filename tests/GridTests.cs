@@ -45,7 +45,7 @@ namespace Tests
             Assert.Equal(1001, Grid.Rows.Count);
             Assert.Equal("D 0000", Grid[3, 0].Value);
             Assert.Equal("D 1000", Grid[3, 1000].Value);
-            start.SelectOperand("X (Input)");
+            start.SelectOperand("I (Input)");
             Assert.Equal("StartButton", Grid[4, 0].Value);
             Assert.Equal("Start push button", Grid[5, 0].Value);
         }
@@ -69,10 +69,10 @@ namespace Tests
         [Fact]
         public void TagEditIsValidatedStoredAndSaved()
         {
-            start.SelectOperand("Y (Output)");
-            int row = Row("Y 001");
+            start.SelectOperand("Q (Output)");
+            int row = Row("Q 001");
             start.EditCell(row, 4, "Pump1");
-            Assert.Equal("Pump1", start.Manager.DocMgr.getDevice("Y001").Tag);
+            Assert.Equal("Pump1", start.Manager.DocMgr.getDevice("Q001").Tag);
             Assert.Equal(1, start.EditCell(row + 1, 4, "1Pump"));
             Assert.Equal(1, start.EditCell(row + 1, 4, "Pump1"));
             Assert.Equal(string.Empty, Convert.ToString(Grid[4, row + 1].Value));
@@ -83,9 +83,9 @@ namespace Tests
         [Fact]
         public void CommentIsCutToTheMaximumUtf8Size()
         {
-            start.SelectOperand("Y (Output)");
-            start.EditCell(Row("Y 002"), 5, new string('\u00e9', 200));
-            string comment = start.Manager.DocMgr.getDevice("Y002").Comment;
+            start.SelectOperand("Q (Output)");
+            start.EditCell(Row("Q 002"), 5, new string('\u00e9', 200));
+            string comment = start.Manager.DocMgr.getDevice("Q002").Comment;
             Assert.Equal(Common.Defines.CONST.MAX_SIZE_OF_COMMENTBOX, Encoding.UTF8.GetByteCount(comment) + 1);
         }
 
@@ -97,9 +97,9 @@ namespace Tests
             Assert.Equal("Spare1", Grid[4, 0].Value);
             start.EditCell(rows - 1, 4, "Valve2");
             Assert.Equal(rows + 1, Grid.Rows.Count);
-            Assert.Equal(1, start.EditCell(rows - 1, 3, "X 777"));
-            start.EditCell(rows - 1, 3, "X 005");
-            Assert.Equal("Valve2", start.Manager.DocMgr.getDevice("X005").Tag);
+            Assert.Equal(1, start.EditCell(rows - 1, 3, "I 777"));
+            start.EditCell(rows - 1, 3, "I 005");
+            Assert.Equal("Valve2", start.Manager.DocMgr.getDevice("I005").Tag);
         }
 
         [Fact]
@@ -130,14 +130,14 @@ namespace Tests
         [Fact]
         public void EnterCommitsTheTagEditAndMovesToTheNextRow()
         {
-            start.SelectOperand("X (Input)");
-            int row = Row("X 001");
+            start.SelectOperand("I (Input)");
+            int row = Row("I 001");
             Grid.CurrentCell = Grid[4, row];
             Grid.BeginEdit(true);
             Grid.EditingControl.Text = "Pump_Run";
             typeof(DataGridView).GetMethod("ProcessDialogKey", BindingFlags.Instance | BindingFlags.NonPublic).Invoke(Grid, new object[] { Keys.Enter });
             Application.DoEvents();
-            Assert.Equal("Pump_Run", start.Manager.DocMgr.getDevice("X001").Tag);
+            Assert.Equal("Pump_Run", start.Manager.DocMgr.getDevice("I001").Tag);
             Assert.Equal(row + 1, Grid.CurrentCell.RowIndex);
         }
     }

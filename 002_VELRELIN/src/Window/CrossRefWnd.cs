@@ -262,6 +262,8 @@ namespace TCE.Window
             if (!string.IsNullOrEmpty(comment))
                 parts.Add(string.Format("{0}: {1}", ResourceManager.Instance.GetString("COMMENT_0"), comment.Replace("\n", " ")));
             this.lblDevice.Text = string.Join("   ", parts.ToArray());
+            // Mono does not lay the strip out again when a label's text changes.
+            this.toolBar.PerformLayout();
         }
 
         private void UpdateStepButtons()
