@@ -100,6 +100,9 @@ namespace Tests
             Assert.Equal(1, start.EditCell(rows - 1, 3, "I 777"));
             start.EditCell(rows - 1, 3, "I 005");
             Assert.Equal("Valve2", start.Manager.DocMgr.getDevice("I005").Tag);
+            start.EditCell(0, 4, string.Empty);
+            Assert.Equal(rows - 1, ((BindingSource)Grid.DataSource).Count);
+            Assert.DoesNotContain(start.Manager.DocMgr.ActiveDocument.Devices.Values, device => device.Tag == "Spare1");
         }
 
         [Fact]

@@ -319,7 +319,7 @@ namespace VELRELIN.Controls
                                 }
                                 if (string.IsNullOrEmpty(this.TCEGridView[4, e.RowIndex].Value.ToString()) && (e.RowIndex < this.TCEGridView.Rows.Count - 1))
                                 {
-                                    this.TCEGridView.Rows.RemoveAt(e.RowIndex);
+                                    this.DeviceBind.RemoveAt(e.RowIndex);
                                 }
                             }
                         }
