@@ -76,10 +76,13 @@ namespace Tests
         {
             DocumentManager docMgr = OpenSif("CD_Sif", Input,
                 "2\tA\tInternalRelay\tM\t3\tBit\tRW\t4\t0\t11\t0\t0\t0\t0\t0\t0\t10\t1\tSTD",
-                "3\tA\tLinkRelay\tL\t5\tBit\tRW\t3\t0\t1FH\t0\t0\t0\t0\t0\t0\t16\t1\tSTD");
+                "3\tA\tLinkRelay\tL\t5\tBit\tRW\t3\t0\t1FH\t0\t0\t0\t0\t0\t0\t16\t1\tSTD",
+                "4\tA\tDataRegister\tD\t7\tWord\tRW\t4\t0\t1000\t0\t0\t0\t0\t0\t0\t10\t1\tSTD");
             Assert.Equal(Enumerable.Range(0, 16).Select(i => "I 0" + i / 8 + i % 8), Addresses(docMgr, "I (Input)"));
             Assert.Equal(Enumerable.Range(0, 12).Select(i => "M " + i.ToString("D4")), Addresses(docMgr, "M (InternalRelay)"));
             Assert.Equal(Enumerable.Range(0, 32).Select(i => "L " + i.ToString("X3")), Addresses(docMgr, "L (LinkRelay)"));
+            // A range exactly one INTERVAL (1000) wide is one section.
+            Assert.Equal(1001, Addresses(docMgr, "D (DataRegister)").Length);
         }
 
         [Fact]

@@ -46,14 +46,16 @@ namespace Config.Core
         public void Read(Dictionary<string, IDeviceProperty> DeviceProps)
         {
             string st = string.Empty;
+            string pending = null;
             bool bIsDevices = false;
             try
             {
                 devices = DeviceProps;
                 using (TextReader tr = new StreamReader(cfgFile))
                 {
-                    while ((st = tr.ReadLine()) != null)
+                    while ((st = pending ?? tr.ReadLine()) != null)
                     {
+                        pending = null;
                         bIsDevices = false;
                         foreach (string s in readableDeviceProps)
                         {
@@ -69,7 +71,7 @@ namespace Config.Core
                         // Blank lines and lines starting with ";" are skipped.
                         while ((st = tr.ReadLine()) != null)
                         {
-                            if (st.StartsWith("[")) break;
+                            if (st.StartsWith("[")) { pending = st; break; }
                             if (st != "" && !st.StartsWith(";"))
                             {
                                 AddDevice(st);
@@ -146,6 +148,7 @@ namespace Config.Core
 
                         if (profile.GetSection("DEVICE TYPE") != null)
                         {
+                            if (deviceDisplay == null) deviceDisplay = new Dictionary<string, DeviceDisplayProperty>();
                             List<string> numberItem = new List<string>();
                             // "Items" gives the count N, and the type names are read from keys "1"
                             // to "N", one-based, into a zero-based list. A non-numeric count
@@ -586,7 +589,7 @@ namespace Config.Core
                 {
                     #region 213319
                     // If range size is less than max import size, add range to section and moves to next range
-                    if (range.Max - range.Min < ConfigManager.Instance.TceDispSettting.INTERVAL)
+                    if (range.Max - range.Min <= ConfigManager.Instance.TceDispSettting.INTERVAL)
                     {
                         Device.Sections.Add(new Common.Section(Device.Sections.Count, (ulong)range.Min, (ulong)range.Max));
                         continue;
