@@ -23,8 +23,8 @@ namespace VELRELIN.Commands
 
         #region Public Methods
         /// <summary>
-        /// Always returns true; any failure while reading or writing the clipboard is swallowed, so
-        /// the command never reports an error.
+        /// Returns true on success; returns false when reading or writing the clipboard fails, so
+        /// the caller can tell that nothing was copied.
         /// </summary>
         public bool Execute()
         {
@@ -73,6 +73,7 @@ namespace VELRELIN.Commands
             }
             catch (System.Exception)
             {
+                return false;
             }
             return true;
         }

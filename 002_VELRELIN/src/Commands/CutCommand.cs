@@ -16,14 +16,16 @@ namespace VELRELIN.Commands
 
         #region Public Methods
         /// <summary>
-        /// Always returns true whatever the copy or delete results are.
+        /// Returns false and deletes nothing when the copy fails; otherwise true whatever the
+        /// delete result is.
         /// </summary>
         public bool Execute()
         {
             ////Copy Command
             CopyCommand cCommand = new CopyCommand();
             cCommand.State = selectedCells;
-            cCommand.Execute();
+            if (!cCommand.Execute())
+                return false;
 
             //// Delete Command
             DeleteCommand delCmd = new DeleteCommand();
