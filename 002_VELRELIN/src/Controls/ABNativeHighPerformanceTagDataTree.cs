@@ -854,7 +854,9 @@ namespace VELRELIN.Controls
                     selectedColumnIndex = SelectedCells[0].ColumnIndex;
                 }
 
+                int oldRowCount = displayTagNameCache.Count;
                 DeleteDataFromCache(utn, rowIndex);
+                int removedCount = oldRowCount - displayTagNameCache.Count;
                 virtualActive = false;
                 Rows.Clear();
                 RowCount = GetAllRowCounts();
@@ -870,6 +872,10 @@ namespace VELRELIN.Controls
                 }
                 if (isShowSelectCell)
                 {
+                    if (selectedRowIndex > rowIndex + removedCount)
+                        selectedRowIndex -= removedCount;
+                    else if (selectedRowIndex > rowIndex)
+                        selectedRowIndex = rowIndex;
                     Rows[selectedRowIndex].Cells[selectedColumnIndex].Selected = true;
                 }
 
