@@ -190,7 +190,7 @@ namespace VELRELIN.Controls
             // count of 0.
             int count = this.GetByteCount(TagNameText.Text, out invalid);
 
-            if (invalid || (count < 1 && count > 40) || !this.ValidateTagName(TagNameText.Text))
+            if (invalid || (count < 1 || count > 40) || !this.ValidateTagName(TagNameText.Text))
             {
                 MessageBoxEx.Show(ResourceManager.Instance.GetString("INVALID_TAG_NAME_3"), ResourceManager.Instance.GetString("TAG_COMMENT_EDITOR_0"), MessageBoxButtons.OK, MessageBoxIcon.Error, MessageBoxDefaultButton.Button1);
                 return;
@@ -442,8 +442,15 @@ namespace VELRELIN.Controls
                 // under the new name.
                 if (OriginalTagName != TagNameText.Text && ScopeCombo.SelectedItem.ToString() != OriginalScope)
                 {
+                    bool dimChanged = (Dim0.Value != OriginalDim0) || (Dim1.Value != OriginalDim1) || (Dim2.Value != OriginalDim2);
+                    if (dimChanged && MessageBox.Show(ResourceManager.Instance.GetString("DATA_TYPE_ARRAY_0"),
+                                        ResourceManager.Instance.GetString("TAG_COMMENT_EDITOR_0"), MessageBoxButtons.OKCancel, MessageBoxIcon.Warning, MessageBoxDefaultButton.Button1) != System.Windows.Forms.DialogResult.OK)
+                        return;
+
                     EditTagName(ABTag_Doc);
                     EditScope(ABTag_Doc);
+                    if (dimChanged)
+                        EditDataTypeAndDimension(ABTag_Doc, false);
                 }
                 else if (TagNameText.Text != OriginalTagName && ((Dim0.Value != OriginalDim0) || (Dim1.Value != OriginalDim1) || (Dim2.Value != OriginalDim2)))
                 {
@@ -451,6 +458,7 @@ namespace VELRELIN.Controls
                                         ResourceManager.Instance.GetString("TAG_COMMENT_EDITOR_0"), MessageBoxButtons.OKCancel, MessageBoxIcon.Warning, MessageBoxDefaultButton.Button1) != System.Windows.Forms.DialogResult.OK)
                         return;
 
+                    EditTagName(ABTag_Doc);
                     EditDataTypeAndDimension(ABTag_Doc, false);
                 }
                 else if (ScopeCombo.SelectedItem.ToString() != OriginalScope &&
@@ -518,7 +526,7 @@ namespace VELRELIN.Controls
                 string tagName = TagNameText.Text;
                 string dataType = DatatypeCombo.SelectedItem.ToString();
                 string scopeTagNameXpath = "/TagInfo/Scopes/Scope[@id='{0}']/Device[@Tag='{1}']";
-                scopeTagNameXpath = String.Format(scopeTagNameXpath, this.ScopeCombo.SelectedItem.ToString(), this.OriginalTagName);
+                scopeTagNameXpath = String.Format(scopeTagNameXpath, this.ScopeCombo.SelectedItem.ToString(), tagName);
                 XmlNode OriginalTagNode = doc.SelectSingleNode(scopeTagNameXpath);
 
                 if (Dim2.Value > 0 && Dim2.Enabled)
@@ -531,15 +539,21 @@ namespace VELRELIN.Controls
                 string scopeXpath = "/TagInfo/Scopes/Scope[@id='{0}']";
                 scopeXpath = String.Format(scopeXpath, this.ScopeCombo.SelectedItem.ToString());
                 XmlNode xmlScopeNode = doc.SelectSingleNode(scopeXpath);
+                bool written;
 
                 if (TCEManager.Instance.DocMgr.ActiveDocument.UserDataTypes.ContainsKey(dataType.Contains("[") ? dataType.Substring(0, dataType.IndexOf("[")) : dataType)
                     || TCEManager.Instance.DocMgr.ActiveDocument.MemberTypeCollection["CUSTOM"].ContainsValue(dataType.Contains("[") ? dataType.Substring(0, dataType.IndexOf("[")) : dataType))
                 {
-                    TCEManager.Instance.DocMgr.ActiveDocument.ABTagInstance.WriteTagInformation(tagName, dataType, "Y", doc, xmlScopeNode, CheckForDucplicate, true);
+                    written = TCEManager.Instance.DocMgr.ActiveDocument.ABTagInstance.WriteTagInformation(tagName, dataType, "Y", doc, xmlScopeNode, CheckForDucplicate, true);
                 }
                 else
                 {
-                    TCEManager.Instance.DocMgr.ActiveDocument.ABTagInstance.WriteTagInformation(tagName, dataType, "N", doc, xmlScopeNode, CheckForDucplicate, false);
+                    written = TCEManager.Instance.DocMgr.ActiveDocument.ABTagInstance.WriteTagInformation(tagName, dataType, "N", doc, xmlScopeNode, CheckForDucplicate, false);
+                }
+                if (!written)
+                {
+                    TCEManager.Instance.DocMgr.ActiveDocument.ActiveABTagDocument = tempdoc;
+                    return false;
                 }
                 // Keep old childnodes(array elements) in the new node after creating a new node for an array
                 if (OriginalTagNode != null)
@@ -637,9 +651,9 @@ namespace VELRELIN.Controls
         /// <param name="doc"> xml document of type XmlDocument</param>
         private void EditTagName(XmlDocument doc)
         {
-            // This searches every scope for the original name and takes the first match.
-            string oldTagXpath = "/TagInfo/Scopes/Scope/Device[@Tag='{0}']";
-            oldTagXpath = String.Format(oldTagXpath, OriginalTagName);
+            // This searches the original scope for the original name.
+            string oldTagXpath = "/TagInfo/Scopes/Scope[@id='{0}']/Device[@Tag='{1}']";
+            oldTagXpath = String.Format(oldTagXpath, OriginalScope, OriginalTagName);
             XmlNode oldTagNode = doc.SelectSingleNode(oldTagXpath);
 
             oldTagNode.Attributes[0].Value = TagNameText.Text;
@@ -671,8 +685,8 @@ namespace VELRELIN.Controls
         /// <param name="doc">xml docuement of type XmlDocument </param>
         private void EditScope(XmlDocument doc)
         {
-            string oldTagXpath = "/TagInfo/Scopes/Scope/Device[@Tag='{0}']";
-            oldTagXpath = String.Format(oldTagXpath, TagNameText.Text);
+            string oldTagXpath = "/TagInfo/Scopes/Scope[@id='{0}']/Device[@Tag='{1}']";
+            oldTagXpath = String.Format(oldTagXpath, OriginalScope, TagNameText.Text);
             // The lookup uses the current text because a rename may already have been applied in
             // the same edit.
             XmlNode oldTagNode = doc.SelectSingleNode(oldTagXpath);

@@ -516,9 +516,9 @@ namespace VELRELIN.Controls
         public void ShowABTagCRW()
         {
             XmlDocument xmlDoc = DocMgr.ActiveDocument.ActiveABTagDocument;
-            string xPathForTagName = "/TagInfo/Scopes/Scope/Device[@Tag='{0}']";
+            string xPathForTagName = "/TagInfo/Scopes/Scope[@id='{0}']/Device[@Tag='{1}']";
             // The tag name is the first ';'-separated segment of the selected node's full path.
-            xPathForTagName = String.Format(xPathForTagName, this.TCETreeView.SelectedNode.FullPath.Split(';').GetValue(0).ToString());
+            xPathForTagName = String.Format(xPathForTagName, TCEManager.Instance.TCEHdr.ScopeCombo.SelectedItem, this.TCETreeView.SelectedNode.FullPath.Split(';').GetValue(0).ToString());
             XmlNode selectedNode = xmlDoc.SelectSingleNode(xPathForTagName);
             XmlNode Refnode = null;
             this.FindNode(selectedNode, this.TCETreeView.SelectedNode.Cells[0].Text, ref Refnode);
