@@ -444,7 +444,8 @@ namespace VELRELIN.Controls
                 OperandTypeChanged(sender, e);
                 // FileOperandRangeCombo only adds items, so the old ranges must be cleared first.
                 cmbRange.Items.Clear();
-                FileOperandRangeCombo(OperandTypeCombo.Items[OperandTypeCombo.SelectedIndex].ToString());
+                if (OperandTypeCombo.SelectedIndex >= 0)
+                    FileOperandRangeCombo(OperandTypeCombo.Items[OperandTypeCombo.SelectedIndex].ToString());
             }
         }
         
