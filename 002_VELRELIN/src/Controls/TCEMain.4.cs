@@ -573,7 +573,8 @@ namespace VELRELIN.Controls
         private void TCEGridView_ColumnHeaderMouseClick(object sender, DataGridViewCellMouseEventArgs e)
         {
             //---------Conditional Sorting---------
-            if (OperandCombo.Text == ResourceManager.Instance.GetString("UNALLOCATED_TAG_NAME"))
+            if (OperandCombo.Text == ResourceManager.Instance.GetString("UNALLOCATED_TAG_NAME")
+                    || OperandCombo.Text == ResourceManager.Instance.GetString("INVALID_OUT_OF_OPERAND_RANGE"))
             {
                 this.ChangeSort(false);
                 return;
