@@ -119,7 +119,7 @@ namespace VELRELIN.Controls
                                 }
                                 else
                                 {
-                                    subelemnetnumber.Remove(0);
+                                    subelemnetnumber = subelemnetnumber.Remove(0, 1);
                                     subElemntNumber = Convert.ToUInt32(subelemnetnumber);
                                 }
                             }
