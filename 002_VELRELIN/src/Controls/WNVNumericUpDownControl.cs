@@ -87,6 +87,7 @@ namespace VELRELIN.Controls
                 ErrorLog err = new ErrorLog(ex.Message, ex.StackTrace);
                 ErrorLogHandler.Instance.AddErrorLog(err, null);
             }
+            base.OnTextChanged(e);
         }
 
         protected override void OnKeyDown(KeyEventArgs e)
@@ -95,7 +96,7 @@ namespace VELRELIN.Controls
             {
                
                     // Snapshot before each key so a rejected entry falls back to the value shown
-                    // at that moment. base.OnKeyDown is never called here.
+                    // at that moment.
                     _oldValue = (ulong)Value;
                 
 
@@ -105,6 +106,7 @@ namespace VELRELIN.Controls
                 ErrorLog err = new ErrorLog(ex.Message, ex.StackTrace);
                 ErrorLogHandler.Instance.AddErrorLog(err, null);
             }
+            base.OnKeyDown(e);
         }
 
         /// <summary>
