@@ -61,9 +61,9 @@ namespace VELRELIN.Core
             atomicTypeDictionary.Add("BOOL", new UserDataType("BOOL", "BOOL", null));
             // Keys are upper case and the dictionary uses the default case-sensitive comparer, so
             // lookups must pass upper-case names. Several names share a base type: BYTE maps to
-            // SINT, WORD to UINT, and DWORD, DATE and TIME to UDINT. Add throws on a repeated key,
+            // USINT, WORD to UINT, and DWORD, DATE and TIME to UDINT. Add throws on a repeated key,
             // so each name may appear only once.
-            atomicTypeDictionary.Add("BYTE", new UserDataType("BYTE", "SINT", null));
+            atomicTypeDictionary.Add("BYTE", new UserDataType("BYTE", "USINT", null));
             atomicTypeDictionary.Add("SINT", new UserDataType("SINT", "SINT", null));
             atomicTypeDictionary.Add("USINT", new UserDataType("USINT", "USINT", null));
             atomicTypeDictionary.Add("INT", new UserDataType("INT", "INT", null));
