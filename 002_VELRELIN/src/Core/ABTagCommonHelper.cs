@@ -727,7 +727,7 @@ namespace VELRELIN.Core
                 {
                     ReadTagInformation(tagName, dataType, true, tagNameList, scope, ref totalRowCount);
                 }
-                else if (addonInformationList.Any(data => data.AddOnName.Contains(dataTypeExceptDim))) // Don't have to check valid data type again(because ValidateDataType is checked in method ValidateALL)
+                else if (addonInformationList.Any(data => data.AddOnName.Equals(dataTypeExceptDim))) // Don't have to check valid data type again(because ValidateDataType is checked in method ValidateALL)
                 {
                     ReadTagInformation(tagName, dataType, true, tagNameList, scope, ref totalRowCount, true);
                 }
@@ -1461,6 +1461,7 @@ namespace VELRELIN.Core
             {
                 memberMaxLength = 256;
                 isValid = false;
+                return isValid;
             }
             if (dataType.Contains("["))
             {
