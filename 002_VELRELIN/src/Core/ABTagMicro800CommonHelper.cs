@@ -1843,6 +1843,7 @@ namespace VELRELIN.Core
             {
                 memberMaxLength = 256;
                 isValid = false;
+                return isValid;
             }
 
             // valiate total length
