@@ -299,7 +299,7 @@ namespace VELRELIN.Core
 				tagAttributes.RemoveAt(tagAttributes.Count - 1);
 				isValidTag = ValidateABNativeTagForFilter(abTagCommonHelper, scope, tagNameList, tagAttributes, ref userTagName, 0, "WORD_R_RW", isMDTType);
 
-				if (userTagName != null)
+				if (isValidTag && userTagName != null)
 					isValidTag = ValidateBitNumber(bitNumber, userTagName);
 			}
 			else
