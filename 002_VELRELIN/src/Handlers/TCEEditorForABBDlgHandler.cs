@@ -153,7 +153,7 @@ namespace VELRELIN.Handlers
                                 abbTCEDlg.intApp.Value = portNum;
                                 // A numeric application that has a configured name is still shown
                                 // in name mode.
-                                if (TCEManager.Instance.ABBInformation.ConfigureApplication.ContainsKey(abbTCEDlg.intApp.Value))
+                                if ((TCEManager.Instance.ABBInformation != null) && TCEManager.Instance.ABBInformation.ConfigureApplication.ContainsKey(abbTCEDlg.intApp.Value))
                                 {
                                     string appName = TCEManager.Instance.ABBInformation.ConfigureApplication[abbTCEDlg.intApp.Value];
                                     int selectedIndex = abbTCEDlg.comboBoxAppName.Items.IndexOf(appName);
