@@ -127,7 +127,7 @@ namespace Common.ConfigurationReader
                         // Drops the first and last characters. Example: "[ LOGGER ]" becomes
                         // "LOGGER".
                         sSection = sBuffer.Substring(1, sBuffer.Length - 2);
-                        sSection = sSection.Trim();
+                        sSection = sSection.Trim().ToUpper();
                         AddSection(sSection);
                     }
                 }
@@ -229,10 +229,10 @@ namespace Common.ConfigurationReader
         /// </summary>
         public bool AddSection(string Section)
         {
+            Section = Section.ToUpper();
             if (Sections.ContainsKey(Section))
                 return false;
 
-            Section = Section.ToUpper();
             Sections.Add(Section, new Section(Section));
 
             return true;
