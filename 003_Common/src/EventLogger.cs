@@ -48,19 +48,18 @@ namespace Common
 
         public void LogInfo(string message)
         {
-            // string.Format with no arguments treats the message as a format string, so a message
-            // containing an unmatched brace throws FormatException.
-            string msg = string.Format(message);
+            // The message is written as given, so any brace characters in it are kept literally.
+            string msg = message;
             eventLog.WriteEntry(msg, EventLogEntryType.Information);
         }
         public void LogWarning(string message)
         {
-            string msg = string.Format(message);
+            string msg = message;
             eventLog.WriteEntry(msg, EventLogEntryType.Warning);
         }
         public void LogError(string message)
         {
-            string msg = string.Format(message);
+            string msg = message;
             eventLog.WriteEntry(msg, EventLogEntryType.Error);
         }
         public void LogException(Exception ex)

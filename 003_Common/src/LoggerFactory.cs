@@ -159,7 +159,7 @@ namespace Common
                 // These direct methods skip the loglevel filter; only Log(WCFLogLevel, string)
                 // applies it.
                 string msg = "[" + System.DateTime.Now + "] [INFO:] " +
-                string.Format(message);
+                message;
                 TextWriter tw = File.AppendText(path);
                 tw.WriteLine(msg);
                 tw.Close();
@@ -170,7 +170,7 @@ namespace Common
             if (logEnabled)
             {
                 string msg = "[" + System.DateTime.Now + "] [DEBUG:] " +
-                string.Format(message);
+                message;
                 TextWriter tw = File.AppendText(path);
                 tw.WriteLine(msg);
                 tw.Close();
@@ -182,7 +182,7 @@ namespace Common
             if (logEnabled)
             {
                 string msg = "[" + System.DateTime.Now + "] [WARNING:] " +
-                string.Format(message);
+                message;
                 TextWriter tw = File.AppendText(path);
                 tw.WriteLine(msg);
                 tw.Close();
@@ -193,7 +193,7 @@ namespace Common
             if (logEnabled)
             {
                 string msg = "[" + System.DateTime.Now + "] [ERROR:] " +
-                string.Format(message);
+                message;
                 TextWriter tw = File.AppendText(path);
                 tw.WriteLine(msg);
                 tw.Close();
@@ -204,7 +204,7 @@ namespace Common
             if (logEnabled)
             {
                 string msg = "[" + System.DateTime.Now + "] [FATAL:] " +
-                string.Format(message);
+                message;
                 TextWriter tw = File.AppendText(path);
                 tw.WriteLine(msg);
                 tw.Close();
