@@ -162,7 +162,7 @@ namespace Common.Events
             SyncAccess.WaitOne();
 
             // remove object
-            evt = EventQueue.Dequeue();
+            evt = EventQueue.Count > 0 ? EventQueue.Dequeue() : null;
 
             // release object
             SyncAccess.ReleaseMutex();
@@ -183,9 +183,7 @@ namespace Common.Events
                 // wait until something is added to the queue
                 FlushQueue.WaitOne();
 
-                evt = Dequeue();
-
-                if (evt != null)
+                while ((evt = Dequeue()) != null)
                 {
 
                     //Create a thread to run the Event object
