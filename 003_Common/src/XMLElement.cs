@@ -96,7 +96,7 @@ namespace Common
                 /* If ID is been included in element starting tag then the starting tage would be
                    the string between '<' and ' ID' 
                    else the starting tag would be the string between '<' and '>' */ 
-                if (xmlString.IndexOf("ID=", 0) == -1)
+                if (xmlString.IndexOf("ID=", 0) == -1 && xmlString.IndexOf("ID =", 0) == -1)
                 {
                     lowerBound = xmlString.IndexOf("<", 0) + 1;
                     upperBound = xmlString.IndexOf(">");
@@ -108,7 +108,7 @@ namespace Common
                 {
                     // Example: for <A ID="k1">v</A> the key spans from after the first quote up to
                     // '>', and dropping the last character removes the closing quote to give "k1".
-                    // Name becomes "A " and keeps the space before ID.
+                    // Name is the text before the space that precedes ID, "A".
                     lowerBound = xmlString.IndexOf("\"", 0) + 1;
                     upperBound = xmlString.IndexOf(">");
                     lengthOfName = upperBound - lowerBound;
@@ -117,7 +117,7 @@ namespace Common
                     Key = Key.Substring(0, lengthOfName - 1);
 
                     lowerBound = xmlString.IndexOf("<", 0) + 1;
-                    upperBound = xmlString.IndexOf("ID=");
+                    upperBound = xmlString.IndexOf(" ID");
                     lengthOfName = upperBound - lowerBound;
                     Name = xmlString.Substring(lowerBound, lengthOfName);
                 }
