@@ -242,6 +242,7 @@ namespace Common
         {
             string xmlString = string.Empty;
             string value = string.Empty;
+            string nodeKey = string.Empty;
             XMLNode node = null;
             XMLElement element = null;
             int lowerBound = 0, upperBound = 0, difference = 0;
@@ -262,17 +263,17 @@ namespace Common
                         }
                         else
                         {
-                            // Any "ID" in the line, even inside a tag name, takes the ID branch.
-                            if (xmlString.IndexOf("ID", 0) == -1)
+                            // Only the ID attribute marker written by Serialize takes the ID branch.
+                            if (xmlString.IndexOf("    ID =\"", 0) == -1)
                             {
                                 lowerBound = xmlString.IndexOf("<", 0) + 1;
                                 upperBound = xmlString.IndexOf(">");
                                 difference = upperBound - lowerBound;
                                 value = xmlString.Substring(lowerBound, difference);
-                                Key = value;
-                                // The parsed key is written to this node's own Key before it is
+                                nodeKey = value;
+                                // The parsed key is held in nodeKey until it is
                                 // compared below.
-                                Key = Key.Replace("\\", "");
+                                nodeKey = nodeKey.Replace("\\", "");
                             }
                             else
                             {
@@ -280,11 +281,11 @@ namespace Common
                                 upperBound = xmlString.IndexOf(">");
                                 difference = upperBound - lowerBound;
 
-                                Key = xmlString.Substring(lowerBound);
-                                Key = Key.Substring(0, difference - 1);
+                                nodeKey = xmlString.Substring(lowerBound);
+                                nodeKey = nodeKey.Substring(0, difference - 1);
 
                                 lowerBound = xmlString.IndexOf("<", 0) + 1;
-                                upperBound = xmlString.IndexOf("ID");
+                                upperBound = xmlString.IndexOf("    ID =\"");
                                 difference = upperBound - lowerBound;
                                 value = xmlString.Substring(lowerBound, difference);
                             }
@@ -294,15 +295,16 @@ namespace Common
                             if (index == 0)
                             {
                                 Name = value;
+                                Key = nodeKey;
                                 node = this;
                             }
-                            else if (Key == value)
+                            else if (nodeKey == value)
                             {
                                 node = this.AddNode(value);
                             }
                             else
                             {
-                                node = this.AddNode(value, Key);
+                                node = this.AddNode(value, nodeKey);
                             }
                         }
                     }
