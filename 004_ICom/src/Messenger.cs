@@ -195,7 +195,7 @@ namespace ICom
             // A zero handle means Activate never produced a window, so there is no entry in the
             // exchange file to clear and nothing to release; this returns true without touching
             // ActiveMessenger.
-            if (Hwnd == IntPtr.Zero) { return true; }
+            if (ActiveMessenger == null || Hwnd == IntPtr.Zero) { return true; }
 
             // Reads FileXChangePath from the active messenger, which CreateDataXChangeInfo set
             // during Activate; the handle file sits inside that folder.
