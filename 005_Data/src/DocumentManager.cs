@@ -447,7 +447,7 @@ namespace Data
                     // Adding a device uses its allocation number as the key, so a duplicate number
                     // throws. Only the first document with a matching program file name receives
                     // the device.
-                    doc.Value.Devices.Add(device.AllocationNo, device);
+                    doc.Value.Devices.Add(device.AllocationNo.Replace(" ", ""), device);
                     break;
                 }
             }

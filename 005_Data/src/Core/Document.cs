@@ -420,12 +420,11 @@ namespace Data.Core
          // With an empty list, UpdateTable is called with null.
          foreach (CrossReference Xref in Addeddevice.CrossRefList)
          {
-            // Lookups strip spaces from the allocation number, but a new entry is added under the
-            // unstripped number, so a number with spaces can be added again on each call.
+            // Lookups and new entries both use the allocation number with spaces stripped.
             if (!this.Devices.TryGetValue(Addeddevice.AllocationNo.Replace(" ", ""), out ProgDevice))
             {
                ProgDevice = new Device(Addeddevice.AllocationNo);
-               this.Devices.Add(Addeddevice.AllocationNo, ProgDevice);
+               this.Devices.Add(Addeddevice.AllocationNo.Replace(" ", ""), ProgDevice);
             }
 
             ProgDevice.CrossRefList.Add(Xref);
@@ -656,7 +655,7 @@ namespace Data.Core
                      {
                         if (device.Contains("."))
                         {
-                           uint i = uint.Parse(device.Substring(property.Value.Symbol.Length), System.Globalization.NumberStyles.HexNumber);
+                           uint i = uint.Parse(device.Substring(property.Value.Symbol.Length).Split(new char[] { '.' }).GetValue(0).ToString(), System.Globalization.NumberStyles.HexNumber);
                            double j = double.Parse(i.ToString());
                         }
                         else
