@@ -74,6 +74,9 @@ namespace Tests
             File.WriteAllText(Path.Combine(start.WorkingPath, "Bad.L5K"), "CONTROLLER Line1 ()\r\n\tTAG\r\n\t\t2ndFan : DINT := 0;\r\n\t\tFans : DINT[0] := [];\r\n\tEND_TAG\r\nEND_CONTROLLER\r\n");
             Assert.Equal(2, Import("Bad.L5K").Count);
             Assert.Null(TagFile().SelectSingleNode("//Device[@Tag='2ndFan' or @Tag='Fans']"));
+            File.WriteAllText(Path.Combine(start.WorkingPath, "Long.L5K"), "CONTROLLER Line1 ()\r\n\tTAG\r\n\t\tFan : DINT := 0;\r\n\t\t" + new string('F', 257) + " : DINT := 0;\r\n\tEND_TAG\r\nEND_CONTROLLER\r\n");
+            Assert.Single(Import("Long.L5K"));
+            Assert.NotNull(TagFile().SelectSingleNode("//Scope[@id='CONTROLLER']/Device[@Tag='Fan']"));
         }
 
         [Fact]

@@ -63,6 +63,11 @@ namespace Data.Core
         /// clears it right after, so only that element's Device gets it as its Dim.
         /// </summary>
         string DimInfo = string.Empty;
+        /// <summary>
+        /// Set when a name that is too long is met. True only when its parent Device was already
+        /// appended, so the last child of the active scope is incomplete.
+        /// </summary>
+        bool lastTagIncomplete = false;
         System.Windows.Forms.IWin32Window dummyWindow;
         /// <summary>
         /// Its chkSkip box is shared by every warning in the import. Once it is ticked, all further
@@ -450,9 +455,10 @@ namespace Data.Core
             }
             catch (InvalidTagNameLengthException)
             {
-                // A name that is too long aborts the whole import. The last child of the active
-                // scope is removed before saving whatever was written up to that point.
-                if (ABTagXMLDocument.SelectSingleNode(string.Format("/TagInfo/Scopes/Scope[@id='{0}']", activeScope)) != null)
+                // A name that is too long aborts the whole import. When the name belongs to a
+                // member, the incomplete last child of the active scope is removed before saving
+                // whatever was written up to that point.
+                if (lastTagIncomplete && ABTagXMLDocument.SelectSingleNode(string.Format("/TagInfo/Scopes/Scope[@id='{0}']", activeScope)) != null)
                 {
                     ABTagXMLDocument.SelectSingleNode(string.Format("/TagInfo/Scopes/Scope[@id='{0}']", activeScope)).RemoveChild(ABTagXMLDocument.SelectSingleNode(string.Format("/TagInfo/Scopes/Scope[@id='{0}']", activeScope)).LastChild);
                 }
@@ -755,6 +761,7 @@ namespace Data.Core
             }
             if (!ValidateTagNameLength(tagName, activeScope))
             {
+                lastTagIncomplete = scopeNode != null && scopeNode.Name == "Device";
                 throw new InvalidTagNameLengthException();
             }
             XmlNode deviceNode = w.CreateElement("Device");
@@ -865,7 +872,7 @@ namespace Data.Core
                         {
                             foreach (KeyValuePair<string, string> subMemberTypes in Level2MemberType)
                             {
-                                WriteTagInformation(tagName + "." + dic.Value, subMemberTypes.Value, category, w, deviceNode, false, includeParent);
+                                WriteTagInformation(tagName + "." + dic.Key, subMemberTypes.Value, category, w, deviceNode, false, includeParent);
                             }
                         }
                     }
