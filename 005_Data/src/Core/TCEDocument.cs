@@ -92,6 +92,7 @@ namespace Data.Core
             LastGeneratedDevice = string.Empty;
             LastSelectedPrgFileName = string.Empty;
             ClearDeviceTable();
+            this.dataTables["DeviceTable"] = DeviceTable;
             grd.Clear();
             // Events are re-enabled after the reset, so later table changes are reported again.
             blockEvents = false;
@@ -347,15 +348,15 @@ namespace Data.Core
         {
             bool added = false;
             IDevice validateDevice;
-            // Each new cross-reference looks only at the first entry of the stored list. It
-            // replaces that entry if it equals oldCrossRef, and otherwise is appended with Used
-            // raised by one.
+            // Each new cross-reference searches the stored list. It replaces the entry that
+            // equals oldCrossRef, and otherwise is appended with Used raised by one.
             foreach (CrossReference newCrossRef in Updateddevice.CrossRefList)
             {
                 validateDevice = null;
                 string key = Updateddevice.AllocationNo.Replace(" ", "");
                 if (Devices.TryGetValue(key, out validateDevice))
                     if (validateDevice.CrossRefList != null)
+                    {
                         foreach (CrossReference crossRef in validateDevice.CrossRefList)
                         {
                             if (crossRef.Equals(oldCrossRef))//Updated device alloc num searching in validate list alloc num
@@ -370,10 +371,13 @@ namespace Data.Core
                                 validateDevice.CrossRefList.Add(newCrossRef);
                                 break;//break the cross ref list loop
                             }
+                        }
+                        if (!added)
+                        {
                             validateDevice.CrossRefList.Add(newCrossRef);
                             validateDevice.Used += 1;//if does not match the alloc num info. in validated alloc numData
-                            break;//break the cross ref list loop
                         }
+                    }
                 // Once a replacement has happened, the remaining new cross-references are not
                 // processed.
                 if (added)
