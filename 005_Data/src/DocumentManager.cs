@@ -674,7 +674,8 @@ namespace Data
             var enm = Documents.GetEnumerator();
             enm.MoveNext();
             ActiveDocument = enm.Current.Value;
-            ActiveDocument.Activate();
+            if (ActiveDocument != null)
+                ActiveDocument.Activate();
         }
 
         /// <summary>
@@ -694,7 +695,8 @@ namespace Data
             var enm = EditorDocuments.GetEnumerator();
             enm.MoveNext();
             ActiveEditorDocument = enm.Current.Value;
-            activeEditorDocument.Activate();
+            if (activeEditorDocument != null)
+                activeEditorDocument.Activate();
         }
 
 
@@ -856,7 +858,10 @@ namespace Data
 
                 doc.SetActiveDevice(ChangedDevice);
                 
-                ActiveDocument = doc;
+                if (this.activeEditorDocument == null)
+                    ActiveDocument = doc;
+                else
+                    ActiveEditorDocument = doc;
            
                 ActiveDocument.Activate();
 
