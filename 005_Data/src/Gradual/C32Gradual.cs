@@ -38,7 +38,7 @@ namespace Data.Gradual
 
             // Links each pair starting at an even position, so each two-digit pair stays within
             // 0..49.
-            for (l = 0; l <= MAX_DIG; l = l + 2) //l = l+2 is the logic
+            for (l = 0; l < MAX_DIG; l = l + 2) //l = l+2 is the logic
             {
                 NibbleLink_DataStruct = new NibbleLinkData();
                 NibbleLink_DataStruct.m_iCountOfNibbles = 2;
