@@ -314,10 +314,10 @@ namespace Data.Gradual
                 l_index = iIndex.ToString();
             }
 
-            // If the index is longer than digit, the width goes negative, the padding comes out
+            // If the index is longer than digit, the width is held at zero, the padding comes out
             // empty, and no zeros are added. For example, digit 4 with index 25 gives "0025", and
             // with index 12345 gives "12345".
-            digit = digit - l_index.Length;
+            digit = Math.Max(0, digit - l_index.Length);
             l_zeros = String.Format("{0," + digit.ToString() + "}", "").Replace(" ", "0");
 
             return Symbol + devProp.Seprator + l_zeros + l_index;
