@@ -523,7 +523,7 @@ namespace Config.Core
             string st = commaString;
             try
             {
-                //tfs bug id 31409:Symbols are not dispalyed for B7xxH and B8xxH bit devices in bit views
+                // A trailing H marks a hex value, as in B7xxH and B8xxH bit devices
                 char[] HexChar = { 'h', 'H' };
                 int Hindex = commaString.IndexOfAny(HexChar);
                 // Strips only when the first h or H is the last character. "1A0H" becomes "1A0",
@@ -587,15 +587,12 @@ namespace Config.Core
                 }
                 foreach (DeviceRange range in Device.DeviceRanges)
                 {
-                    #region 213319
                     // If range size is less than max import size, add range to section and moves to next range
                     if (range.Max - range.Min <= ConfigManager.Instance.TceDispSettting.INTERVAL)
                     {
                         Device.Sections.Add(new Common.Section(Device.Sections.Count, (ulong)range.Min, (ulong)range.Max));
                         continue;
                     }
-                    #endregion 213319
-                    #region 213319
                     //Generate start and end values.
                     StartValue = range.Min;
                     // Wider ranges are cut into INTERVAL-sized pieces, with the last one ending at
@@ -619,7 +616,6 @@ namespace Config.Core
                         StartValue = EndValue;
                     }
 
-                    #endregion 213319
                 }
 
                 ulCount = 0;

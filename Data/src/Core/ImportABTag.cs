@@ -286,7 +286,7 @@ namespace Data.Core
                                     }
                                 }
                             }
-                            if (!UserDataTypes.ContainsKey(datatypeName)) // For Bug Fix 1059
+                            if (!UserDataTypes.ContainsKey(datatypeName))
                             UserDataTypes.Add(datatypeName, userdatatypes);
                         }
                     }
@@ -367,14 +367,14 @@ namespace Data.Core
                                         {
                                             break;
                                         }
-                                        else if (line.Split(' ').GetValue(1).ToString().Trim() == "OF") // This Bug fix has been made to Alias tag
+                                        else if (line.Split(' ').GetValue(1).ToString().Trim() == "OF") // Alias tag
                                         {
                                             if (!customMsgBox.chkSkip.Checked)
                                             {
                                                 customMsgBox.ShowDialog(dummyWindow, string.Format(Common.Multilang.ResourceManager.Instance.GetString("INVALID_ALIAS_0"), line.Split(": ".ToCharArray()).GetValue(0).ToString().Trim()), Common.Multilang.ResourceManager.Instance.GetString("TAG_COMMENT_EDITOR_0"), SystemIcons.Error);
                                             }
                                         }
-                                        else if (line.EndsWith(";")) // For Bug Fix 1059
+                                        else if (line.EndsWith(";"))
                                         {
                                             WriteTagElements(line, ABTagXMLDocument, scopeNode);
                                         }
@@ -402,14 +402,14 @@ namespace Data.Core
                                 {
                                     break;
                                 }
-                                else if (line.Split(' ').GetValue(1).ToString().Trim() == "OF")// This Bug fix has been made to Alias tag
+                                else if (line.Split(' ').GetValue(1).ToString().Trim() == "OF") // Alias tag
                                 {
                                     if (!customMsgBox.chkSkip.Checked)
                                     {
                                         customMsgBox.ShowDialog(dummyWindow, string.Format(Common.Multilang.ResourceManager.Instance.GetString("INVALID_ALIAS_0"), line.Split(": ".ToCharArray()).GetValue(0).ToString().Trim()), Common.Multilang.ResourceManager.Instance.GetString("TAG_COMMENT_EDITOR_0"), SystemIcons.Error);
                                     }
                                 }
-                                else if (line.EndsWith(";")) // For Bug Fix 1059 
+                                else if (line.EndsWith(";"))
                                 {
                                     WriteTagElements(line, ABTagXMLDocument, scopeNode);
                                 }
@@ -466,7 +466,6 @@ namespace Data.Core
             }
             catch (Exception)
             {
-                // For Bug Fix 1192
                 ActiveDocument.SaveABTagFile(ABTagXMLDocument, Path.Combine(ActiveDocumentManager.WorkingPath, TagFileName), false);
                 MessageBoxEx.Show(Common.Multilang.ResourceManager.Instance.GetString("INVALID_FILE_0"), Common.Multilang.ResourceManager.Instance.GetString("TAG_COMMENT_EDITOR_0"), MessageBoxButtons.OK, MessageBoxIcon.Error, MessageBoxDefaultButton.Button1);
             }
@@ -481,7 +480,6 @@ namespace Data.Core
         /// <returns></returns>
         private string GetMultilineText(string line, TextReader reader, string condition)
         {
-            //For Bug Fix 1122
             StringBuilder dataStr = new StringBuilder();
             dataStr.Append(line);
             // Appends lines until one ends with the condition text, or until end of file. Lines
@@ -723,7 +721,7 @@ namespace Data.Core
                 {
                     WriteTagInformation(tagName, dataType, "Y", w, scopeNode, true, true);
                 }
-                //Added IF condition for Custom Datatype for Bug fix 1114
+                // Custom data type
                 else if ((MemberType["CUSTOM"]).ContainsValue(dataType.Contains("[") ? dataType.Substring(0, dataType.IndexOf("[")) : dataType))
                 {
                     WriteTagInformation(tagName, dataType, "N", w, scopeNode, true, true);
@@ -863,7 +861,6 @@ namespace Data.Core
             }
             else if (MemberType.TryGetValue(dataType, out Level1MemberType))
             {
-                // Bug fix 926 start
                 if ((MemberType["CUSTOM"]).ContainsValue(dataType))
                 {
                     foreach (KeyValuePair<string, string> dic in Level1MemberType)

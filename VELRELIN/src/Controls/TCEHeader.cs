@@ -31,8 +31,6 @@ namespace VELRELIN.Controls
         private LabelX ProgramFileLabel;
         /// <summary>
         /// Fire an event when the TCEHeader got a Error 
-        /// Date Change:       21-08-2013
-        /// Defect Report ID:  166
         /// </summary>
         public event ErrorHandlerDelegate HeaderError;
         /// <summary>
@@ -220,7 +218,7 @@ namespace VELRELIN.Controls
                     FilterDeviceTypes();
                 }
 
-                //add one more condition invalid and unallocated falls into the below list: Defect 568
+                //add one more condition invalid and unallocated falls into the below list
                 if (null == TCEManager.Instance.DocMgr.activeEditorDocument)
                 {
                     // The out-of-range pseudo entry is only offered outside an editor; the
@@ -247,8 +245,6 @@ namespace VELRELIN.Controls
             catch (Exception exception)
             {
                 // Fire exception handler for this exception 
-                // Date Change:       21-08-2013
-                // Defect Report ID:  166
                 if (this.HeaderError != null)
                 {
                     // Without a HeaderError subscriber, the exception is silently dropped.
@@ -339,8 +335,6 @@ namespace VELRELIN.Controls
             catch (Exception exception)
             {
                 //Fire exception handler for this exception 
-                //Date Change:       21-08-2013
-                //Defect Report ID:  166
                 if (this.HeaderError != null)
                 {
                     this.HeaderError(exception);
