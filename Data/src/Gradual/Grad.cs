@@ -236,7 +236,7 @@ namespace Data.Gradual
 
                         // Starts a new page, named by its index as a string, once the current one
                         // is full.
-                        if (dsWork.Tables[Table].Rows.Count == (int)CONST.RowsPerTable)
+                        if (dsWork.Tables[Table].Rows.Count == CONST.RowsPerTable)
                         {
                             Table++;
                             dtWork = new DataTable(Table.ToString());

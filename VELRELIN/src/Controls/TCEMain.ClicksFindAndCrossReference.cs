@@ -21,6 +21,7 @@ using VELRELIN.ICore.Data;
 using System.Xml;
 using DevComponents.DotNetBar.Controls;
 using System.Globalization;
+using CONST = Common.Defines.CONST;
 
 namespace VELRELIN.Controls
 {
@@ -39,7 +40,7 @@ namespace VELRELIN.Controls
                 // column 3. The flag is then cleared so this happens only once, and not on every
                 // later row paint.
                 if(TCEGridView.CurrentRow.Index != TCEGridView.Rows.Count && TCEGridView.CurrentRow.Index > 0)
-                     TCEGridView.CurrentCell = TCEGridView[3, TCEGridView.CurrentCell.RowIndex-1];
+                     TCEGridView.CurrentCell = TCEGridView[CONST.GRID_ALLOC_INDEX, TCEGridView.CurrentCell.RowIndex-1];
                 this.IsUnAlocatedReplaced = false;
 			}
 
@@ -61,10 +62,10 @@ namespace VELRELIN.Controls
             // keeps its colour when selected.
             switch (cumulativevalue)
             {
-                case (int)TypeFlagCode.None: this.TCEGridView[6, e.RowIndex].Style.BackColor = Color.White; break;
-                case (int)TypeFlagCode.Tx_Write: this.TCEGridView[6, e.RowIndex].Style.BackColor = Color.Green; this.TCEGridView[6, e.RowIndex].Style.SelectionBackColor = Color.Green; break;
-                case (int)TypeFlagCode.Rx_Read: this.TCEGridView[6, e.RowIndex].Style.BackColor = Color.Cyan; this.TCEGridView[6, e.RowIndex].Style.SelectionBackColor = Color.Cyan; break;
-                case (int)TypeFlagCode.Tx_Write_AND_Rx_Read: this.TCEGridView[6, e.RowIndex].Style.BackColor = Color.Yellow; this.TCEGridView[6, e.RowIndex].Style.SelectionBackColor = Color.Yellow; break;
+                case (int)TypeFlagCode.None: this.TCEGridView[CONST.GRID_USED_INDEX, e.RowIndex].Style.BackColor = Color.White; break;
+                case (int)TypeFlagCode.Tx_Write: this.TCEGridView[CONST.GRID_USED_INDEX, e.RowIndex].Style.BackColor = Color.Green; this.TCEGridView[CONST.GRID_USED_INDEX, e.RowIndex].Style.SelectionBackColor = Color.Green; break;
+                case (int)TypeFlagCode.Rx_Read: this.TCEGridView[CONST.GRID_USED_INDEX, e.RowIndex].Style.BackColor = Color.Cyan; this.TCEGridView[CONST.GRID_USED_INDEX, e.RowIndex].Style.SelectionBackColor = Color.Cyan; break;
+                case (int)TypeFlagCode.Tx_Write_AND_Rx_Read: this.TCEGridView[CONST.GRID_USED_INDEX, e.RowIndex].Style.BackColor = Color.Yellow; this.TCEGridView[CONST.GRID_USED_INDEX, e.RowIndex].Style.SelectionBackColor = Color.Yellow; break;
             }
 
 
@@ -117,14 +118,14 @@ namespace VELRELIN.Controls
             // minus or blank image. A null flag ends painting for this row.
             if (e.RowIndex != -1 && this.IsBitDevice)
             {
-                if (this.TCEGridView[1, e.RowIndex].Value == null)
+                if (this.TCEGridView[CONST.GRID_BIT_COL_INDEX, e.RowIndex].Value == null)
                     return;
-                switch (Convert.ToInt32(this.TCEGridView[1, e.RowIndex].Value.ToString()))
+                switch (Convert.ToInt32(this.TCEGridView[CONST.GRID_BIT_COL_INDEX, e.RowIndex].Value.ToString()))
                 {
-                    case (int)BitExpandFlag.Collapsed: this.TCEGridView[0, e.RowIndex].Value = this.bitPlus; break;
-                    case (int)BitExpandFlag.Expanding: this.TCEGridView[0, e.RowIndex].Value = this.bitPlus; break;
-                    case (int)BitExpandFlag.Zero:      this.TCEGridView[0, e.RowIndex].Value = this.bitBlank; break;
-                    case (int)BitExpandFlag.Expanded:  this.TCEGridView[0, e.RowIndex].Value = this.bitMinus; break;
+                    case (int)BitExpandFlag.Collapsed: this.TCEGridView[CONST.GRID_IMAGE_INDEX, e.RowIndex].Value = this.bitPlus; break;
+                    case (int)BitExpandFlag.Expanding: this.TCEGridView[CONST.GRID_IMAGE_INDEX, e.RowIndex].Value = this.bitPlus; break;
+                    case (int)BitExpandFlag.Zero:      this.TCEGridView[CONST.GRID_IMAGE_INDEX, e.RowIndex].Value = this.bitBlank; break;
+                    case (int)BitExpandFlag.Expanded:  this.TCEGridView[CONST.GRID_IMAGE_INDEX, e.RowIndex].Value = this.bitMinus; break;
                 }
             }
             if (TCEGridView.SelectedCells.Count > 0)
@@ -225,7 +226,7 @@ namespace VELRELIN.Controls
                 return;
             // The flag in column 1 is read before the column check. Every row of a bit device
             // therefore needs a non-null flag here, even when column 0 was not clicked.
-            int expand=Convert.ToInt32(this.TCEGridView[1, e.RowIndex].Value.ToString());
+            int expand=Convert.ToInt32(this.TCEGridView[CONST.GRID_BIT_COL_INDEX, e.RowIndex].Value.ToString());
             if (e.ColumnIndex == 0)
             {
                 switch (expand)
@@ -247,31 +248,31 @@ namespace VELRELIN.Controls
         /// </summary>
         private void Expand(int RowIndex)
         {
-            this.TCEGridView[1, RowIndex].Value = (int)BitExpandFlag.Expanded;
+            this.TCEGridView[CONST.GRID_BIT_COL_INDEX, RowIndex].Value = (int)BitExpandFlag.Expanded;
             // Conditional sorting is turned off first. Otherwise the new rows could be sorted away
             // from their parent as they are added.
             this.ChangeSort(false);
             for (int cnt = 0; cnt <= 15; cnt++)
             {
                 DataRow newRow = this.GenericTable.NewRow();
-                newRow[1] = this.TCEGridView[2, RowIndex].Value.ToString();
+                newRow[1] = this.TCEGridView[CONST.GRID_DEVICES_INDEX, RowIndex].Value.ToString();
                 if ((mnuAllenBradleyFormat.Checked && mnuDeviceAddressformat.Enabled == true))
                 {
                     DeviceProperty prop = (DeviceProperty)DocMgr.ActiveDocument.DeviceProperties[this.OperandCombo.Text];
                     // Each bit address is the parent address plus ".00" to ".15". The bit number
                     // is always padded to two digits, so bit 3 becomes ".03".
-                    newRow[2] = WindoINV2ToPLCFrom(this.TCEGridView[10, RowIndex].Value.ToString() + String.Format("{0}{1:00}", ".", cnt), prop);
+                    newRow[2] = WindoINV2ToPLCFrom(this.TCEGridView[CONST.GRID_DUPLICATE_ALLOCATION_NO_0, RowIndex].Value.ToString() + String.Format("{0}{1:00}", ".", cnt), prop);
                 }
                 else
                 {
-                    newRow[2] = this.TCEGridView[10, RowIndex].Value.ToString() + String.Format("{0}{1:00}", ".", cnt);
+                    newRow[2] = this.TCEGridView[CONST.GRID_DUPLICATE_ALLOCATION_NO_0, RowIndex].Value.ToString() + String.Format("{0}{1:00}", ".", cnt);
                 }
                 // Column 7 gets the address without spaces because that is the form used as the
                 // key in Devices. Column 9 keeps the spaced form but is looked up with its spaces
                 // removed.
-                newRow[7] = this.TCEGridView[10, RowIndex].Value.ToString().Replace(" ", "") + String.Format("{0}{1:00}", ".", cnt);
+                newRow[7] = this.TCEGridView[CONST.GRID_DUPLICATE_ALLOCATION_NO_0, RowIndex].Value.ToString().Replace(" ", "") + String.Format("{0}{1:00}", ".", cnt);
                 newRow[5] = "0";
-                newRow[9] = this.TCEGridView[10, RowIndex].Value.ToString() + String.Format("{0}{1:00}", ".", cnt);
+                newRow[9] = this.TCEGridView[CONST.GRID_DUPLICATE_ALLOCATION_NO_0, RowIndex].Value.ToString() + String.Format("{0}{1:00}", ".", cnt);
                 IDevice device = null;
                 if (this.Devices != null && this.Devices.TryGetValue(newRow[9].ToString().Replace(" ", ""), out device))
                 {
@@ -282,7 +283,7 @@ namespace VELRELIN.Controls
                 }
                 // The sort key places sub-rows right after the parent: a parent key of 100 gives
                 // the sub-rows 101 to 116.
-                newRow[6] = Convert.ToInt64(TCEGridView[7, RowIndex].Value) + cnt + 1;
+                newRow[6] = Convert.ToInt64(TCEGridView[CONST.GRID_ALLOWSORT_INDEX, RowIndex].Value) + cnt + 1;
                 newRow[0] = (int)BitExpandFlag.Zero;
                 this.GenericTable.Rows.Add(newRow);
                 //the current hidden sub-rows should not increment the uses count.
@@ -308,15 +309,15 @@ namespace VELRELIN.Controls
 		{
             int uses=0;
             uint cumulativevalue = 0;
-			this.TCEGridView[1, RowIndex].Value = (int)BitExpandFlag.Collapsed;	
+			this.TCEGridView[CONST.GRID_BIT_COL_INDEX, RowIndex].Value = (int)BitExpandFlag.Collapsed;	
 			for(int cnt =1;cnt<=16;cnt++)
 			{
 				//Not Incrementing Unused Count
 				//This will help for conditional sorting
-                if (Convert.ToInt32(this.TCEGridView[6, RowIndex + 1].Value) > 0)
+                if (Convert.ToInt32(this.TCEGridView[CONST.GRID_USED_INDEX, RowIndex + 1].Value) > 0)
                 {
-                    uses = uses + Convert.ToInt32(this.TCEGridView[6, RowIndex + 1].Value);
-                    cumulativevalue = Convert.ToUInt32(this.TCEGridView[9, RowIndex + 1].Value);
+                    uses = uses + Convert.ToInt32(this.TCEGridView[CONST.GRID_USED_INDEX, RowIndex + 1].Value);
+                    cumulativevalue = Convert.ToUInt32(this.TCEGridView[CONST.GRID_USED_COLOR, RowIndex + 1].Value);
                 }
                 this.DeviceBind.RemoveAt(RowIndex + 1);
 			}
@@ -400,7 +401,7 @@ namespace VELRELIN.Controls
         }
         private void FindBox_InputTextChanged(object sender)
         {
-            DataGridViewAutoFilterColumnHeaderCell CellFilter = this.TCEGridView.Columns[0].HeaderCell as DataGridViewAutoFilterColumnHeaderCell;
+            DataGridViewAutoFilterColumnHeaderCell CellFilter = this.TCEGridView.Columns[CONST.GRID_IMAGE_INDEX].HeaderCell as DataGridViewAutoFilterColumnHeaderCell;
             string FilterString = string.Empty;
             if (!string.IsNullOrEmpty(this.FindBox.TextBox.Text))
             {
@@ -469,17 +470,17 @@ namespace VELRELIN.Controls
                 return;
             if (TCEGridView.CurrentCell.RowIndex <= -1)
                 return;
-            if (OperandCombo.Text == ResourceManager.Instance.GetString("UNALLOCATED_TAG_NAME") && string.IsNullOrEmpty(TCEGridView[4,
+            if (OperandCombo.Text == ResourceManager.Instance.GetString("UNALLOCATED_TAG_NAME") && string.IsNullOrEmpty(TCEGridView[CONST.GRID_TAG_INDEX,
                     TCEGridView.CurrentCell.RowIndex].Value.ToString()))
                 return;
             Device selectedDevice = this.ExtractDeviceFromRow(TCEGridView.CurrentCell.RowIndex);
             // Pseudo-entries from the unallocated and out-of-range lists give the window the full
             // list, with this device's position in it.
-            if (TCEGridView[2, TCEGridView.CurrentCell.RowIndex].Value.ToString() == ResourceManager.Instance.GetString("UNALLOCATED_TAG_NAME") || TCEGridView[2, TCEGridView.CurrentCell.RowIndex].Value.ToString()==ResourceManager.Instance.GetString("INVALID_OUT_OF_OPERAND_RANGE"))
+            if (TCEGridView[CONST.GRID_DEVICES_INDEX, TCEGridView.CurrentCell.RowIndex].Value.ToString() == ResourceManager.Instance.GetString("UNALLOCATED_TAG_NAME") || TCEGridView[CONST.GRID_DEVICES_INDEX, TCEGridView.CurrentCell.RowIndex].Value.ToString()==ResourceManager.Instance.GetString("INVALID_OUT_OF_OPERAND_RANGE"))
             {
                 //-----Populate the list fro the CRW
                 int index;
-                this.CRefWnd.SetUnAloocatedTagList(this.getUnAllocatedTagListforCRW(out index,selectedDevice.Key, TCEGridView[2, TCEGridView.CurrentCell.RowIndex].Value.ToString()), index);
+                this.CRefWnd.SetUnAloocatedTagList(this.getUnAllocatedTagListforCRW(out index,selectedDevice.Key, TCEGridView[CONST.GRID_DEVICES_INDEX, TCEGridView.CurrentCell.RowIndex].Value.ToString()), index);
             }
             CrossRefManager.Instance.RefreshDeviceForPrgFile(selectedDevice, this.DocMgr.ActiveDocument.PrgFileName);
             this.CRefWnd.Select();
@@ -494,16 +495,16 @@ namespace VELRELIN.Controls
                 return;
             if (TCEGridView.CurrentCell.RowIndex <= -1)
                 return;
-            if (OperandCombo.Text == ResourceManager.Instance.GetString("UNALLOCATED_TAG_NAME") && string.IsNullOrEmpty(TCEGridView[4,
+            if (OperandCombo.Text == ResourceManager.Instance.GetString("UNALLOCATED_TAG_NAME") && string.IsNullOrEmpty(TCEGridView[CONST.GRID_TAG_INDEX,
                     TCEGridView.CurrentCell.RowIndex].Value.ToString()))
                 return;
 
             Device selectedDevice = this.ExtractDeviceFromRow(TCEGridView.CurrentCell.RowIndex);
-            if (TCEGridView[2, TCEGridView.CurrentCell.RowIndex].Value.ToString() == ResourceManager.Instance.GetString("UNALLOCATED_TAG_NAME") || TCEGridView[2, TCEGridView.CurrentCell.RowIndex].Value.ToString() == ResourceManager.Instance.GetString("INVALID_OUT_OF_OPERAND_RANGE"))
+            if (TCEGridView[CONST.GRID_DEVICES_INDEX, TCEGridView.CurrentCell.RowIndex].Value.ToString() == ResourceManager.Instance.GetString("UNALLOCATED_TAG_NAME") || TCEGridView[CONST.GRID_DEVICES_INDEX, TCEGridView.CurrentCell.RowIndex].Value.ToString() == ResourceManager.Instance.GetString("INVALID_OUT_OF_OPERAND_RANGE"))
             {
                 //-----Populate the list fro the CRW
                 int index;
-                this.CRefEditorWnd.SetUnAloocatedTagList(this.getUnAllocatedTagListforCRW(out index,selectedDevice.Key, TCEGridView[2, TCEGridView.CurrentCell.RowIndex].Value.ToString()), index);
+                this.CRefEditorWnd.SetUnAloocatedTagList(this.getUnAllocatedTagListforCRW(out index,selectedDevice.Key, TCEGridView[CONST.GRID_DEVICES_INDEX, TCEGridView.CurrentCell.RowIndex].Value.ToString()), index);
             }
             
             CrossRefManager.Instance.RefreshDeviceForEditorPrgFile(selectedDevice, this.DocMgr.ActiveDocument.PrgFileName);

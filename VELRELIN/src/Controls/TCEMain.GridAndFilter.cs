@@ -12,6 +12,7 @@ using VELRELIN.Commands;
 using System.ComponentModel;
 using System.Text;
 using Multilang = Common.Multilang;
+using CONST = Common.Defines.CONST;
 #endregion
 
 namespace VELRELIN.Controls
@@ -91,17 +92,17 @@ namespace VELRELIN.Controls
                 // Forces a repaint so the color change shows immediately.
                 TCEGridView.Invalidate();
                 // avoid ability to edit the data in allocation column for multiple device point
-                if (TCEGridView.CurrentCell != null && TCEGridView[2, TCEGridView.CurrentCell.RowIndex] != null 
-                    && TCEGridView[2, TCEGridView.CurrentCell.RowIndex].Value.ToString() == Multilang.ResourceManager.Instance.GetString("UNALLOCATED_TAG_NAME")
+                if (TCEGridView.CurrentCell != null && TCEGridView[CONST.GRID_DEVICES_INDEX, TCEGridView.CurrentCell.RowIndex] != null 
+                    && TCEGridView[CONST.GRID_DEVICES_INDEX, TCEGridView.CurrentCell.RowIndex].Value.ToString() == Multilang.ResourceManager.Instance.GetString("UNALLOCATED_TAG_NAME")
                     && TCEGridView.CurrentCell.ColumnIndex == 3)
                 {
                     // For an unallocated row, the allocation cell is locked while the tag cell
                     // (column 4) is empty; otherwise the manager's setting decides. A null Value
                     // in these cells throws and is swallowed by the catch below.
-                    if (string.IsNullOrEmpty(TCEGridView[4, TCEGridView.CurrentCell.RowIndex].Value.ToString()))
-                        TCEGridView[3, TCEGridView.CurrentCell.RowIndex].ReadOnly = true;
+                    if (string.IsNullOrEmpty(TCEGridView[CONST.GRID_TAG_INDEX, TCEGridView.CurrentCell.RowIndex].Value.ToString()))
+                        TCEGridView[CONST.GRID_ALLOC_INDEX, TCEGridView.CurrentCell.RowIndex].ReadOnly = true;
                     else
-                        TCEGridView[3, TCEGridView.CurrentCell.RowIndex].ReadOnly = TCEManager.Instance.IsDeviceAddreesEditable;
+                        TCEGridView[CONST.GRID_ALLOC_INDEX, TCEGridView.CurrentCell.RowIndex].ReadOnly = TCEManager.Instance.IsDeviceAddreesEditable;
                 }
             }
             catch (System.Exception)
@@ -450,7 +451,7 @@ namespace VELRELIN.Controls
                 if (OperandCombo.SelectedItem == null || TCEGridView.Columns.Count < 2)
                     return;
                 DataGridViewAutoFilterColumnHeaderCell filter = (DataGridViewAutoFilterColumnHeaderCell)
-                                                TCEGridView.Columns[2].HeaderCell;
+                                                TCEGridView.Columns[CONST.GRID_DEVICES_INDEX].HeaderCell;
                 string selectedOperand = OperandCombo.SelectedItem.ToString();
                 // The filter names the column by its localized header text, so it depends on the
                 // current language.
@@ -459,10 +460,10 @@ namespace VELRELIN.Controls
 
                 IsBitDevice = docMgr.ActiveDocument.DeviceProperties[OperandCombo.SelectedItem.ToString()].IsBit;
 
-                TCEGridView.Columns[0].Visible = IsBitDevice;
+                TCEGridView.Columns[CONST.GRID_IMAGE_INDEX].Visible = IsBitDevice;
                 // Even for bit devices, column 0 stays hidden unless the show combo is set to All.
                 if (IsBitDevice && TCEManager.Instance.TCEHdr.ShowOperandCombo.SelectedItem.ToString() != Multilang.ResourceManager.Instance.GetString("ALL_0"))
-                    TCEGridView.Columns[0].Visible = false;
+                    TCEGridView.Columns[CONST.GRID_IMAGE_INDEX].Visible = false;
             }
             catch (System.Exception ex)
             {
@@ -542,7 +543,7 @@ namespace VELRELIN.Controls
             catch (InvalidExpressionException)
             {
             }
-            TCEGridView.Columns[0].Visible = IsBitDevice;
+            TCEGridView.Columns[CONST.GRID_IMAGE_INDEX].Visible = IsBitDevice;
             // With a bit device and a filter applied, used word rows (no "." in the address) are
             // expanded so their bits show, and column 0 is then hidden.
             if (IsBitDevice && selectedText != all)
@@ -557,7 +558,7 @@ namespace VELRELIN.Controls
                 }
                 GenericTable.AcceptChanges();
                 updateViewData(false);
-                TCEGridView.Columns[0].Visible = false;
+                TCEGridView.Columns[CONST.GRID_IMAGE_INDEX].Visible = false;
             }
         }
 
@@ -567,11 +568,11 @@ namespace VELRELIN.Controls
         void ChangeSort(bool state)
         {
             IsSort = state;
-            ((DataGridViewAutoFilterColumnHeaderCell)TCEGridView.Columns[6].HeaderCell).AutomaticSortingEnabled = state;
-            ((DataGridViewAutoFilterColumnHeaderCell)TCEGridView.Columns[4].HeaderCell).AutomaticSortingEnabled = state;
-            ((DataGridViewAutoFilterColumnHeaderCell)TCEGridView.Columns[0].HeaderCell).AutomaticSortingEnabled = state;
-            ((DataGridViewAutoFilterColumnHeaderCell)TCEGridView.Columns[5].HeaderCell).AutomaticSortingEnabled = state;
-            ((DataGridViewAutoFilterColumnHeaderCell)TCEGridView.Columns[3].HeaderCell).AutomaticSortingEnabled = state;
+            ((DataGridViewAutoFilterColumnHeaderCell)TCEGridView.Columns[CONST.GRID_USED_INDEX].HeaderCell).AutomaticSortingEnabled = state;
+            ((DataGridViewAutoFilterColumnHeaderCell)TCEGridView.Columns[CONST.GRID_TAG_INDEX].HeaderCell).AutomaticSortingEnabled = state;
+            ((DataGridViewAutoFilterColumnHeaderCell)TCEGridView.Columns[CONST.GRID_IMAGE_INDEX].HeaderCell).AutomaticSortingEnabled = state;
+            ((DataGridViewAutoFilterColumnHeaderCell)TCEGridView.Columns[CONST.GRID_COMMENT_INDEX].HeaderCell).AutomaticSortingEnabled = state;
+            ((DataGridViewAutoFilterColumnHeaderCell)TCEGridView.Columns[CONST.GRID_ALLOC_INDEX].HeaderCell).AutomaticSortingEnabled = state;
         }
         public void EnableControls(bool bEnable)
         {
@@ -590,10 +591,10 @@ namespace VELRELIN.Controls
         {
             try
             {
-                Config.ConfigManager.Instance.TceDispSettting.CommnetWidth = TCEGridView.Columns[5].Width;
-                Config.ConfigManager.Instance.TceDispSettting.AddressWidth = TCEGridView.Columns[3].Width;
-                Config.ConfigManager.Instance.TceDispSettting.TagWidth = TCEGridView.Columns[4].Width;
-                Config.ConfigManager.Instance.TceDispSettting.UsedWidth = TCEGridView.Columns[6].Width;
+                Config.ConfigManager.Instance.TceDispSettting.CommnetWidth = TCEGridView.Columns[CONST.GRID_COMMENT_INDEX].Width;
+                Config.ConfigManager.Instance.TceDispSettting.AddressWidth = TCEGridView.Columns[CONST.GRID_ALLOC_INDEX].Width;
+                Config.ConfigManager.Instance.TceDispSettting.TagWidth = TCEGridView.Columns[CONST.GRID_TAG_INDEX].Width;
+                Config.ConfigManager.Instance.TceDispSettting.UsedWidth = TCEGridView.Columns[CONST.GRID_USED_INDEX].Width;
             }
             catch
             {

@@ -18,6 +18,7 @@ using VELRELIN.Commands;
 using VELRELIN.Core;
 using VELRELIN.ICore.Data;
 using VELRELIN.ICore.Interfaces;
+using CONST = Common.Defines.CONST;
 
 namespace VELRELIN.Controls
 {
@@ -95,7 +96,7 @@ namespace VELRELIN.Controls
                     return;
 
                 this.IsBitDevice = false;
-                this.TCEGridView.Columns[5].Visible = ConfigManager.Instance.TceDispSettting.ShowCommentCoulmn;
+                this.TCEGridView.Columns[CONST.GRID_COMMENT_INDEX].Visible = ConfigManager.Instance.TceDispSettting.ShowCommentCoulmn;
 
                 // Pseudo operand types rebuild the grid at once. For unallocated tags, the comment
                 // column is hidden and the address column becomes editable, so a tag can be given
@@ -110,16 +111,16 @@ namespace VELRELIN.Controls
                     if (this.OperandCombo.Text == ResourceManager.Instance.GetString("UNALLOCATED_TAG_NAME"))
                     {
                         ((DataGridViewWatermarkCell)this.TCEGridView.Columns[ResourceManager.Instance.GetString("TAG_NAME_0")].CellTemplate).WatermarkText = ResourceManager.Instance.GetString("ENTER_NEW_TAG_NAME");
-                        this.TCEGridView.Columns[5].Visible = false;
+                        this.TCEGridView.Columns[CONST.GRID_COMMENT_INDEX].Visible = false;
                         //make device address column editable.
-                        this.TCEGridView.Columns[3].ReadOnly = false;
-                        this.TCEGridView.Columns[3].DefaultCellStyle.BackColor = Color.White;
+                        this.TCEGridView.Columns[CONST.GRID_ALLOC_INDEX].ReadOnly = false;
+                        this.TCEGridView.Columns[CONST.GRID_ALLOC_INDEX].DefaultCellStyle.BackColor = Color.White;
                     }
                 }
                 else
                 {
                     //enable edit of device address column for valid PLCs
-                    this.TCEGridView.Columns[3].ReadOnly = TCEManager.Instance.IsDeviceAddreesEditable;
+                    this.TCEGridView.Columns[CONST.GRID_ALLOC_INDEX].ReadOnly = TCEManager.Instance.IsDeviceAddreesEditable;
                     ((DataGridViewWatermarkCell)this.TCEGridView.Columns[ResourceManager.Instance.GetString("TAG_NAME_0")].CellTemplate).WatermarkText = string.Empty;
                     docMgr.ActiveDocument.currentSection = 0;
                 }
@@ -312,12 +313,12 @@ namespace VELRELIN.Controls
 
                                 // Entering a tag on the last unallocated row adds a fresh empty
                                 // row. Clearing a tag on any other row removes that row.
-                                if (e.RowIndex == this.TCEGridView.Rows.Count - 1 && !string.IsNullOrEmpty(this.TCEGridView[4, e.RowIndex].Value.ToString()))
+                                if (e.RowIndex == this.TCEGridView.Rows.Count - 1 && !string.IsNullOrEmpty(this.TCEGridView[CONST.GRID_TAG_INDEX, e.RowIndex].Value.ToString()))
                                 {
                                     int csid = int.Parse(this.TCEGridView.Rows[e.RowIndex].Cells[8].Value.ToString());
                                     this.AddNewDevice(csid);
                                 }
-                                if (string.IsNullOrEmpty(this.TCEGridView[4, e.RowIndex].Value.ToString()) && (e.RowIndex < this.TCEGridView.Rows.Count - 1))
+                                if (string.IsNullOrEmpty(this.TCEGridView[CONST.GRID_TAG_INDEX, e.RowIndex].Value.ToString()) && (e.RowIndex < this.TCEGridView.Rows.Count - 1))
                                 {
                                     this.DeviceBind.RemoveAt(e.RowIndex);
                                 }
@@ -349,7 +350,7 @@ namespace VELRELIN.Controls
                     string newAllocNo = TCEGridView.Rows[e.RowIndex].Cells[e.ColumnIndex].FormattedValue.ToString();
                     // An unallocated row may keep an empty address. Other rows cannot clear an
                     // address that had a value, and the old value is restored.
-                    if (TCEGridView[2, TCEGridView.CurrentCell.RowIndex].Value.ToString() == ResourceManager.Instance.GetString("UNALLOCATED_TAG_NAME") && String.IsNullOrEmpty(newAllocNo))
+                    if (TCEGridView[CONST.GRID_DEVICES_INDEX, TCEGridView.CurrentCell.RowIndex].Value.ToString() == ResourceManager.Instance.GetString("UNALLOCATED_TAG_NAME") && String.IsNullOrEmpty(newAllocNo))
                         return;
                     newAllocNo = newAllocNo.ToUpperInvariant();
                     if (String.IsNullOrEmpty(newAllocNo) && !String.IsNullOrEmpty(currentCellData))
@@ -359,7 +360,7 @@ namespace VELRELIN.Controls
                     }
                     // When the cell began empty, the row's stored allocation number in column 8 is
                     // used as the old address.
-                    string oldAllocNo = currentCellData == String.Empty ? TCEGridView[8, e.RowIndex].Value.ToString() : currentCellData;
+                    string oldAllocNo = currentCellData == String.Empty ? TCEGridView[CONST.GRID_ALLOC_INDEX_FOR_REPLACE, e.RowIndex].Value.ToString() : currentCellData;
 
                     IDeviceProperty newDeviceAddress = DocMgr.GetDeviceProperty(DocMgr.ActiveDocument, newAllocNo, false);
                     if (newDeviceAddress == null)

@@ -277,7 +277,7 @@ namespace VELRELIN.Controls
                 Device device = new Device();
                 // Column 8 holds the device key. Dictionary keys are stored without spaces, so the
                 // lookup strips them while the Key assigned later keeps the grid text as shown.
-                string keyStr = TCEGridView[8, RowIndex].Value.ToString();//Device key
+                string keyStr = TCEGridView[CONST.GRID_ALLOC_INDEX_FOR_REPLACE, RowIndex].Value.ToString();//Device key
 
                 if (Devices.TryGetValue(keyStr.Replace(" ", ""), out device0)) //load device from device dictionary
                 {
@@ -302,11 +302,11 @@ namespace VELRELIN.Controls
                 // allocation, type and key the user sees in the row always win over the stored
                 // device. A row whose key is not in the dictionary still yields a device built
                 // only from these cells.
-                device.AllocationNo = TCEGridView[10, RowIndex].Value.ToString();
-                device.Tag = TCEGridView[4, RowIndex].Value.ToString();
-                device.Comment = TCEGridView[5, RowIndex].Value.ToString();
-                device.DeviceType = TCEGridView[2, RowIndex].Value.ToString();
-                device.Key = TCEGridView[8, RowIndex].Value.ToString();
+                device.AllocationNo = TCEGridView[CONST.GRID_DUPLICATE_ALLOCATION_NO_0, RowIndex].Value.ToString();
+                device.Tag = TCEGridView[CONST.GRID_TAG_INDEX, RowIndex].Value.ToString();
+                device.Comment = TCEGridView[CONST.GRID_COMMENT_INDEX, RowIndex].Value.ToString();
+                device.DeviceType = TCEGridView[CONST.GRID_DEVICES_INDEX, RowIndex].Value.ToString();
+                device.Key = TCEGridView[CONST.GRID_ALLOC_INDEX_FOR_REPLACE, RowIndex].Value.ToString();
                 device.TagFileName = DocMgr.ActiveDocument.TagFileName;
                 // Runs last, so the device properties are set from the final values taken from the
                 // row.
@@ -663,7 +663,7 @@ namespace VELRELIN.Controls
                     TCEGridView.DataSource = DeviceBind;
                     // Column 5 is the comment column; wrapping lets long comments show on several
                     // lines.
-                    TCEGridView.Columns[5].DefaultCellStyle.WrapMode = System.Windows.Forms.DataGridViewTriState.True;
+                    TCEGridView.Columns[CONST.GRID_COMMENT_INDEX].DefaultCellStyle.WrapMode = System.Windows.Forms.DataGridViewTriState.True;
                     FormatDataGrid();
                     // The handle is reset once the grid is built, so the next cross-thread caller
                     // blocks again until it is signalled.
@@ -690,37 +690,37 @@ namespace VELRELIN.Controls
             {
                 // Column indexes here are fixed: 3 address, 4 tag, 5 comment, 6 used, 0 bit, 2
                 // type, 7 sort key. They must match the bound table's column order.
-                TCEGridView.Columns[5].Width = ConfigManager.Instance.TceDispSettting.CommnetWidth;
-                TCEGridView.Columns[3].Width = ConfigManager.Instance.TceDispSettting.AddressWidth;
-                TCEGridView.Columns[4].Width = ConfigManager.Instance.TceDispSettting.TagWidth;
-                TCEGridView.Columns[6].Width = ConfigManager.Instance.TceDispSettting.UsedWidth;
+                TCEGridView.Columns[CONST.GRID_COMMENT_INDEX].Width = ConfigManager.Instance.TceDispSettting.CommnetWidth;
+                TCEGridView.Columns[CONST.GRID_ALLOC_INDEX].Width = ConfigManager.Instance.TceDispSettting.AddressWidth;
+                TCEGridView.Columns[CONST.GRID_TAG_INDEX].Width = ConfigManager.Instance.TceDispSettting.TagWidth;
+                TCEGridView.Columns[CONST.GRID_USED_INDEX].Width = ConfigManager.Instance.TceDispSettting.UsedWidth;
 
-                TCEGridView.Columns[5].Visible = ConfigManager.Instance.TceDispSettting.ShowCommentCoulmn;
-                TCEGridView.Columns[4].Visible = ConfigManager.Instance.TceDispSettting.ShowTagCoulmn;
+                TCEGridView.Columns[CONST.GRID_COMMENT_INDEX].Visible = ConfigManager.Instance.TceDispSettting.ShowCommentCoulmn;
+                TCEGridView.Columns[CONST.GRID_TAG_INDEX].Visible = ConfigManager.Instance.TceDispSettting.ShowTagCoulmn;
                 // The show/hide menu checks follow the same settings.
                 mnuShowHideComment.Checked = ConfigManager.Instance.TceDispSettting.ShowCommentCoulmn;
                 mnuShowHideTag.Checked = ConfigManager.Instance.TceDispSettting.ShowTagCoulmn;
-                TCEGridView.Columns[3].ReadOnly = TCEManager.Instance.IsDeviceAddreesEditable;
+                TCEGridView.Columns[CONST.GRID_ALLOC_INDEX].ReadOnly = TCEManager.Instance.IsDeviceAddreesEditable;
                 if (DocMgr.activeEditorDocument != null)
-                    TCEGridView.Columns[3].DefaultCellStyle.BackColor = Color.LightGray;
+                    TCEGridView.Columns[CONST.GRID_ALLOC_INDEX].DefaultCellStyle.BackColor = Color.LightGray;
 
                 // For unallocated tags the tag cell shows a prompt watermark and the comment
                 // column is hidden, whatever the saved setting says.
                 if (OperandCombo.Text == ResourceManager.Instance.GetString("UNALLOCATED_TAG_NAME"))
                 {
                     ((DataGridViewWatermarkCell)TCEGridView.Columns[ResourceManager.Instance.GetString("TAG_NAME_0")].CellTemplate).WatermarkText = ResourceManager.Instance.GetString("ENTER_NEW_TAG_NAME");
-                    TCEGridView.Columns[5].Visible = false;
+                    TCEGridView.Columns[CONST.GRID_COMMENT_INDEX].Visible = false;
                 }
                 else
                 {
                     // Outside the unallocated view, the address column is read only when an editor
                     // document is open or the manager says so, and always read only for the
                     // out-of-range operand.
-                    TCEGridView.Columns[3].ReadOnly = (DocMgr.activeEditorDocument != null || TCEManager.Instance.IsDeviceAddreesEditable) ? true : false;
+                    TCEGridView.Columns[CONST.GRID_ALLOC_INDEX].ReadOnly = (DocMgr.activeEditorDocument != null || TCEManager.Instance.IsDeviceAddreesEditable) ? true : false;
                     ((DataGridViewWatermarkCell)TCEGridView.Columns[ResourceManager.Instance.GetString("TAG_NAME_0")].CellTemplate).WatermarkText = string.Empty;
                     if (OperandCombo.Text == ResourceManager.Instance.GetString("INVALID_OUT_OF_OPERAND_RANGE"))
                     {
-                        TCEGridView.Columns[3].ReadOnly = true;
+                        TCEGridView.Columns[CONST.GRID_ALLOC_INDEX].ReadOnly = true;
                     }
                 }
 
@@ -728,24 +728,24 @@ namespace VELRELIN.Controls
                 // entry.
                 if (DocMgr.ActiveDocument.DeviceProperties.ContainsKey(OperandCombo.SelectedItem.ToString()))
                     IsBitDevice = DocMgr.ActiveDocument.DeviceProperties[OperandCombo.SelectedItem.ToString()].IsBit;
-                TCEGridView.Columns[0].Visible = IsBitDevice;
+                TCEGridView.Columns[CONST.GRID_IMAGE_INDEX].Visible = IsBitDevice;
 
                 // The bit column is shown only for bit devices when the header filter is set to
                 // All, and never for the word editor filters.
                 if (IsBitDevice && ((ComboBox)TCEManager.Instance.TCEHdr.ShowOperandCombo).SelectedItem.ToString() != ResourceManager.Instance.GetString("ALL_0"))
-                    TCEGridView.Columns[0].Visible = false;
+                    TCEGridView.Columns[CONST.GRID_IMAGE_INDEX].Visible = false;
 
                 if (TCEManager.Instance.EditorFilter == "WORD_R" || TCEManager.Instance.EditorFilter == "WORD_RW" || TCEManager.Instance.EditorFilter == "WORD_R_RW")
                 {
                     TCEManager.Instance.TCEHdrEditor.ipBit.Enabled = false;
-                    TCEGridView.Columns[0].Visible = false;
+                    TCEGridView.Columns[CONST.GRID_IMAGE_INDEX].Visible = false;
                 }
 
 
                 // The sort on column 7 replaces the sort on column 2, so only the column 7 order
                 // remains in effect.
-                TCEGridView.Sort(TCEGridView.Columns[2], System.ComponentModel.ListSortDirection.Ascending);
-                TCEGridView.Sort(TCEGridView.Columns[7], System.ComponentModel.ListSortDirection.Ascending);
+                TCEGridView.Sort(TCEGridView.Columns[CONST.GRID_DEVICES_INDEX], System.ComponentModel.ListSortDirection.Ascending);
+                TCEGridView.Sort(TCEGridView.Columns[CONST.GRID_ALLOWSORT_INDEX], System.ComponentModel.ListSortDirection.Ascending);
 
             }
             catch
