@@ -32,13 +32,13 @@ namespace VELRELIN.Commands
             {
 
 
-                if (((DataGridView)TCEManager.Instance.TCEMain.TCEGridView).GetClipboardContent() != null)
+                if (TCEManager.Instance.TCEMain.TCEGridView.GetClipboardContent() != null)
                 {
-                    string strClipBoardData = ((DataGridView)TCEManager.Instance.TCEMain.TCEGridView).GetClipboardContent().GetText();
+                    string strClipBoardData = TCEManager.Instance.TCEMain.TCEGridView.GetClipboardContent().GetText();
                     // Mono joins the rows with a bare LF, as a cell's own line break; there the
                     // rows are taken from the selected cells and joined with CRLF, as on Windows.
                     if (Environment.NewLine != "\r\n")
-                        strClipBoardData = SelectedRowsText((DataGridView)TCEManager.Instance.TCEMain.TCEGridView);
+                        strClipBoardData = SelectedRowsText(TCEManager.Instance.TCEMain.TCEGridView);
                     // A single row has no CRLF separator and is formatted as a whole; otherwise
                     // each row is formatted on its own so quoting never spans a row break.
                     if (!strClipBoardData.Contains("\r\n"))
@@ -66,7 +66,7 @@ namespace VELRELIN.Commands
                         }
                         strClipBoardData = strSelectedRowOfClipBoardDataWithoutLastLine;
                     }
-                    ((DataGridView)TCEManager.Instance.TCEMain.TCEGridView).GetClipboardContent().SetText(strClipBoardData);
+                    TCEManager.Instance.TCEMain.TCEGridView.GetClipboardContent().SetText(strClipBoardData);
                     // Passing true keeps the text on the clipboard after the application exits.
                     Clipboard.SetDataObject(strClipBoardData, true);
                 }
