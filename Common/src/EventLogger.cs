@@ -49,18 +49,15 @@ namespace Common
         public void LogInfo(string message)
         {
             // The message is written as given, so any brace characters in it are kept literally.
-            string msg = message;
-            eventLog.WriteEntry(msg, EventLogEntryType.Information);
+            eventLog.WriteEntry(message, EventLogEntryType.Information);
         }
         public void LogWarning(string message)
         {
-            string msg = message;
-            eventLog.WriteEntry(msg, EventLogEntryType.Warning);
+            eventLog.WriteEntry(message, EventLogEntryType.Warning);
         }
         public void LogError(string message)
         {
-            string msg = message;
-            eventLog.WriteEntry(msg, EventLogEntryType.Error);
+            eventLog.WriteEntry(message, EventLogEntryType.Error);
         }
         public void LogException(Exception ex)
         {
