@@ -854,9 +854,7 @@ namespace VELRELIN.Controls
                     selectedColumnIndex = SelectedCells[0].ColumnIndex;
                 }
 
-                int oldRowCount = displayTagNameCache.Count;
-                DeleteDataFromCache(utn, rowIndex);
-                int removedCount = oldRowCount - displayTagNameCache.Count;
+                int removedCount = DeleteDataFromCache(utn, rowIndex);
                 virtualActive = false;
                 Rows.Clear();
                 RowCount = GetAllRowCounts();
@@ -1037,9 +1035,10 @@ namespace VELRELIN.Controls
         #region DeleteDataFromCache
         /// <summary>
         /// Removes the rows after rowIndex until it reaches a row at the same level or higher that
-        /// is not a direct child; this removes the whole shown subtree.
+        /// is not a direct child; this removes the whole shown subtree. Returns the number of rows
+        /// removed.
         /// </summary>
-        private void DeleteDataFromCache(UserTagName utn, int rowIndex)
+        private int DeleteDataFromCache(UserTagName utn, int rowIndex)
         {
             int count = 0;
             for (int i = rowIndex + 1; i < displayTagNameCache.Count; i++)
@@ -1053,6 +1052,7 @@ namespace VELRELIN.Controls
                 count++;
             }
             displayTagNameCache.RemoveRange(rowIndex + 1, count);
+            return count;
         }
         #endregion
 
