@@ -117,14 +117,23 @@ namespace Tests
         }
 
         [Fact]
-        public void ImportStoresRowsAndRefusesABadTagWithItsLine()
+        public void ImportStoresRowsKeepsStoredTagsAndStopsAtABadRow()
         {
+            // Ladder text: tag, then address. A blank tag keeps the stored one of a device that
+            // the grid does not show; a hex address keeps its inner zero.
             string file = Path.Combine(start.WorkingPath, "import.txt");
-            File.WriteAllText(file, "Conveyor\tI 030\tBelt motor\n1bad\tI 031\tSensor");
+            File.WriteAllText(file, "Conveyor\tI 030\tBelt motor\n\tD100\tSpeed set point\nLink1\tL1A0\tLink relay\n1bad\tI 031\tSensor\nPump\tI 032\tPump");
             start.AnswerFileDialog(file, 4, () => start.Manager.TCEMain.ImportEvent());
             Assert.Equal("Conveyor", start.Manager.DocMgr.getDevice("I030").Tag);
-            Assert.Equal("Sensor", start.Manager.DocMgr.getDevice("I031").Comment);
-            Assert.Contains("Line 2", string.Join("|", start.LastMessages));
+            Assert.Equal("Speed", start.Manager.DocMgr.getDevice("D0100").Tag);
+            Assert.Equal("Link1", start.Manager.DocMgr.getDevice("L1A0").Tag);
+            Assert.Contains("\"1bad\"", string.Join("|", start.LastMessages));
+            Assert.NotEqual("Pump", start.Manager.DocMgr.getDevice("I032")?.Tag);
+
+            // CSV: address, then tag.
+            File.WriteAllText(file, "D100,,Speed set point");
+            start.AnswerFileDialog(file, 1, () => start.Manager.TCEMain.ImportEvent());
+            Assert.Equal("Speed", start.Manager.DocMgr.getDevice("D0100").Tag);
         }
 
         [Fact]

@@ -143,14 +143,14 @@ namespace ICom
             return hwnd;
         }
 
-        // Activate specific Messenger
+        // Deactivate specific Messenger
         public IntPtr Deactivate(string appName)
         {
             AppName = appName;
             IMessenger lMsgr = MessengerFactory.Instance.ActiveMessenger;
-            // This performs the same steps as Activate: it activates the messenger again and
-            // returns the new handle.
-            IntPtr hwnd = lMsgr.Activate();
+            // Releases the messenger's hidden window; no live handle is returned.
+            lMsgr.Release();
+            IntPtr hwnd = IntPtr.Zero;
             ActiveMessenger = lMsgr;
             CreateDataXChangeInfo(hwnd);
             return hwnd;

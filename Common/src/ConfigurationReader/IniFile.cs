@@ -110,9 +110,9 @@ namespace Common.ConfigurationReader
 
                     // The key=value test runs before the header test. Entries before the first
                     // header are dropped, and a bracketed line containing '=' is taken as an entry
-                    // while a section is current. A key repeated within one section makes
-                    // Dictionary.Add throw, which ends the read. Lines of neither form, such as
-                    // comments, are skipped.
+                    // while a section is current. A key repeated within one section, in any
+                    // case, makes Dictionary.Add throw, which ends the read. Lines of neither
+                    // form, such as comments, are skipped.
                     string sKey, sValue;
                     sKey = sValue = "";
                     //LOAD ENTRY INTO CURRENT SECTION
@@ -289,8 +289,8 @@ namespace Common.ConfigurationReader
             return true;
         }
         /// <summary>
-        /// Section and key are upper-cased before lookup, while keys loaded by Read keep the case
-        /// written in the file. Default is returned when either one is missing.
+        /// Section and key are upper-cased before lookup; keys loaded by Read keep the case written
+        /// in the file and match in any case. Default is returned when either one is missing.
         /// </summary>
         public string GetValue(string Section, string Key, string Default)        //string
         {

@@ -9,7 +9,8 @@ namespace Common.ConfigurationReader
     public class Section : IDisposable
     {
         string _Section = string.Empty;
-        Dictionary<string, string> _KeyValueItem = new Dictionary<string, string>();
+        // Keys match in any case: the file's own case is kept, and lookups upper-case the key.
+        Dictionary<string, string> _KeyValueItem = new Dictionary<string, string>(StringComparer.OrdinalIgnoreCase);
         private Section() { }
         public Section(string sName)
         {

@@ -678,12 +678,38 @@ namespace Data.Core
         {
             System.Collections.Generic.List<VELRELIN.ICore.Data.DeviceInfo> devList = null;
             System.Runtime.Serialization.Formatters.Binary.BinaryFormatter binaryfoen = new System.Runtime.Serialization.Formatters.Binary.BinaryFormatter();
+            binaryfoen.Binder = new CRWListBinder();
             System.IO.FileStream file;
             file = new System.IO.FileStream(filePath, System.IO.FileMode.Open);
             devList = (System.Collections.Generic.List<VELRELIN.ICore.Data.DeviceInfo>)binaryfoen.Deserialize(file);
             file.Close();
 
             return devList;
+        }
+
+        /// <summary>
+        /// Lets the cross-reference file name only the types of the list it is written with
+        /// (whatever their assembly version), so that loading it creates no other object.
+        /// </summary>
+        private sealed class CRWListBinder : System.Runtime.Serialization.SerializationBinder
+        {
+            private static readonly Type[] listTypes = { typeof(List<VELRELIN.ICore.Data.DeviceInfo>), typeof(VELRELIN.ICore.Data.DeviceInfo[]), typeof(VELRELIN.ICore.Data.DeviceInfo),
+                typeof(List<VELRELIN.ICore.Data.CrossReferenceData>), typeof(VELRELIN.ICore.Data.CrossReferenceData[]), typeof(VELRELIN.ICore.Data.CrossReferenceData) };
+
+            public override Type BindToType(string assemblyName, string typeName)
+            {
+                foreach (Type type in listTypes)
+                {
+                    if (WithoutAssembly(type.FullName) == WithoutAssembly(typeName))
+                        return type;
+                }
+                throw new System.Runtime.Serialization.SerializationException(typeName);
+            }
+
+            private static string WithoutAssembly(string typeName)
+            {
+                return System.Text.RegularExpressions.Regex.Replace(typeName, ", [^\\]]*", string.Empty);
+            }
         }
 
         #endregion

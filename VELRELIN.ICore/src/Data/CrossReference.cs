@@ -67,9 +67,8 @@ namespace VELRELIN.ICore.Data
         }
 
         /// <summary>
-        /// Only checks that each of this object's pairs is in obj, so A can equal B while B differs
-        /// from A, and an empty Tags equals anything. obj must be a CrossReference or the cast
-        /// throws.
+        /// Equal when both hold the same number of pairs and each of this object's pairs is in obj.
+        /// obj must be a CrossReference or the cast throws.
         /// </summary>
         public override bool Equals(object obj)
         {
@@ -77,7 +76,7 @@ namespace VELRELIN.ICore.Data
           
           
             CrossReference CRobj = (CrossReference)obj;
-            bool result = true;
+            bool result = this.Tags.Count == CRobj.Tags.Count;
             foreach (var item1 in this.Tags)
             {
                 bool r = false;

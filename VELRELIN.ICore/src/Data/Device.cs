@@ -313,7 +313,7 @@ namespace VELRELIN.ICore.Data
 
         /// <summary>
         /// Adds the parsed uses to CrossRefList without clearing it, so reading twice duplicates
-        /// them. Type, Used and ColorCode are not copied.
+        /// them.
         /// </summary>
         public void DeSerialize(string xmlString)
         {
@@ -331,6 +331,9 @@ namespace VELRELIN.ICore.Data
                 this.DeviceID = Temp.DeviceID;
                 this.Bit = Temp.Bit;
                 this.PortNo = Temp.PortNo;
+                this.Type = Temp.Type;
+                this.Used = Temp.Used;
+                this.ColorCode = Temp.ColorCode;
                 // Assigns the fields directly, skipping the property setters.
                 this.originator = Temp.Originator;
                 this.tagFileName = Temp.TagFileName;
@@ -398,8 +401,7 @@ namespace VELRELIN.ICore.Data
         }
 
         /// <summary>
-        /// Copies fewer fields than the public Clone: Type, Key, ColorCode and address parts keep
-        /// their defaults.
+        /// Copies the same fields as the public Clone.
         /// </summary>
         IComSerialize IComSerialize.Clone()
         {
@@ -409,6 +411,14 @@ namespace VELRELIN.ICore.Data
             dev.Comment = Comment;
             dev.ProgramFileName = ProgramFileName;
             dev.DevProp = DevProp;
+            dev.Type = this.Type;
+            dev.Key = Key.Replace(" ", "");
+            dev.DeviceType = DeviceType;
+            dev.ColorCode = ColorCode;
+            dev.DeviceAddress = this.DeviceAddress;
+            dev.Bit = this.Bit;
+            dev.DeviceID = this.DeviceID;
+            dev.PortNo = this.PortNo;
             dev.originator = this.Originator;
             dev.tagFileName = this.TagFileName;
 
@@ -421,20 +431,20 @@ namespace VELRELIN.ICore.Data
         }
 
         /// <summary>
-        /// obj must implement IDevice or the cast throws. Used, Type, Key and ColorCode are
-        /// ignored.
+        /// False when obj is no IDevice. Used, Type, Key and ColorCode are ignored.
         /// </summary>
         public override bool Equals(object obj)
         {
 
-            IDevice dev2 = (IDevice)obj;
-            bool result = true;
+            IDevice dev2 = obj as IDevice;
+            bool result = dev2 != null;
 
             if (result && AllocationNo == dev2.AllocationNo && Tag == dev2.Tag 
                 && Comment == dev2.Comment && DeviceType == dev2.DeviceType 
                 && DeviceAddress == dev2.DeviceAddress && Bit == dev2.Bit 
                 && DeviceID == dev2.DeviceID && PortNo == dev2.PortNo 
-                && Originator == dev2.Originator && TagFileName == dev2.TagFileName   )
+                && Originator == dev2.Originator && TagFileName == dev2.TagFileName
+                && CrossRefList.Count == dev2.CrossRefList.Count)
             {
                 result = true;
             }
@@ -445,7 +455,7 @@ namespace VELRELIN.ICore.Data
 
             if (result)
             {
-                // One-way check: every use here must be in dev2, but dev2 may have more.
+                // Both hold as many uses, and every use here must be in dev2.
                 foreach (var item in this.CrossRefList)
                 {
                     bool r = false;
@@ -468,11 +478,11 @@ namespace VELRELIN.ICore.Data
         }
 
         /// <summary>
-        /// Reference hash, so Devices that are Equal can still hash differently.
+        /// From the allocation number, which Equals compares, so Devices that are Equal hash alike.
         /// </summary>
         public override int GetHashCode()
         {
-            return base.GetHashCode();
+            return (AllocationNo ?? string.Empty).GetHashCode();
         }
     }
 

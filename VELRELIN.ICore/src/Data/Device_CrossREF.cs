@@ -295,9 +295,9 @@ namespace VELRELIN.ICore.Data
         }
 
         /// <summary>
-        /// Copies the parsed fields into this object rather than replacing it. Type, ColorCode and
-        /// DevProp are not copied, and references are appended to any already present, so calling
-        /// it twice doubles the list.
+        /// Copies the parsed fields into this object rather than replacing it. DevProp is not
+        /// copied, and references are appended to any already present, so calling it twice doubles
+        /// the list.
         /// </summary>
         public void DeSerialize(string xmlString)
         {
@@ -315,6 +315,9 @@ namespace VELRELIN.ICore.Data
                 this.DeviceID = dev2.DeviceID;
                 this.Bit = dev2.Bit;
                 this.PortNo = dev2.PortNo;
+                this.Type = dev2.Type;
+                this.Used = dev2.Used;
+                this.ColorCode = dev2.ColorCode;
                 this.originator = dev2.Originator;
                 this.tagFileName = dev2.TagFileName;
 
@@ -365,9 +368,8 @@ namespace VELRELIN.ICore.Data
         }
 
         /// <summary>
-        /// This explicit interface version copies fewer fields than the public Clone: Type, Key,
-        /// DeviceType, ColorCode, address, bit, ID and port keep their defaults. Callers using the
-        /// interface get this one.
+        /// This explicit interface version copies the same fields as the public Clone. Callers
+        /// using the interface get this one.
         /// </summary>
         Interfaces.IComSerialize Interfaces.IComSerialize.Clone()
         {
@@ -377,6 +379,14 @@ namespace VELRELIN.ICore.Data
             retDeviceItem.Comment = this.Comment;
             retDeviceItem.ProgramFileName = this.ProgramFileName;
             retDeviceItem.DevProp = this.DevProp;
+            retDeviceItem.Type = this.Type;
+            retDeviceItem.Key = this.Key.Replace(" ", "");
+            retDeviceItem.DeviceType = this.DeviceType;
+            retDeviceItem.ColorCode = this.ColorCode;
+            retDeviceItem.DeviceAddress = this.DeviceAddress;
+            retDeviceItem.Bit = this.Bit;
+            retDeviceItem.DeviceID = this.DeviceID;
+            retDeviceItem.PortNo = this.PortNo;
             retDeviceItem.originator = this.Originator;
             retDeviceItem.tagFileName = this.TagFileName;
             foreach (Data.CrossReference_CrossREF xref in this.CrossRefList)
@@ -391,16 +401,16 @@ namespace VELRELIN.ICore.Data
         #region Equals
 
         /// <summary>
-        /// Compares the text fields, then checks that every reference here has an equal one in obj.
-        /// Extra references in obj are not checked, so the test is one-way. A cast failure throws
-        /// on a non-device obj, and a null obj throws on first access.
+        /// Compares the text fields and the number of references, then checks that every reference
+        /// here has an equal one in obj. A cast failure throws on a non-device obj; a null obj is
+        /// not equal.
         /// </summary>
         public override bool Equals(object obj)
         {
             Interfaces.IDevice_CrossREF dev = (Interfaces.IDevice_CrossREF)obj;
-            bool flag = true;
+            bool flag = dev != null;
 
-            flag = (this.AllocationNo == dev.AllocationNo);
+            flag = (flag && this.AllocationNo == dev.AllocationNo);
             flag = (flag && this.Tag == dev.Tag);
             flag = (flag && this.Comment == dev.Comment);
             flag = (flag && this.DeviceType == dev.DeviceType);
@@ -410,6 +420,7 @@ namespace VELRELIN.ICore.Data
             flag = (flag && this.PortNo == dev.PortNo);
             flag = (flag && this.Originator == dev.Originator);
             flag = (flag && this.TagFileName == dev.TagFileName);
+            flag = (flag && this.CrossRefList.Count == dev.CrossRefList.Count);
 
             if (flag)
             {
@@ -436,12 +447,11 @@ namespace VELRELIN.ICore.Data
         }
 
         /// <summary>
-        /// Hashing is by reference while Equals is by value, so equal devices can land in different
-        /// hash buckets.
+        /// From the allocation number, which Equals compares, so equal devices hash alike.
         /// </summary>
         public override int GetHashCode()
         {
-            return base.GetHashCode();
+            return (this.AllocationNo ?? string.Empty).GetHashCode();
         }
         #endregion
     }

@@ -139,7 +139,7 @@ namespace VELRELIN.Commands
                     // Checked only when both the first two fields are set; a failure stops the
                     // import unless autoImport is set, where the row is skipped.
                     if (!string.IsNullOrEmpty(dr[0].ToString()) && !string.IsNullOrEmpty(dr[1].ToString()))
-                        tVal.ValidateTag(dr[1].ToString(), dr[0].ToString());
+                        tVal.ValidateTag(dr[isLDRV4 ? 0 : 1].ToString(), dr[isLDRV4 ? 1 : 0].ToString());
                 }
                 catch (System.Exception exc)
                 {
@@ -230,7 +230,7 @@ namespace VELRELIN.Commands
                                 IDevice device_CrossREF = null;
                                 // With no grid row, an existing tag is kept when the file's tag
                                 // field is empty.
-                                if (TCEManager.Instance.Devices.TryGetValue(drData[0].ToString().Replace(" ", ""), out device_CrossREF))
+                                if (TCEManager.Instance.Devices.TryGetValue(dev.Key, out device_CrossREF))
                                 {
                                     if (!string.IsNullOrEmpty(device_CrossREF.Tag) && string.IsNullOrEmpty(drData[1].ToString()))
                                         dev.Tag = device_CrossREF.Tag;
@@ -257,7 +257,7 @@ namespace VELRELIN.Commands
                             else if (returndvc.Length == 0)
                             {
                                 IDevice device_CrossREF = null;
-                                if (TCEManager.Instance.Devices.TryGetValue(drData[1].ToString().Replace(" ", ""), out device_CrossREF))
+                                if (TCEManager.Instance.Devices.TryGetValue(dev.Key, out device_CrossREF))
                                 {
                                     if (!string.IsNullOrEmpty(device_CrossREF.Tag) && string.IsNullOrEmpty(drData[0].ToString()))
                                         dev.Tag = device_CrossREF.Tag;
@@ -307,8 +307,9 @@ namespace VELRELIN.Commands
                     docMgr.UpdateDevice(dev);
                 }
             }
-            catch
+            catch (System.Exception exc)
             {
+                if (!autoImport) MessageBox.Show(exc.Message, Multilang.ResourceManager.Instance.GetString("TAG_COMMENT_EDITOR_0"), MessageBoxButtons.OK, MessageBoxIcon.Error);
                 return false;
             }
             return true;
@@ -341,9 +342,9 @@ namespace VELRELIN.Commands
                 }
                 catch
                 {
-                    // A number that is not a plain integer has all its zeros removed, not just
-                    // leading ones, e.g. 1A0 becomes 1A.
-                    stradd = address.Replace("0", "");
+                    // A number that is not a plain integer has its leading zeros removed, e.g.
+                    // 01A0 becomes 1A0.
+                    stradd = address.TrimStart('0');
                 }
             }
 

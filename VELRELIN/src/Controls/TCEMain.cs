@@ -622,9 +622,10 @@ namespace VELRELIN.Controls
                 if (hitTest.RowIndex == -1 || hitTest.ColumnIndex == -1)
                     return;
 
-                // ExtractDeviceFromRow returns null on failure, and the next line dereferences the
-                // result.
+                // ExtractDeviceFromRow returns null on failure, and then no drag starts.
                 Device dev = ExtractDeviceFromRow(hitTest.RowIndex);
+                if (dev == null)
+                    return;
                 // The drag payload is the device serialized as XML text, carrying the tag file
                 // name of the active program, and it is offered only as a copy.
                 dev.ProgramFileName = DocMgr.ActiveDocument.PrgFile.TagFileName;
