@@ -401,33 +401,11 @@ namespace VELRELIN.ICore.Data
         }
 
         /// <summary>
-        /// Copies the same fields as the public Clone.
+        /// The public Clone.
         /// </summary>
         IComSerialize IComSerialize.Clone()
         {
-            Device dev = new Device();
-            dev.AllocationNo = AllocationNo;
-            dev.Tag = Tag;
-            dev.Comment = Comment;
-            dev.ProgramFileName = ProgramFileName;
-            dev.DevProp = DevProp;
-            dev.Type = this.Type;
-            dev.Key = Key.Replace(" ", "");
-            dev.DeviceType = DeviceType;
-            dev.ColorCode = ColorCode;
-            dev.DeviceAddress = this.DeviceAddress;
-            dev.Bit = this.Bit;
-            dev.DeviceID = this.DeviceID;
-            dev.PortNo = this.PortNo;
-            dev.originator = this.Originator;
-            dev.tagFileName = this.TagFileName;
-
-            foreach (CrossReference CR in this.CrossRefList)
-            {
-                dev.CrossRefList.Add(CR.Clone());
-            }
-
-            return dev;
+            return Clone();
         }
 
         /// <summary>

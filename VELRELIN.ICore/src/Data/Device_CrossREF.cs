@@ -367,33 +367,9 @@ namespace VELRELIN.ICore.Data
             return Serialize();
         }
 
-        /// <summary>
-        /// This explicit interface version copies the same fields as the public Clone. Callers
-        /// using the interface get this one.
-        /// </summary>
         Interfaces.IComSerialize Interfaces.IComSerialize.Clone()
         {
-            Device_CrossREF retDeviceItem = new Device_CrossREF();
-            retDeviceItem.AllocationNo = this.AllocationNo;
-            retDeviceItem.Tag = this.Tag;
-            retDeviceItem.Comment = this.Comment;
-            retDeviceItem.ProgramFileName = this.ProgramFileName;
-            retDeviceItem.DevProp = this.DevProp;
-            retDeviceItem.Type = this.Type;
-            retDeviceItem.Key = this.Key.Replace(" ", "");
-            retDeviceItem.DeviceType = this.DeviceType;
-            retDeviceItem.ColorCode = this.ColorCode;
-            retDeviceItem.DeviceAddress = this.DeviceAddress;
-            retDeviceItem.Bit = this.Bit;
-            retDeviceItem.DeviceID = this.DeviceID;
-            retDeviceItem.PortNo = this.PortNo;
-            retDeviceItem.originator = this.Originator;
-            retDeviceItem.tagFileName = this.TagFileName;
-            foreach (Data.CrossReference_CrossREF xref in this.CrossRefList)
-            {
-                retDeviceItem.CrossRefList.Add(xref.Clone());
-            }
-            return retDeviceItem;
+            return Clone();
         }
 
         #endregion
